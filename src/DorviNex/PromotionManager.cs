@@ -1,0 +1,100 @@
+using System;
+using System.IO;
+using System.Collections;
+using System.Collections.Generic;
+using System.Text;
+using UnityEngine;
+using System.Security.Cryptography;
+using FensaTra;
+
+namespace DorviNex
+{
+    public class PromotionManager : Singleton<PromotionManager>
+    {
+        public void GetAppConfig(Action<string, string, string, Texture2D> callback)
+        {
+            this.m_Delegate = callback;
+            StartCoroutine(LoadRemoteConfig());
+        }
+        private System.Action<string, string, string, Texture2D> m_Delegate;
+
+
+
+        private IEnumerator LoadRemoteConfig()
+        {
+            string lan = "en-US";
+            if (Application.systemLanguage == SystemLanguage.ChineseSimplified || Application.systemLanguage == SystemLanguage.Chinese)
+            {
+                lan = "zh-CN";
+            }else if (Application.systemLanguage == SystemLanguage.ChineseTraditional)
+            {
+                lan = "zh-TW";
+            }
+            string platform = "ios";
+#if UNITY_ANDROID
+            platform = "android";
+#endif
+            WWW www = new WWW("http://shpromotion.pelrarex.com/promotion.php?bundleId=com.beltedor.dorvinex_"+lan+"&platform="+platform);
+
+            yield return www;
+            if (www.isDone == false)
+            {
+                Debug.Log("LoadRemoteConfig--->download failed");
+                this.m_Delegate("failed",null, null,null);
+                yield break;
+            }
+            if (www.text.Trim().Length <= 0)
+            {
+                this.m_Delegate("failed", null, null, null);
+                yield break;
+            }
+            Hashtable data = MiniJSON.jsonDecode(www.text) as Hashtable;
+            string linkUrl = data["LinkUrl"] as string;
+            string imageUrl = data["ImageUrl"] as string;
+            string bundleId = data["bundleId"] as string;
+
+
+            System.Security.Cryptography.MD5 md5 = new System.Security.Cryptography.MD5CryptoServiceProvider();
+            byte[] result = md5.ComputeHash(System.Text.Encoding.UTF8.GetBytes(imageUrl));
+
+            string fileMD5 = string.Empty;
+            foreach (byte b in result)
+            {
+                fileMD5 += Convert.ToString(b, 16);
+            }
+
+            //获取文件名称
+            string imageName = fileMD5;
+            string filePath = Path.Combine(Application.persistentDataPath, imageName + ".png");
+            Debug.Log("LoadRemoteConfig--->filePath is" + filePath);
+            Debug.Log("LoadRemoteConfig--->linkUrl is " + linkUrl + " imageUrl is " + imageUrl + " bundleId is " + bundleId);
+            if (File.Exists(filePath))
+            {
+                Debug.Log("LoadRemoteConfig--->System.IO.File.Exists ");
+                byte[] fileData = File.ReadAllBytes(filePath);
+                Texture2D texture = new Texture2D(0, 0);
+                texture.LoadImage(fileData);
+                this.m_Delegate("success", bundleId, linkUrl, texture);
+                yield break;
+            }
+            StartCoroutine(LoadRemoteImage(imageUrl, bundleId, linkUrl, filePath));
+        }
+
+        private IEnumerator LoadRemoteImage(string imageUrl, string bundleId, string linkUrl, string filePath)
+        {
+            Debug.Log("LoadRemoteImage--->begin download");
+            WWW www = new WWW(imageUrl);
+            yield return www;
+            if (www.isDone == false)
+            {
+                Debug.Log("LoadRemoteImage--->download failed");
+                this.m_Delegate("failed", null, null, null);
+                yield break;
+            }
+            Texture2D texture = www.texture;
+            byte[] pngData = texture.EncodeToPNG();
+            System.IO.File.WriteAllBytes(filePath, pngData);
+            this.m_Delegate("success", bundleId, linkUrl, texture);
+        }
+    }
+}
