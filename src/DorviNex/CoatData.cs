@@ -58,7 +58,7 @@ namespace DorviNex
                     return true;
 
                 // A negative star value never unlocks by stars.
-                if (_lockType == CharacterLockType.Star && _star >= 0)
+                if (_lockType == CharacterLockType.StarOrMoney && _star >= 0)
                 {
                     var star = Singleton<GameManager>.Instance.playerData.AllStar();
                     if (_star <= star)

@@ -445,6 +445,7 @@ namespace DorviNex
 				_levelData = LevelData.Create(levelName, lvIndex, lvInstance.GetComponent<LevelConfig>(), playerData);
 			}
 			_curLvIndex = lvIndex;
+			PlayerPrefs.SetInt("curLevel", _curLvIndex);
 			_curLevelInstance = lvInstance;
 			StartLevel(lvInstance);
 		}

@@ -636,7 +636,7 @@ namespace DorviNex
 		{
 			foreach (var chapter in chapterBoardList)
 			{
-				if (chapter.boardType != ChapterBoardType.Passed)
+				if (chapter.boardType != ChapterBoardType.Enable)
 				{
 					return chapter;
 				}

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using UnityEngine.Extensions;
 using DG.Tweening;
 using DG.Tweening.Plugins.Core.PathCore;
 using DG.Tweening.Plugins.Options;
@@ -95,9 +94,9 @@ namespace DorviNex
 			_animatior.AddCompleteEvent("WinOut", "OnOutComplete")
 					  .AddCompleteEvent("WinOut", "OnStartOut", 1)
 					  .AddCompleteEvent("WinIn", "OnInComplete")
-					  .AddCompleteEvent("WinSmallStar1", "OnSmallStarComplete", 1)
-					  .AddCompleteEvent("WinSmallStar2", "OnSmallStarComplete", 2)
-					  .AddCompleteEvent("WinSmallStar3", "OnSmallStarComplete", 3)
+					  .AddCompleteEvent("WinSmallStar1", "OnSmallStarComplete", 1, 0)
+					  .AddCompleteEvent("WinSmallStar2", "OnSmallStarComplete", 2, 0)
+					  .AddCompleteEvent("WinSmallStar3", "OnSmallStarComplete", 3, 0)
 					  .AddCompleteEvent(new string[] {"Win1Star", "Win2Star", "Win3Star"}, "OnBigStarComplete")
 					  .OnInitializeComplete(OnInitComplete);
 

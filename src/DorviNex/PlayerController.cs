@@ -498,7 +498,7 @@ namespace DorviNex
 			}
 
 			switch(functionalType){
-				case PropFuncType.INVERSE : {
+				case PropFuncType.ReverseRotateDir : {
 						// The inverse prop only flips when the current turn is Right. Using it
 						// again while already inverted only extends the timer and keeps the
 						// existing restore callback.

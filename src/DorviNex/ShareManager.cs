@@ -57,6 +57,12 @@ namespace DorviNex
 
 		public void FollowMainPage(FollowCallback completeCallback = null)
 	    {
+		    this._followCallback = completeCallback;
+		    if (this._followCallback != null)
+		    {
+			    this._socialStep = SocialSteps.Begin;
+		    }
+		    Application.OpenURL("https://play.google.com/store/apps/details?id=com.beltedor.dorvinex");
         }
 
 	    public void CancelShareCompleteListen()
@@ -151,7 +157,8 @@ namespace DorviNex
 		}
 		private void OnShareClose()
 		{
-		    CancelShareCompleteListen();
+		    if (this._socialStep != SocialSteps.Begin)
+		        CancelShareCompleteListen();
             if (this._shareCloseCallback != null)
             {
                 this._shareCloseCallback();

@@ -421,7 +421,7 @@ namespace DorviNex
         /// </summary>
         public WindowBase PopWindow(UIWindow window)
         {
-            if (_windowList == null || window == UIWindow.none)
+            if (_windowList == null || window == UIWindow.Empty)
             {
                 return null;
             }

@@ -20,10 +20,14 @@ namespace DorviNex
 
         void Start()
         {
+            recStartBtn.onClick.AddListener(OnStartRec);
+            recStopBtn.onClick.AddListener(OnStopRec);
+            Singleton<RecordManager>.Instance.readyForRecocding += OnReadyForRecording;
         }
 
         void OnReadyForRecording(bool enabled)
         {
+            recStartBtn.gameObject.SetActive(true);
             recStartBtn.interactable = Singleton<RecordManager>.Instance.IsRecordAvailable();
         }
 

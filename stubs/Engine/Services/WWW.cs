@@ -1,0 +1,103 @@
+// Stand-in for the Unity engine: WWW, a real HTTP GET on a background task, yieldable from a
+// coroutine. Before asking, the URL's host is looked up in WWW.HostMap (host-facing; filled from
+// the environment variable DORVINEX_HOSTS, "name=addr:port,name2=addr:port") and replaced by the
+// address found there.
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Text;
+using System.Threading.Tasks;
+
+namespace UnityEngine
+{
+	public class WWW : CustomYieldInstruction, IDisposable
+	{
+		public static Dictionary<string, string> HostMap = ReadHosts(Environment.GetEnvironmentVariable("DORVINEX_HOSTS"));
+
+		static readonly HttpClient s_Client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
+
+		readonly Task<(byte[] bytes, string error)> m_Task;
+
+		static Dictionary<string, string> ReadHosts(string setting)
+		{
+			Dictionary<string, string> map = new Dictionary<string, string>();
+			foreach (string entry in (setting ?? string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+			{
+				int eq = entry.IndexOf('=');
+				if (eq > 0) map[entry.Substring(0, eq).Trim()] = entry.Substring(eq + 1).Trim();
+			}
+			return map;
+		}
+
+		public WWW(string url)
+		{
+			this.url = url;
+			string target = url;
+			Uri uri;
+			string address;
+			if (Uri.TryCreate(url, UriKind.Absolute, out uri) && HostMap.TryGetValue(uri.Host, out address))
+				target = uri.Scheme + "://" + address + uri.PathAndQuery;
+			m_Task = Task.Run(() => Get(target));
+		}
+
+		static async Task<(byte[], string)> Get(string url)
+		{
+			try
+			{
+				using (HttpResponseMessage response = await s_Client.GetAsync(url))
+				{
+					byte[] body = await response.Content.ReadAsByteArrayAsync();
+					string error = response.IsSuccessStatusCode ? null : (int)response.StatusCode + " " + response.ReasonPhrase;
+					return (body, error);
+				}
+			}
+			catch (Exception e)
+			{
+				return (new byte[0], e.Message);
+			}
+		}
+
+		public string url { get; private set; }
+
+		public bool isDone
+		{
+			get { return m_Task.IsCompleted; }
+		}
+
+		public override bool keepWaiting
+		{
+			get { return !isDone; }
+		}
+
+		public string error
+		{
+			get { return isDone ? m_Task.Result.error : null; }
+		}
+
+		public byte[] bytes
+		{
+			get { return isDone ? m_Task.Result.bytes : new byte[0]; }
+		}
+
+		public string text
+		{
+			get { return Encoding.UTF8.GetString(bytes); }
+		}
+
+		// A new texture made from the downloaded image on each call (its size read from the PNG
+		// header), as in Unity.
+		public Texture2D texture
+		{
+			get
+			{
+				Texture2D t = new Texture2D(2, 2);
+				t.LoadImage(bytes);
+				return t;
+			}
+		}
+
+		public void Dispose()
+		{
+		}
+	}
+}
