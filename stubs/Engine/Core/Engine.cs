@@ -127,7 +127,8 @@ namespace UnityEngine
 
 		static readonly Dictionary<(Type, string, Type), MethodInfo> methods = new Dictionary<(Type, string, Type), MethodInfo>();
 
-		// An instance method of any access, inherited too; arg null = no parameter, else one parameter taking arg.
+		// An instance method of any access, inherited too. arg: null = no parameter, typeof(void) = one parameter
+		// that takes null, else one parameter that takes an arg.
 		internal static MethodInfo FindMethod(Type type, string name, Type arg)
 		{
 			var key = (type, name, arg);
@@ -175,7 +176,7 @@ namespace UnityEngine
 		{
 			if (c.destroyed || deferring || cloning > 0) return;
 			GameObject go = c.go;
-			if (go is null || go.prefab || go.destroyed) return;
+			if (go is null || go.prefab || go.destroyed || go.dying || c.dying) return;
 			bool active = go.activeInHierarchy;
 			if (active && !c.awoken)
 			{

@@ -1,0 +1,180 @@
+// PlayerData: energy, best stars and the coat they unlock, chapters, stories, and the profile
+// surviving a reload of the prefs.
+using System.Globalization;
+using DorviNex;
+using UnityEngine;
+using Xunit;
+
+public class PlayerDataTests : TestBase
+{
+	// Moves the time of the last energy change by the given seconds (negative: into the past).
+	static void ShiftEnergyTime(long seconds)
+	{
+		long saved = long.Parse(PlayerPrefs.GetString(Const.PrefsKey_EnerngyModifiedTime, "0"), CultureInfo.InvariantCulture);
+		PlayerPrefs.SetString(Const.PrefsKey_EnerngyModifiedTime, (saved + seconds).ToString(CultureInfo.InvariantCulture));
+	}
+
+	[Fact]
+	public void EnergyComesBackOneUnitPerSpanAndSpendingKeepsTheCountdown()
+	{
+		PlayerData data = new PlayerData();
+		Assert.Equal(Const.EnergyLimit, data.energy);
+		Assert.Equal(0f, data.energyRecLeftSec);
+		Assert.Equal(0f, data.energyTotalRecSec);
+
+		data.energy = 3;
+		Assert.Equal(3, data.energy);
+		Assert.InRange(data.energyRecLeftSec, 295f, 300f);
+		ShiftEnergyTime(-650);
+		Assert.Equal(5, data.energy);
+		Assert.InRange(data.energyRecLeftSec, 245f, 250f);
+		Assert.InRange(data.energyTotalRecSec, 1445f, 1450f);
+
+		data.energy = data.energy - 1;
+		Assert.Equal(4, data.energy);
+		Assert.InRange(data.energyRecLeftSec, 245f, 250f);
+	}
+
+	[Fact]
+	public void EnergyStaysWithinItsLimits()
+	{
+		PlayerData data = new PlayerData();
+		data.energy = Const.EnergyLimit + 5;
+		Assert.Equal(Const.EnergyLimit, data.energy);
+		data.energy = 2;
+		ShiftEnergyTime(-100000);
+		Assert.Equal(Const.EnergyLimit, data.energy);
+		Assert.Equal(0f, data.energyRecLeftSec);
+
+		data.energy = -3;
+		Assert.Equal(0, data.energy);
+		Assert.False(data.hasEnergy);
+		// A clock set back gives nothing back.
+		ShiftEnergyTime(5000);
+		Assert.Equal(0, data.energy);
+		Assert.Equal(300f, data.energyRecLeftSec);
+	}
+
+	[Fact]
+	public void LevelClearKeepsTheBestStarsOfEachLevel()
+	{
+		PlayerData data = Game(Levels(4)).playerData;
+		data.LevelClear(2, 2);
+		data.LevelClear(2, 1);
+		Assert.Equal(2, data.StarByLevel(2));
+		data.LevelClear(2, 3);
+		data.LevelClear(0, 1);
+		Assert.Equal(new[] { 1, 0, 3, 0 }, new[] { data.StarByLevel(0), data.StarByLevel(1), data.StarByLevel(2), data.StarByLevel(3) });
+		Assert.Equal(0, data.StarByLevel(-1));
+		Assert.Equal(4, data.AllStar());
+		Assert.Equal(2, data.PassedLevelQty());
+		Assert.True(data.HasLevelPassed(0));
+		Assert.False(data.HasLevelPassed(1));
+	}
+
+	[Fact]
+	public void ReachingANewCoatsStarsAnnouncesItButNotABoughtOne()
+	{
+		PlayerData data = Game(Levels(3), Coat(30001, 3), Coat(30002, 5)).playerData;
+		data.LevelClear(0, 2);
+		Assert.False(data.HasNewCharacterUnlock() || data.GetNewClothFlag());
+		data.LevelClear(1, 1);
+		Assert.True(data.HasNewCharacterUnlock() && data.GetNewClothFlag());
+		Assert.Equal(30001, data.newCharacterId);
+
+		data.ClearNewCharacter();
+		data.ClearNewClothFlag();
+		data.BuyAvatar(30002);
+		data.LevelClear(2, 3);
+		Assert.False(data.HasNewCharacterUnlock() || data.GetNewClothFlag());
+	}
+
+	[Fact]
+	public void ChaptersOpenByUnlockOrPurchaseAndMarksKeepTheHighest()
+	{
+		PlayerData data = new PlayerData();
+		Assert.True(data.HasChapterUnlocked(1));
+		Assert.False(data.HasChapterUnlocked(2));
+		data.UnlockChapter(2);
+		data.BuyChapter(3);
+		Assert.True(data.HasChapterUnlocked(2));
+		Assert.True(data.HasChapterUnlocked(3));
+		Assert.False(data.HasChapterUnlocked(4));
+
+		Assert.False(data.HasChapterCongratulated(1));
+		data.CongratulateChapter(3);
+		data.CongratulateChapter(2);
+		Assert.True(data.HasChapterCongratulated(1));
+		Assert.True(data.HasChapterCongratulated(3));
+		Assert.False(data.HasChapterCongratulated(4));
+
+		Assert.False(data.HasLevelWalkAnimationPlayed(0));
+		data.LevelWalkAnimationPlayed(5);
+		data.LevelWalkAnimationPlayed(2);
+		Assert.True(data.HasLevelWalkAnimationPlayed(5));
+		Assert.False(data.HasLevelWalkAnimationPlayed(6));
+	}
+
+	[Fact]
+	public void StoriesPlayBeforeEachChapterAndAfterTheLastLevelUntilSeen()
+	{
+		PlayerData data = Game(Levels(2, 2, 2, 2, 2)).playerData;
+		Assert.Equal(new[] { 1, 0, 2, 3, 4, 0 },
+			new[] { data.MovieIdBeforeGame(0), data.MovieIdBeforeGame(1), data.MovieIdBeforeGame(2), data.MovieIdBeforeGame(4), data.MovieIdBeforeGame(6), data.MovieIdBeforeGame(8) });
+		Assert.Equal(0, data.MovieIdBeforeGame(-1));
+		Assert.Equal(0, data.MovieIdAfterGame(8));
+		Assert.Equal(Const.MovieIdAfterChapter4, data.MovieIdAfterGame(9));
+
+		data.MoviePlayEnd(2);
+		data.MoviePlayEnd(1);
+		Assert.True(data.IsMoviePlayedBefore(2));
+		Assert.Equal(0, data.MovieIdBeforeGame(0));
+		Assert.Equal(0, data.MovieIdBeforeGame(2));
+		Assert.Equal(3, data.MovieIdBeforeGame(4));
+		data.MoviePlayEnd(Const.MovieIdAfterChapter4);
+		Assert.Equal(0, data.MovieIdAfterGame(9));
+	}
+
+	[Fact]
+	public void ProfileSurvivesAReloadButSessionCountersDoNot()
+	{
+		PlayerData data = new PlayerData();
+		Assert.Equal(Const.ItemId_Coat, data.characterId);
+		Assert.True(data.isSoundEnable && data.isMusicEnable);
+		SetStars(data);
+		data.UnlockChapter(2);
+		data.BuyAvatar(30003);
+		data.SnsGainAvatar(30004);
+		data.characterId = 30003;
+		data.BuyAdsRemoveAndLiveUnlimit();
+		data.Revive();
+		data.Revive();
+		data.isSoundEnable = false;
+		data.isMusicEnable = false;
+		data.energy = 4;
+		data.MoviePlayEnd(3);
+		for (int i = 0; i < Const.AdDeathCondition; i++) data.ReduceDeathBeforeAdZero();
+		Assert.True(data.IsDeathBeforeAdZero());
+
+		Engine.Reset();
+		PlayerData loaded = new PlayerData();
+		Assert.Equal(3, loaded.StarByLevel(1));
+		Assert.True(loaded.HasChapterUnlocked(2));
+		Assert.True(loaded.HasAvatarBought(30003));
+		Assert.True(loaded.HasAvatarSnsGained(30004));
+		Assert.False(loaded.HasAvatarBought(30004));
+		Assert.Equal(30003, loaded.characterId);
+		Assert.True(loaded.isPurchased && loaded.isAdsRemoved && loaded.isLiveUnlimit);
+		Assert.Equal(2, loaded.reviveTime);
+		Assert.False(loaded.isSoundEnable || loaded.isMusicEnable);
+		Assert.Equal(4, loaded.energy);
+		Assert.True(loaded.IsMoviePlayedBefore(3));
+		Assert.False(loaded.IsDeathBeforeAdZero());
+	}
+
+	static void SetStars(PlayerData data)
+	{
+		Game(Levels(2));
+		data.LevelClear(1, 3);
+	}
+}
