@@ -20,6 +20,11 @@ public static class Commands
 	public static int SettleFrames = 5;
 	static int _logShown;
 
+	static Commands()
+	{
+		ServiceLog.Resetting += () => _logShown = 0;
+	}
+
 	public static string Run(string line)
 	{
 		var output = new StringWriter();
@@ -78,12 +83,14 @@ public static class Commands
 				break;
 			case "back":
 				Input.PressKey(KeyCode.Escape);
+				Console.WriteLine("pressed Back");
 				break;
 			case "focus":
 				Engine.SetFocus(arg != "off");
+				Console.WriteLine("focus " + (arg != "off" ? "on" : "off"));
 				break;
 			case "dialog":
-				if (HEPlatform.OpenDialog == null) Console.WriteLine("no dialog is open");
+				Console.WriteLine(HEPlatform.OpenDialog == null ? "no dialog is open" : "answered the dialog with " + arg);
 				HEPlatform.AnswerDialog(int.Parse(arg));
 				break;
 			default:
@@ -148,17 +155,31 @@ public static class Commands
 		return null;
 	}
 
+	// Whether the object's path ends with the names; "name#n" is the n-th child of that name.
 	static bool Ends(GameObject g, string[] names)
 	{
 		Transform t = g.transform;
 		for (int i = names.Length - 1; i >= 0; i--, t = t.parent)
-			if (t == null || t.name != names[i]) return false;
+			if (t == null || Name(t) != names[i] && t.name != names[i]) return false;
 		return true;
+	}
+
+	static string Name(Transform t)
+	{
+		if (t.parent == null) return t.name;
+		int same = 0, index = 0;
+		foreach (Transform sibling in t.parent)
+		{
+			if (sibling.name != t.name) continue;
+			same++;
+			if (sibling == t) index = same;
+		}
+		return same > 1 ? t.name + "#" + index : t.name;
 	}
 
 	static string FullPath(GameObject g)
 	{
-		return g.transform.parent == null ? g.name : FullPath(g.transform.parent.gameObject) + "/" + g.name;
+		return g.transform.parent == null ? g.name : FullPath(g.transform.parent.gameObject) + "/" + Name(g.transform);
 	}
 
 	// The shortest end of the object's path that names it alone.
@@ -194,7 +215,7 @@ public static class Commands
 		GameManager game = Object.FindObjectOfType<GameManager>();
 		PlayerData player = game.playerData;
 		LevelData level = game.levelData;
-		Console.WriteLine("game: " + game.gameStatus + (level == null ? "" : string.Format(CultureInfo.InvariantCulture,
+		Console.WriteLine("game: " + game.gameStatus + (Time.timeScale != 1 ? " (time runs at " + Time.timeScale.ToString("0.00", CultureInfo.InvariantCulture) + ")" : "") + (level == null ? "" : string.Format(CultureInfo.InvariantCulture,
 			"  level {0} ({1}-{2}): time {3:0.0} s of {4:0} advised, roses {5}/{6}, hearts {7}/{8}{9}", level.name, level.chapter, level.levelInChapter,
 			level.clearTime, level.advisedClearTime, level.collectionNum + level.unSavedCollectionNum, level.advisedCollectionNum, level.curLife, level.totalLife,
 			level.checkPointExist ? ", checkpoint " + level.checkPoint : "")));
@@ -210,10 +231,9 @@ public static class Commands
 			+ ", stars " + player.AllStar() + ", levels passed " + player.PassedLevelQty() + ", coat " + player.characterId);
 		AudioSource music = Object.FindObjectOfType<SoundManager>().musicAudioSource;
 		Console.WriteLine("music: " + (music.isPlaying && music.clip != null ? music.clip.name : "none") + ", sound " + (player.isSoundEnable ? "on" : "off")
-			+ ", music " + (player.isMusicEnable ? "on" : "off") + (Object.FindObjectOfType<CharacterManager>().stage.activeSelf ? ", coat stage shown" : ""));
+			+ ", music " + (player.isMusicEnable ? "on" : "off") + ", font " + ui.currentFont.name + (Object.FindObjectOfType<CharacterManager>().stage.activeSelf ? ", coat stage shown" : ""));
 
 		List<string> log = ServiceLog.Entries;
-		if (_logShown > log.Count) _logShown = 0;
 		for (int i = _logShown; i < log.Count; )
 		{
 			int same = 1;

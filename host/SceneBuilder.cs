@@ -208,11 +208,10 @@ public static class SceneBuilder
 		{
 			int cid = (int)r[0];
 			GameObject shown = Obj("Coat" + cid, stage.transform, new Vector3(2 * i, 0, 0), typeof(SkinnedMeshRenderer));
-			var coat = Set(new CoatData(), "_cid", cid, "_nameKey", $"coat_{cid}_name", "_shareDescKey", $"coat_{cid}_share", "_priceKey", $"coat_{cid}_price",
+			return Set(new CoatData(), "_cid", cid, "_nameKey", $"coat_{cid}_name", "_shareDescKey", $"coat_{cid}_share", "_priceKey", $"coat_{cid}_price",
 				"_lockType", r[1], "_star", r[2], "_additionLife", r[3], "_additionSpeed", r[4], "_brokenBarrier", r[5], "_bulletTime", r[6],
 				"_prefab", PlayerPrefab(cid), "_facePrefab", Face(cid), "_display", shown, "_render", shown, "_availableMaterial", Mat("Coat" + cid),
 				"_unavailableMaterial", Mat("Grey"), "_icon", _icons[cid], "_shopAnimator", Ctl("Shop" + cid));
-			return coat;
 		}).ToList();
 		Set(Obj("CharacterManager", null, O, typeof(CharacterManager)).GetComponent<CharacterManager>(), "coatList", coats, "stage", stage, "stageCameras", cameras);
 		stage.SetActive(false);
@@ -277,7 +276,7 @@ public static class SceneBuilder
 				string key = t.Name + "." + f.Name;
 				if (el == null && (v == null || v is Object u && !u))
 					f.SetValue(o, Blank(ft, f.Name, at, path, key, own) ?? v);
-				else if (el != null && v is ICollection list && list.Count == 0 && (el == typeof(GameObject) || typeof(Object).IsAssignableFrom(el)))
+				else if (el != null && v is ICollection list && list.Count == 0 && typeof(Object).IsAssignableFrom(el))
 				{
 					object[] items = Enumerable.Range(0, count).Select(i => Blank(el, f.Name + i, at, path, key, own)).ToArray();
 					if (items.All(x => x != null)) f.SetValue(o, Conv(items, ft));
@@ -400,7 +399,7 @@ public static class SceneBuilder
 				case "LV_3_1": // a switch at z 5 starts a mover, an emitter and a gate; a zombie to catch at (2, 8)
 					SwitchTrigger sw = Thing(lv, "Switch", 0, 5, 2, 0.5f, null, typeof(SwitchTrigger)).GetComponent<SwitchTrigger>();
 					Set(sw, "onDisplay", Obj("On", sw.transform, O), "offDisplay", Obj("Off", sw.transform, O));
-					Set(Add(Wall(lv, "Mover", 4, 6, 1), typeof(MoveWithPath)), "activeType", ActiveType.BySwitch, "switchTrigger", sw, "moveSpeed", 2f,
+					Set(Add(Wall(lv, "Mover", 6, 6, 1), typeof(MoveWithPath)), "activeType", ActiveType.BySwitch, "switchTrigger", sw, "moveSpeed", 2f,
 						"loopType", MoveWithPath.LoopType.yoyo, "path", new[] { new Vector3(2, 0, 0), new Vector3(0, 0, 2) });
 					GameObject car = Prefab(() => Wall(null, "Car", 0, 0, 1));
 					Set(Add(car, typeof(MoveWithPath)), "moveSpeed", 4f, "autoDestory", true, "path", new[] { Vector3.forward, Vector3.forward });
@@ -561,7 +560,7 @@ public static class SceneBuilder
 
 	static bool Serialized(FieldInfo f)
 	{
-		return (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && (f.Attributes & FieldAttributes.NotSerialized) == 0 && !f.IsInitOnly;
+		return (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsDefined(typeof(NonSerializedAttribute), false) && !f.IsInitOnly;
 	}
 
 	// Unity's serialized defaults: strings empty, arrays and lists empty, serializable classes made.

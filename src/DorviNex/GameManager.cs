@@ -571,6 +571,7 @@ namespace DorviNex
 		{
 			// The LEVEL_END checkpoint is recorded before the score is calculated and saved.
 			SetCheckPoint(CheckPoint.LEVEL_END);
+			_levelData.PauseTimer();
 			playerData.LevelClear(curLvIndex, levelData.CalculateScore());
 			gameStatus = GameStatusType.GAME_WIN;
 			UIManager.Instance.Close<InGameUI>();

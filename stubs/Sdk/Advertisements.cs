@@ -18,28 +18,14 @@ namespace UnityEngine.Advertisements
 
 	public static class Advertisement
 	{
-		public static bool isSupported { get { return true; } }
-
-		public static bool isInitialized { get { return true; } }
-
-		public static void Initialize(string gameId, bool testMode = false)
-		{
-			ServiceLog.Add("ads", "initialize " + gameId);
-		}
-
-		public static bool IsReady(string placementId = null)
+		public static bool IsReady(string placementId)
 		{
 			return true;
 		}
 
-		public static void Show(ShowOptions options)
+		public static void Show(string placementId, ShowOptions options)
 		{
-			Show(null, options);
-		}
-
-		public static void Show(string placementId = null, ShowOptions options = null)
-		{
-			ServiceLog.Add("ads", "show " + (placementId ?? "default"));
+			ServiceLog.Add("ads", "show " + placementId);
 			if (options != null && options.resultCallback != null)
 				new GameObject("AdPlayback").AddComponent<AdPlayback>().callback = options.resultCallback;
 		}

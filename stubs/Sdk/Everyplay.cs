@@ -1,12 +1,12 @@
-// Stand-in for the Everyplay screen-recording SDK: always supported, calls recorded, and recording
-// is ready at once, so each ReadyForRecording subscriber is told true as it subscribes.
+// Stand-in for the Everyplay screen-recording SDK: always supported, calls recorded. Recording gets
+// ready a second after a ReadyForRecording subscriber asks, and the subscriber is then told true.
 public static class Everyplay
 {
 	public delegate void ReadyForRecordingDelegate(bool enabled);
 
 	public static event ReadyForRecordingDelegate ReadyForRecording
 	{
-		add { value(true); }
+		add { new UnityEngine.GameObject("EveryplayReady").AddComponent<EveryplayReady>().handler = value; }
 		remove { }
 	}
 
@@ -33,5 +33,22 @@ public static class Everyplay
 	public static void PlayLastRecording()
 	{
 		ServiceLog.Add("everyplay", "replay");
+	}
+
+	// Tells one subscriber that recording is ready, once, then goes.
+	internal class EveryplayReady : UnityEngine.MonoBehaviour
+	{
+		internal ReadyForRecordingDelegate handler;
+
+		void Start()
+		{
+			Invoke("Ready", 1f);
+		}
+
+		void Ready()
+		{
+			Destroy(gameObject);
+			handler(true);
+		}
 	}
 }
