@@ -158,6 +158,9 @@ public static class SceneBuilder
 	{
 		_icons = CoatTable.ToDictionary(r => (int)r[0], r => Sprite("icon" + r[0]));
 		_effects = new Dictionary<string, GameObject>();
+		// The project's fixed timestep: one physics step a frame, so that the trail (kept in
+		// FixedUpdate) marks a turn's corner before the runner moves on from it.
+		Time.fixedDeltaTime = 1f / 60;
 		foreach (string level in Levels) Resources.Register(Const.LevelPrefabPathR + "/" + level, Level(level));
 		for (int i = 1; i <= 5; i++)
 		{
@@ -333,13 +336,14 @@ public static class SceneBuilder
 		{
 			GameObject p = Obj("Player" + cid, null, O, typeof(PlayerController), typeof(TrailController), typeof(FootPrintController));
 			p.tag = "Player";
+			p.transform.rotation = HalfTurn; // facing -z, the heading PlayerController starts with (Forward)
 			Set(p.GetComponent<BoxCollider>(), "center", new Vector3(0, 0.5f, 0), "size", new Vector3(0.6f, 1, 0.6f));
 			Anim(Obj("display", p.transform, O, typeof(SkinnedMeshRenderer)), "Player");
 			GameObject shadow = Obj("shadow", p.transform, O), ground = Obj("groundcheck", p.transform, O), shade = Obj("shadowcheck", p.transform, O);
 			Obj("front", ground.transform, new Vector3(0, 0.1f, 0.25f));
 			Obj("back", ground.transform, new Vector3(0, 0.1f, -0.25f));
 			Obj("center", shade.transform, new Vector3(0, 0.1f, 0));
-			Set(p.GetComponent<PlayerController>(), "moveSpeed", 5f, "balloonPrefab", Effect("Balloon", typeof(BalloonController)),
+			Set(p.GetComponent<PlayerController>(), "moveSpeed", 5f, "moveMode", PlayerMoveMode.Grid, "balloonPrefab", Effect("Balloon", typeof(BalloonController)),
 				"explosionPrefab", Effect("Explosion"), "revivePrefab", Effect("ReviveEffect"), "drowningPrefab", Effect("Drowning"),
 				"bulletTimePrefab", Effect("BulletTimeEffect"), "hiddenShadow", Obj("hiddenShadow", p.transform, O), "worldBasedRotateChildren", new[] { shadow });
 			Set(p.GetComponent<FootPrintController>(), "footPrintPrefab", Effect("FootPrint", typeof(MeshRenderer)));
@@ -359,13 +363,19 @@ public static class SceneBuilder
 		});
 	}
 
-	// A level runs along +z from its StartPoint at 5 units a second; a tap turns right (to +x).
+	// The game's headings are world axes: Forward is -z, Right -x, Left +x. A level is laid out
+	// along local +z from its StartPoint, a tap turning to local +x; its root is turned half round,
+	// so the player runs Forward at 5 units a second and a tap turns it Right. Path offsets and
+	// directions are world ones.
+	static readonly Quaternion HalfTurn = new Quaternion(0, 1, 0, 0);
+
 	static GameObject Level(string name)
 	{
 		return Prefab(() =>
 		{
 			GameObject root = Obj(name, null, O, typeof(LevelConfig));
 			Transform lv = root.transform;
+			lv.rotation = HalfTurn;
 			Set(root.GetComponent<LevelConfig>(), "life", 3, "starTime", 10f, "starCollection", 1, "popRate", name == "LV_1_2");
 			Obj("StartPoint", lv, O).tag = "StartPoint";
 			Set(Thing(lv, "Rose", 0, 2.5f, 1, 1, null, typeof(PropTrigger)).GetComponent<PropTrigger>(), "uniqueId", name + "-rose", "propType", PropType.StorageAble, "itemId", Const.ItemId_Flower);
@@ -379,17 +389,17 @@ public static class SceneBuilder
 					Thing(lv, "EndArea", 5, 9, 3, 4, "EndArea");
 					Set(Obj("Fountain", lv, new Vector3(-3, 0, 3), typeof(SoundController)).GetComponent<SoundController>(), "sound", SoundType.Dog);
 					break;
-				case "LV_1_2": // turn between z 5.5 and 8.5, else the wall at z 10
+				case "LV_1_2": // a turn onto rows z 5 to 9 reaches the end area, a later one the wall at z 10
 					Wall(lv, "Wall", 0, 10, 3);
 					Thing(lv, "EndArea", 5, 7, 3, 4, "EndArea");
 					break;
-				case "LV_2_1": // portal 5 -> 9, elevator 12 -> 15, a reverse-turn drink, a joint turning to +x at z 20
+				case "LV_2_1": // portal 5 -> 9, elevator 12 -> 15, a reverse-turn drink, a joint turning Right at z 20
 					Pair(lv, "Portal", TransPortType.HyperspaceJump, 5, 9);
 					Pair(lv, "Elevator", TransPortType.Elevator, 12, 15);
 					Set(Thing(lv, "Beer", 0, 17, 1, 1, null, typeof(PropTrigger)).GetComponent<PropTrigger>(), "uniqueId", name + "-beer", "propType", PropType.Functional,
 						"functionalType", PropFuncType.ReverseRotateDir, "activeTime", 3f, "effectAttachToPlayer", Effect("BeerEffect"));
 					GameObject joint = Obj("Joint", lv, new Vector3(0, 0, 20), typeof(JointController), typeof(AtomInfo));
-					Set(joint.GetComponent<JointController>(), "jointDirection", DirectionType.Left);
+					Set(joint.GetComponent<JointController>(), "jointDirection", DirectionType.Right);
 					Set(joint.GetComponent<AtomInfo>(), "treeEnd", true);
 					Transform display = Obj("display", joint.transform, O).transform;
 					foreach (string n in new[] { "root", "layer1", "layer2" }) Obj(n, display, O);
@@ -400,11 +410,11 @@ public static class SceneBuilder
 					SwitchTrigger sw = Thing(lv, "Switch", 0, 5, 2, 0.5f, null, typeof(SwitchTrigger)).GetComponent<SwitchTrigger>();
 					Set(sw, "onDisplay", Obj("On", sw.transform, O), "offDisplay", Obj("Off", sw.transform, O));
 					Set(Add(Wall(lv, "Mover", 6, 6, 1), typeof(MoveWithPath)), "activeType", ActiveType.BySwitch, "switchTrigger", sw, "moveSpeed", 2f,
-						"loopType", MoveWithPath.LoopType.yoyo, "path", new[] { new Vector3(2, 0, 0), new Vector3(0, 0, 2) });
+						"loopType", MoveWithPath.LoopType.yoyo, "path", new[] { new Vector3(-2, 0, 0), new Vector3(0, 0, -2) });
 					GameObject car = Prefab(() => Wall(null, "Car", 0, 0, 1));
-					Set(Add(car, typeof(MoveWithPath)), "moveSpeed", 4f, "autoDestory", true, "path", new[] { Vector3.forward, Vector3.forward });
+					Set(Add(car, typeof(MoveWithPath)), "moveSpeed", 4f, "autoDestory", true, "path", new[] { Vector3.back, Vector3.back });
 					Set(Obj("Emitter", lv, new Vector3(-4, 0, 8), typeof(Emitter)).GetComponent<Emitter>(), "target", car, "count", 3, "activeType", ActiveType.BySwitch,
-						"switchTrigger", sw, "overridePath", new[] { new Vector3(0, 0, 4), new Vector3(0, 0, 4) }, "overrideSpeed", 4f);
+						"switchTrigger", sw, "overridePath", new[] { new Vector3(0, 0, -4), new Vector3(0, 0, -4) }, "overrideSpeed", 4f);
 					GameObject gate = Thing(lv, "Gate", -3, 6, 1, 1, null, typeof(TriggerAnimatorCtrl));
 					Anim(gate, "Gate");
 					Set(gate.GetComponent<TriggerAnimatorCtrl>(), "animator", gate, "paramName", "open", "activeType", ActiveType.BySwitch, "switchTrigger", sw);
@@ -413,7 +423,7 @@ public static class SceneBuilder
 						"moveSpeed", 1f, "path", new[] { Vector3.up, Vector3.down });
 					Thing(lv, "EndArea", 0, 16, 3, 2, "EndArea");
 					break;
-				case "LV_4_1": // a tap before z 3 drops into the gap and the water, a tap at z 4..7 reaches the end; the wall at z 8 breaks for the coat that breaks barriers
+				case "LV_4_1": // a turn onto rows z 1 to 3 drops into the gap and the water, onto rows 4 to 7 reaches the end; the wall at z 8 breaks for the coat that breaks barriers
 					Box(Thing(lv, "Gap", 4, 1.5f, 4, 3, "DeadArea"), -0.5f, 1);
 					Box(Thing(lv, "Water", 4, 1.5f, 6, 5, "Water"), -3.5f, 1);
 					Thing(lv, "EndArea", 4.5f, 5.5f, 3, 3, "EndArea");
