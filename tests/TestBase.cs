@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using DorviNex;
 using UnityEngine;
 
@@ -30,21 +29,11 @@ public abstract class TestBase : IDisposable
 		try { Directory.Delete(saveFolder, true); } catch (IOException) { }
 	}
 
-	protected static void SetField(object target, string name, object value)
-	{
-		target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
-	}
-
 	// A coat unlocked by stars (or money).
 	protected static CoatData Coat(int cid, int star, int additionLife = 0, GameObject prefab = null)
 	{
-		CoatData coat = new CoatData();
-		SetField(coat, "_cid", cid);
-		SetField(coat, "_star", star);
-		SetField(coat, "_lockType", CharacterLockType.StarOrMoney);
-		SetField(coat, "_additionLife", additionLife);
-		SetField(coat, "_prefab", prefab);
-		return coat;
+		return SceneBuilder.Set(new CoatData(), "_cid", cid, "_star", star, "_lockType", CharacterLockType.StarOrMoney,
+			"_additionLife", additionLife, "_prefab", prefab);
 	}
 
 	// Level names LV_<chapter>_<level> for the given level count per chapter.
@@ -116,9 +105,8 @@ public abstract class TestBase : IDisposable
 		ui.windowContainer = new GameObject("Windows").AddComponent<RectTransform>();
 		ui.panelContainer = new GameObject("Panels").AddComponent<RectTransform>();
 		ThemeData theme = new ThemeData();
-		SetField(theme, "_windowPrefabs", windows);
-		SetField(theme, "_panelPrefabs", panels);
-		SetField(ui, "_themeData", new[] { theme });
+		SceneBuilder.Set(theme, "_windowPrefabs", windows, "_panelPrefabs", panels);
+		SceneBuilder.Set(ui, "_themeData", new[] { theme });
 		return ui;
 	}
 

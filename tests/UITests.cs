@@ -83,12 +83,12 @@ public class UITests : TestBase
 	{
 		UIManager ui = Menus();
 		ui.Open<PlainPanel>();
-		SetField(GameManager.Instance, "_gameStatus", GameStatusType.GAME_OVER);
+		SceneBuilder.Set(GameManager.Instance, "_gameStatus", GameStatusType.GAME_OVER);
 		ui.OnBackTap();
 		Assert.True(Shown<PlainPanel>(ui));
 		Assert.False(Shown<HomeUI>(ui));
 
-		SetField(GameManager.Instance, "_gameStatus", GameStatusType.WAITING_FOR_START);
+		SceneBuilder.Set(GameManager.Instance, "_gameStatus", GameStatusType.WAITING_FOR_START);
 		ui.OnBackTap();
 		Assert.False(Shown<PlainPanel>(ui));
 		Assert.True(Shown<HomeUI>(ui));

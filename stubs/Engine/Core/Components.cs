@@ -42,7 +42,6 @@ namespace UnityEngine
 			}
 		}
 
-		public bool isActiveAndEnabled { get { return on; } }
 	}
 
 	public class MonoBehaviour : Behaviour
@@ -82,8 +81,5 @@ namespace UnityEngine
 			return co;
 		}
 
-		public void StopCoroutine(IEnumerator routine) { Engine.StopRoutines(this, routine); }
-		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-		public void StopAllCoroutines() { Engine.StopRoutines(this, null); }
 	}
 }

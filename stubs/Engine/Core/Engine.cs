@@ -197,7 +197,7 @@ namespace UnityEngine
 				c.on = false;
 				Send(c, "OnDisable");
 			}
-			if (!active && c is MonoBehaviour mono) StopRoutines(mono, null);
+			if (!active && c is MonoBehaviour mono) StopRoutines(mono);
 		}
 
 		internal static void RefreshTree(GameObject go)
@@ -315,11 +315,11 @@ namespace UnityEngine
 			routines.RemoveAll(c => c.done);
 		}
 
-		// Stops the owner's coroutines: all of them, or those running the given routine.
-		internal static void StopRoutines(MonoBehaviour owner, IEnumerator routine)
+		// Stops all the owner's coroutines.
+		internal static void StopRoutines(MonoBehaviour owner)
 		{
 			foreach (Coroutine co in routines)
-				if (ReferenceEquals(co.owner, owner) && (routine == null || ReferenceEquals(co.routine, routine))) co.done = true;
+				if (ReferenceEquals(co.owner, owner)) co.done = true;
 		}
 
 		// ---- destroy ----
@@ -389,7 +389,7 @@ namespace UnityEngine
 			c.on = false;
 			c.destroyed = true;
 			live.Remove(c);
-			if (c is MonoBehaviour mb) StopRoutines(mb, null);
+			if (c is MonoBehaviour mb) StopRoutines(mb);
 		}
 
 		// Pre-order list of the object and everything under it.

@@ -23,7 +23,6 @@ namespace UnityEngine
 		internal virtual void SetLocalPosition(Vector3 v) { lp = v; }
 
 		public Vector3 localPosition { get { return GetLocalPosition(); } set { SetLocalPosition(value); } }
-		public Quaternion localRotation { get { return lr; } set { lr = value; } }
 		public Vector3 localScale { get { return ls; } set { ls = value; } }
 		public Vector3 localEulerAngles { get { return lr.eulerAngles; } set { lr = Quaternion.Euler(value); } }
 
@@ -85,8 +84,6 @@ namespace UnityEngine
 			list.Insert(Mathf.Clamp(index, 0, list.Count), this);
 		}
 
-		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
 
 		// A direct child by name, or a path of names ("a/b"); inactive children count.
 		public Transform Find(string name)
@@ -109,14 +106,7 @@ namespace UnityEngine
 			position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
 		}
 
-		public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
-		{
-			if (relativeTo == Space.Self) lr = lr * Quaternion.Euler(eulers);
-			else rotation = Quaternion.Euler(eulers) * rotation;
-		}
-
 		public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
-		public Vector3 InverseTransformDirection(Vector3 direction) { return Quaternion.Inverse(rotation) * direction; }
 
 		public Vector3 TransformPoint(Vector3 point)
 		{

@@ -10,16 +10,9 @@ namespace UnityEngine
 		public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
 		public Color(float r, float g, float b) : this(r, g, b, 1f) { }
 
-		public static Color red { get { return new Color(1f, 0f, 0f, 1f); } }
-		public static Color green { get { return new Color(0f, 1f, 0f, 1f); } }
-		public static Color blue { get { return new Color(0f, 0f, 1f, 1f); } }
 		public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
-		public static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
 		public static Color yellow { get { return new Color(1f, 0.921568632f, 0.0156862754f, 1f); } }
-		public static Color cyan { get { return new Color(0f, 1f, 1f, 1f); } }
-		public static Color magenta { get { return new Color(1f, 0f, 1f, 1f); } }
 		public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
-		public static Color grey { get { return gray; } }
 		public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
 
 		public static Color Lerp(Color a, Color b, float t) { return LerpUnclamped(a, b, Mathf.Clamp01(t)); }
@@ -84,7 +77,6 @@ namespace UnityEngine
 		public Bounds(Vector3 center, Vector3 size) { c = center; e = size * 0.5f; }
 
 		public Vector3 center { get { return c; } set { c = value; } }
-		public Vector3 extents { get { return e; } set { e = value; } }
 		public Vector3 size { get { return e * 2f; } set { e = value * 0.5f; } }
 		public Vector3 min { get { return c - e; } set { SetMinMax(value, max); } }
 		public Vector3 max { get { return c + e; } set { SetMinMax(min, value); } }
@@ -97,12 +89,6 @@ namespace UnityEngine
 		{
 			Vector3 lo = min, hi = max;
 			return p.x >= lo.x && p.x <= hi.x && p.y >= lo.y && p.y <= hi.y && p.z >= lo.z && p.z <= hi.z;
-		}
-
-		public bool Intersects(Bounds b)
-		{
-			Vector3 lo = min, hi = max, blo = b.min, bhi = b.max;
-			return lo.x <= bhi.x && hi.x >= blo.x && lo.y <= bhi.y && hi.y >= blo.y && lo.z <= bhi.z && hi.z >= blo.z;
 		}
 
 		public override string ToString() { return string.Format("Center: {0}, Extents: {1}", c, e); }

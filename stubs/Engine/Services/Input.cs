@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine: Input, KeyCode, Touch and TouchPhase. There is no device: the host
 // presses a key or the mouse with Input.PressKey / Input.PressMouse (host-facing), the press is seen
-// (GetKeyDown, GetKey, GetMouseButtonDown) during the next frame and cleared at its end. No touches.
+// (GetKeyDown, GetMouseButtonDown) during the next frame and cleared at its end. No touches.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -22,7 +22,6 @@ namespace UnityEngine
 
 	public struct Touch
 	{
-		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
 		public TouchPhase phase { get; set; }
 	}
@@ -45,11 +44,6 @@ namespace UnityEngine
 		}
 
 		public static bool GetKeyDown(KeyCode key)
-		{
-			return s_Keys.Contains(key);
-		}
-
-		public static bool GetKey(KeyCode key)
 		{
 			return s_Keys.Contains(key);
 		}

@@ -12,7 +12,6 @@ namespace UnityEngine
 		class Store
 		{
 			public Dictionary<string, int> ints = new Dictionary<string, int>();
-			public Dictionary<string, float> floats = new Dictionary<string, float>();
 			public Dictionary<string, string> strings = new Dictionary<string, string>();
 		}
 
@@ -45,12 +44,6 @@ namespace UnityEngine
 			return Data.ints.TryGetValue(key, out v) ? v : defaultValue;
 		}
 
-		public static float GetFloat(string key, float defaultValue = 0f)
-		{
-			float v;
-			return Data.floats.TryGetValue(key, out v) ? v : defaultValue;
-		}
-
 		public static string GetString(string key, string defaultValue = "")
 		{
 			string v;
@@ -64,13 +57,6 @@ namespace UnityEngine
 			Save();
 		}
 
-		public static void SetFloat(string key, float value)
-		{
-			Remove(key);
-			Data.floats[key] = value;
-			Save();
-		}
-
 		public static void SetString(string key, string value)
 		{
 			Remove(key);
@@ -78,28 +64,10 @@ namespace UnityEngine
 			Save();
 		}
 
-		public static bool HasKey(string key)
-		{
-			return Data.ints.ContainsKey(key) || Data.floats.ContainsKey(key) || Data.strings.ContainsKey(key);
-		}
-
-		public static void DeleteKey(string key)
-		{
-			Remove(key);
-			Save();
-		}
-
 		static void Remove(string key)
 		{
 			Data.ints.Remove(key);
-			Data.floats.Remove(key);
 			Data.strings.Remove(key);
-		}
-
-		public static void DeleteAll()
-		{
-			s_Store = new Store();
-			Save();
 		}
 
 		public static void Save()

@@ -19,11 +19,6 @@ namespace UnityEngine.Events
 			m_Calls.Add(call);
 		}
 
-		protected void RemoveCall(Delegate call)
-		{
-			m_Calls.RemoveAll(c => c.Equals(call));
-		}
-
 		public void RemoveAllListeners()
 		{
 			m_Calls.Clear();
@@ -69,11 +64,6 @@ namespace UnityEngine.Events
 			AddCall(call);
 		}
 
-		public void RemoveListener(UnityAction call)
-		{
-			RemoveCall(call);
-		}
-
 		public void Invoke()
 		{
 			foreach (var call in Calls())
@@ -86,11 +76,6 @@ namespace UnityEngine.Events
 		public void AddListener(UnityAction<T0> call)
 		{
 			AddCall(call);
-		}
-
-		public void RemoveListener(UnityAction<T0> call)
-		{
-			RemoveCall(call);
 		}
 
 		public void Invoke(T0 arg0)
