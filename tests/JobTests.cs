@@ -177,6 +177,14 @@ public class JobTests : TestBase
 		Assert.Equal(30001, Player.characterId);
 		Assert.Contains("[GameMapUI]", map);
 		Assert.Contains("picture LV_1_2/bgImg: open", map);
+		// A first clear of LV_1_2 asks for a rating; "no problem" opens the store page and closes it.
+		Do("click LV_1_2/btn", "wait 3", "tap waitPanel", "wait 1.8", "tap touchReceiver");
+		Assert.Contains("[Rate]", Until("[Rate]", true));
+		string rated = Do("click Rate/buttonList0", "wait 1", "show");
+		Assert.Contains("analytics: DC101 hit/hit_noproblem_rate {\"version\":\"1\"}", ServiceLog.Entries);
+		Assert.Contains("url: " + ShareManager.StorePageUrl, ServiceLog.Entries);
+		Assert.DoesNotContain("[Rate]", rated);
+		Assert.Contains("game: WAITING_FOR_START", Do("click NextBtn", "wait 3", "show"));
 	}
 
 	[Fact]
@@ -238,9 +246,7 @@ public class JobTests : TestBase
 		Assert.Contains("payment: request " + PurchaseHelper.RemoveAdsPurchaseKey() + " -> Error", show);
 		Assert.Contains("[Payment]", show);
 		Assert.Contains("click removeAdsBtn\n", show);
-		// The restore button is hidden on this screen; the call it makes.
-		Object.FindObjectOfType<SettingUI>().iapBtn.onClick.Invoke();
-		Assert.Contains("payment: restore -> nothing", Do("show"));
+		Assert.Contains("payment: restore -> nothing", Do("back", "wait 1", "click iapBtn", "wait 1", "show"));
 		Assert.False(Player.isPurchased);
 		Assert.Equal("", PlayerPrefs.GetString(Const.PrefsKey_BoughtAvatar, "") + PlayerPrefs.GetString(Const.PrefsKey_BoughtChapter, ""));
 	}
@@ -298,6 +304,10 @@ public class JobTests : TestBase
 		long saved = long.Parse(PlayerPrefs.GetString(Const.PrefsKey_EnerngyModifiedTime));
 		PlayerPrefs.SetString(Const.PrefsKey_EnerngyModifiedTime, (saved - 300).ToString());
 		Assert.Contains("\"2/10\"  (numText)", Do("wait 1.5", "show"));
+		// The bar closed by Back holds one listener when it opens again.
+		string again = Do("back", "wait 2", "click HomeUI/levelBtn", "wait 2", "click TopRight/addButton", "wait 1", "show");
+		Assert.DoesNotContain("error:", again);
+		Assert.Contains("[EnergyCharge]", again);
 	}
 
 	[Fact]
@@ -361,7 +371,11 @@ public class JobTests : TestBase
 		Assert.Contains("click soundBtn  [off]", sound);
 		Assert.Equal(0, PlayerPrefs.GetInt(Const.PrefsKey_IsSoundEnable, 1));
 		Assert.Contains("[Rate]", Do("click rateBtn", "wait 1", "show"));
-		Assert.Contains("[Staff]", Do("back", "wait 1", "click staffBtn", "wait 1", "show"));
+		Assert.DoesNotContain("[Rate]", Do("click Rate/buttonList2", "wait 1", "show"));
+		Assert.Contains("[Staff]", Do("click staffBtn", "wait 1", "click Staff/buttonList1", "wait 1", "show"));
+		Assert.Contains("analytics: DC101 hit/hit_not_now_rate {\"version\":\"1\"}", ServiceLog.Entries);
+		Assert.Contains("analytics: DC101 hit/hit_facebook_staff {\"version\":\"1\"}", ServiceLog.Entries);
+		Assert.Contains("url: " + ShareManager.StorePageUrl, ServiceLog.Entries);
 		Assert.Contains("achievement: show", Do("back", "wait 1", "click achieveBtn", "show"));
 		Assert.Contains("[MovieUI]", Do("click SettingUI/movieBtn", "wait 2", "show"));
 		Assert.Contains("[HomeUI]", Do("click MovieUI/homeBtn", "wait 2", "show"));
@@ -370,12 +384,18 @@ public class JobTests : TestBase
 	[Fact]
 	public void Job18_StoryGalleryReplaysSeenStories()
 	{
-		Start(storiesSeen: 1);
+		Start(storiesSeen: 0);
 		Do("click HomeUI/settingBtn", "wait 2", "click SettingUI/movieBtn", "wait 2");
+		Assert.DoesNotContain("[StoryUI]", Do("click story1/button", "wait 1", "show"));
+		// The first story, seen in a level, is in colour on the next visit in the same run.
+		Do("click MovieUI/homeBtn", "wait 2");
+		Enter("LV_1_1");
+		Do("back", "wait 3", "click pauseBtn", "wait 1", "click pausePanel/levelBtn", "wait 3", "click GameMapUI/homeBtn", "wait 2",
+			"click HomeUI/settingBtn", "wait 2", "click SettingUI/movieBtn", "wait 2");
 		MovieButton[] buttons = Object.FindObjectsOfType<MovieButton>();
 		Assert.False(buttons.Single(b => b.movieId == 1).lockedObj.activeSelf);
+		Assert.Equal("", buttons.Single(b => b.movieId == 1).starTxt.text);
 		Assert.True(buttons.Single(b => b.movieId == 2).lockedObj.activeSelf);
-		Assert.DoesNotContain("[StoryUI]", Do("click story2/button", "wait 1", "show"));
 		string story = Do("click story1/button", "wait 2", "show");
 		Assert.Contains("[StoryUI]", story);
 		Assert.Contains("picture picture: StoryTexture1", story);
@@ -457,10 +477,15 @@ public class JobTests : TestBase
 			string home = Until("click promotionBtn", true);
 			Assert.Contains("click promotionBtn", home);
 			Assert.Contains("[Promotion]", Do("click promotionBtn", "wait 1", "show"));
-			Assert.DoesNotContain("click promotionBtn", Do("click Promotion/cancelBtn", "wait 1", "show"));
+			string closed = Do("click Promotion/okBtn", "wait 1", "show");
+			Assert.DoesNotContain("[Promotion]", closed);
+			Assert.DoesNotContain("touch: blocked", closed);
 			Enter("LV_1_1");
 			Do("tap waitPanel", "wait 0.8", "click pauseBtn");
-			Assert.Contains("click adBtn", Until("click adBtn"));
+			Assert.Contains("click adBtn", Until("click adBtn", true));
+			Do("click adBtn");
+			Assert.Equal(2, Log("analytics: DC101 ads/hit_promotion_ads").Count);
+			Assert.Equal(2, Log("url: https://store.example.com/apps/sample-runner").Count);
 		}
 		finally
 		{

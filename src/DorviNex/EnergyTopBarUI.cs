@@ -98,8 +98,8 @@ namespace DorviNex
                     timeText = typeList[i].timeText;
                     flyObjPrefab = typeList[i].flyObjPrefab;
                     addButton = typeList[i].addButton;
-                    // The listener is added on every Open and removed only in Out, so Open must be
-                    // paired with Out to avoid stacked handlers.
+                    // A bar closed without Out keeps its listener, so it is cleared before adding.
+                    addButton.onClick.RemoveAllListeners();
                     addButton.onClick.AddListener(OpenChargeWindow);
 
                 }

@@ -88,11 +88,14 @@ namespace DorviNex
             Singleton<DCManager>.Instance.ShowPromotionAds();
 
             var window = Singleton<UIManager>.Instance.PopWindow(UIWindow.Promotion) as OkWindow;
+            // Ok opens the promoted app's link; both buttons turn touch back on and close the window.
             window.okBtnOnClick = () =>
             {
+                Singleton<DCManager>.Instance.HitPromotionAds();
+                Application.OpenURL(_promotionLink);
+                Singleton<UIManager>.Instance.EnableUITouch();
+                window.Close();
             };
-            // Cancel is the only path that turns touch back on and closes the window; okBtnOnClick
-            // does nothing, so input stays disabled until cancel is pressed.
             window.cancelBtnOnClick = () =>
             {
                 Singleton<UIManager>.Instance.EnableUITouch();

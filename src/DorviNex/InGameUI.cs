@@ -240,7 +240,7 @@ namespace DorviNex
             _pauseEndCallback = null;
 
             // If no texture is cached yet, the ad panel stays hidden and only appears if the
-            // request succeeds later. In that case the adBtn sprite is not set from the texture.
+            // request succeeds later.
             if (_promotionTexture == null)
             {
                 Singleton<PromotionManager>.Instance.GetAppConfig((result, bundleId, linkUrl, texture) =>
@@ -252,6 +252,7 @@ namespace DorviNex
 
                         Singleton<DCManager>.Instance.ShowPromotionAds();
                         adPanel.SetActive(true);
+                        adBtn.GetComponent<Image>().sprite = Sprite.Create(_promotionTexture, new Rect(0, 0, _promotionTexture.width, _promotionTexture.height), new Vector2(0.5f, 0.5f));
                     }
                 });
                 adPanel.SetActive(false);
@@ -299,6 +300,8 @@ namespace DorviNex
 
         public void OnAdBtn()
         {
+            Singleton<DCManager>.Instance.HitPromotionAds();
+            Application.OpenURL(_promotionLink);
         }
 
         public void OnCloseAdBtn()

@@ -104,6 +104,10 @@ namespace DorviNex
         {
             image.material = null;
             lockedObj.SetActive(false);
+            if (starTxt != null)
+            {
+                starTxt.text = string.Empty;
+            }
         }
 
         /// <summary>

@@ -10,8 +10,6 @@ namespace DorviNex
         public Button homeBtn;
         private Animator _animator;
 
-        private bool _initialized;
-
         private void Awake()
         {
             _animator = transform.GetComponent<Animator>();
@@ -67,16 +65,10 @@ namespace DorviNex
         }
 
         /// <summary>
-        /// The pages are bound only once per instance. Movies played after the first Open are not
-        /// reflected until the instance is recreated.
+        /// The pages are bound on each Open, so movies played since the last one show in colour.
         /// </summary>
         void InitializePageScroll()
         {
-            if (_initialized)
-                return;
-
-            _initialized = true;
-
             int passedLevel = Singleton<GameManager>.Instance.playerData.PassedLevelQty();
             int allLevel = Singleton<GameManager>.Instance.levelList.Count;
             int curStar = Singleton<GameManager>.Instance.playerData.AllStar();
@@ -98,6 +90,7 @@ namespace DorviNex
                 if (Singleton<GameManager>.Instance.playerData.IsMoviePlayedBefore(i+1))
                 {
                     movieButton.InitColorButton();
+                    movieButton.RemoveClickListener(OnMovieBtn);
                     movieButton.AddClickListener(OnMovieBtn);
                     firstCanPlayIndex = i;
                        

@@ -87,8 +87,8 @@ namespace DorviNex
 
         #region 生命周期
         /// <summary>
-        /// Caches the animator, hooks animation events and button listeners, and hides the restore
-        /// and debug buttons so they never show on this page.
+        /// Caches the animator, hooks animation events and button listeners, and hides the debug
+        /// buttons so they never show on this page.
         /// </summary>
         private void Awake()
         {
@@ -112,9 +112,7 @@ namespace DorviNex
             soundBtn.onValueChanged.AddListener(OnSoundBtn);
             musicBtn.onValueChanged.AddListener(OnMusicBtn);
 
-            // The restore button and both debug buttons are hidden here and never shown again in
-            // this class.
-            iapBtn.gameObject.SetActive(false);
+            // Both debug buttons are hidden here and never shown again in this class.
             clearAllBtn.gameObject.SetActive(false);
             deleteAllBtn.gameObject.SetActive(false);
         }
@@ -215,9 +213,22 @@ namespace DorviNex
         private void OnStaffBtn()
         {
             var popWin = Singleton<UIManager>.Instance.PopWindow(UIWindow.Staff) as MultiBtnWindow;
-            // The handler is empty, so pressing any staff window button runs nothing here.
+            // Each button follows the game's page; Back closes the window.
             popWin.mutiBtnOnClick = (int index) =>
             {
+                switch (index)
+                {
+                    case 0:
+                        Singleton<DCManager>.Instance.HitWeiboInStaff();
+                        break;
+                    case 1:
+                        Singleton<DCManager>.Instance.HitFacebookInStaff();
+                        break;
+                    case 2:
+                        Singleton<DCManager>.Instance.HitTwitterInStaff();
+                        break;
+                }
+                Singleton<ShareManager>.Instance.FollowMainPage();
             };
         }
 

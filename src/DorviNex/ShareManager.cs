@@ -55,6 +55,8 @@ namespace DorviNex
             }
 	    }
 
+		public const string StorePageUrl = "https://play.google.com/store/apps/details?id=com.beltedor.dorvinex";
+
 		public void FollowMainPage(FollowCallback completeCallback = null)
 	    {
 		    this._followCallback = completeCallback;
@@ -62,7 +64,7 @@ namespace DorviNex
 		    {
 			    this._socialStep = SocialSteps.Begin;
 		    }
-		    Application.OpenURL("https://play.google.com/store/apps/details?id=com.beltedor.dorvinex");
+		    Application.OpenURL(StorePageUrl);
         }
 
 	    public void CancelShareCompleteListen()

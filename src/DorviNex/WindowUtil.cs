@@ -287,13 +287,27 @@ namespace DorviNex
         }
         
         /// <summary>
-        /// Rate popup; clicks are currently ignored.
+        /// Rate popup: button 0 opens the store page, 1 gives advice, 2 is not now; each closes it.
         /// </summary>
         public static MultiBtnWindow PopRateWindow()
         {
             MultiBtnWindow popWin = Singleton<UIManager>.Instance.PopWindow(UIWindow.Rate) as MultiBtnWindow;
             popWin.mutiBtnOnClick = ((index) =>
             {
+                switch (index)
+                {
+                    case 0:
+                        Singleton<DCManager>.Instance.HitNoProblemInRate();
+                        Application.OpenURL(ShareManager.StorePageUrl);
+                        break;
+                    case 1:
+                        Singleton<DCManager>.Instance.HitGiveAdviseInRate();
+                        break;
+                    case 2:
+                        Singleton<DCManager>.Instance.HitNotNowInRate();
+                        break;
+                }
+                popWin.Close();
             });
             return popWin;
         }
