@@ -109,7 +109,9 @@ public static class Commands
 		EventTrigger trigger = g.GetComponent<EventTrigger>();
 		WindowBase cover = Object.FindObjectOfType<UIManager>().windowContainer.GetComponentsInChildren<WindowBase>()
 			.LastOrDefault(w => !(w is NotificationBar));
+		CanvasGroup group = Passing(g.transform);
 		string why = !g.activeInHierarchy ? "is not shown" : Blocked() ? "cannot be touched now (the touch mask is on)"
+			: group != null ? "cannot be touched now (its CanvasGroup " + group.name + " does not block raycasts)"
 			: cover != null && !Inside(g.transform, cover.transform) ? "is under the " + cover.name + " window"
 			: button == null && toggle == null && trigger == null ? "is neither a button nor a tap area"
 			: button != null && !button.interactable || toggle != null && !toggle.interactable ? "is disabled" : null;
@@ -136,6 +138,13 @@ public static class Commands
 	static bool Inside(Transform t, Transform root)
 	{
 		return t != null && (t == root || Inside(t.parent, root));
+	}
+
+	// The CanvasGroup on t or above it that lets touches pass through (blocksRaycasts off), if any.
+	static CanvasGroup Passing(Transform t)
+	{
+		CanvasGroup group = t == null ? null : t.GetComponent<CanvasGroup>();
+		return t == null || group != null && !group.blocksRaycasts ? group : Passing(t.parent);
 	}
 
 	static bool Blocked()

@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using DorviNex;
 using FensaTra;
 using UnityEngine;
@@ -31,7 +32,8 @@ public static class SceneBuilder
 	};
 
 	// Animator tables by "Type.field" or type name: states (first plays on enable; "name=length",
-	// 0.5 s by default) | transitions "from>to" at the clip end, "from>to:param" when the bool or
+	// 0.5 s by default, then "+child" or "-child" for each child the state sets active or inactive
+	// as it starts) | transitions "from>to" at the clip end, "from>to:param" when the bool or
 	// trigger is set, ":!param" when false, ":param=n" when the int is n, a final "^" waits for the
 	// clip end too; "*" is any state. A leading "@" adds an AnimatorHelper naming the states.
 	static readonly Dictionary<string, string> Anims = new Dictionary<string, string>
@@ -46,11 +48,13 @@ public static class SceneBuilder
 		["MultiBtnWindow"] = "WindowIn,WindowOut|*>WindowOut:Out",
 		["AnimationWindow"] = "GiftOpen=1.5",
 		["NotificationBar"] = "NotificationBarIn=1.5,NotificationBarOut|NotificationBarIn>NotificationBarOut",
-		["GameWinUI"] = "WinIn,WinSmallStar1=0.3,Win1Star=0.3,WinSmallStar2=0.3,Win2Star=0.3,Win2StarDone=0,WinSmallStar3=0.3,Win3Star=0.3,WinOut"
-			+ "|*>WinOut:Out;WinIn>WinSmallStar1:SmallStar1^;WinSmallStar1>Win1Star:Star1^;Win1Star>WinSmallStar2:SmallStar2^"
+		// The replay button shows only once Replay is set (recording was on).
+		["GameWinUI"] = "WinIn-PlayBackBtn,WinReplay=0+PlayBackBtn,WinSmallStar1=0.3,Win1Star=0.3,WinSmallStar2=0.3,Win2Star=0.3,Win2StarDone=0,WinSmallStar3=0.3,Win3Star=0.3,WinOut"
+			+ "|*>WinOut:Out;WinIn>WinReplay:Replay;WinReplay>WinSmallStar1:SmallStar1;WinIn>WinSmallStar1:SmallStar1^;WinSmallStar1>Win1Star:Star1^;Win1Star>WinSmallStar2:SmallStar2^"
 			+ ";Win1Star>WinSmallStar3:SmallStar3^;WinSmallStar2>Win2Star:Star2^;Win2Star>Win2StarDone:SmallStar2^"
 			+ ";Win2StarDone>WinSmallStar3:SmallStar3;WinSmallStar3>Win3Star:Star3^;WinSmallStar3>Win2Star:Star2^",
-		["GameOverUI"] = "OverIdle," + string.Join(",", Enumerable.Range(1, 4).Select(n => $"Revive{n}In,Revive{n}Out")) + "|"
+		// OverType 1: no hearts, a video ready (the video revive); 2 and 3: hearts left (the heart revive); 4: neither.
+		["GameOverUI"] = "OverIdle," + string.Join(",", Enumerable.Range(1, 4).Select(n => $"Revive{n}In{(n == 1 ? '+' : '-')}movieBtn{(n == 2 || n == 3 ? '+' : '-')}reviveBtn,Revive{n}Out")) + "|"
 			+ string.Join(";", Enumerable.Range(1, 4).Select(n => $"OverIdle>Revive{n}In:OverType={n};Revive{n}In>Revive{n}Out:Out;Revive{n}In>Revive{n}Out:HeartReduce")),
 		["GameWinUI.giftAnimator"] = "GiftIdle",
 		["MovieButton"] = "MovieButton",
@@ -107,8 +111,11 @@ public static class SceneBuilder
 		{
 			var w = Set((OkWindow)c, "animationInName", "WindowIn", "animationOutName", "WindowOut");
 			w.inputs[0].placeholder = UI("placeholder", w.inputs[0].transform, typeof(Text)).GetComponent<Text>();
-			if (c.name == "Share")
-				foreach (var icon in _icons) UI("coat" + icon.Key, w.containers[4].transform, typeof(Image)).GetComponent<Image>().sprite = icon.Value;
+			if (c.name != "Share") return;
+			// The coat part (containers[3]) holds the coat line and pictures.
+			w.texts[2].transform.SetParent(w.containers[3].transform, false);
+			w.containers[4].transform.SetParent(w.containers[3].transform, false);
+			foreach (var icon in _icons) UI("coat" + icon.Key, w.containers[4].transform, typeof(Image)).GetComponent<Image>().sprite = icon.Value;
 		},
 		["MultiBtnWindow"] = c => Set(c, "animationInName", "WindowIn", "animationOutName", "WindowOut"),
 		["AnimationWindow"] = c => Set(c, "animationName", "GiftOpen", "beforeFrame", 10),
@@ -314,9 +321,14 @@ public static class SceneBuilder
 	static RuntimeAnimatorController Ctl(string spec)
 	{
 		string[] parts = spec.TrimStart('@').Split('|');
-		var c = new RuntimeAnimatorController { name = parts[0].Split(',', '=')[0] };
+		var c = new RuntimeAnimatorController { name = parts[0].Split(',', '=', '+', '-')[0] };
 		foreach (string s in parts[0].Split(','))
-			c.AddState(new AnimationClip { name = s.Split('=')[0], length = s.Contains('=') ? float.Parse(s.Split('=')[1], CultureInfo.InvariantCulture) : 0.5f });
+		{
+			string[] a = s.Split('+', '-')[0].Split('=');
+			var clip = new AnimationClip { name = a[0], length = a.Length > 1 ? float.Parse(a[1], CultureInfo.InvariantCulture) : 0.5f };
+			foreach (Match m in Regex.Matches(s, "[+-][^+-]+")) clip.SetActive(m.Value.Substring(1), m.Value[0] == '+');
+			c.AddState(clip);
+		}
 		if (parts.Length > 1)
 			foreach (string t in parts[1].Split(';'))
 			{

@@ -197,6 +197,9 @@ public class JobTests : TestBase
 		Start("1");
 		Enter("LV_1_2");
 		DieInSecondLevel();
+		string over = Do("show");
+		Assert.Contains("click reviveBtn", over);
+		Assert.DoesNotContain("movieBtn", over);
 		string show = Do("click reviveBtn", "wait 2.5", "show");
 		Assert.Contains("game: TAP_FOR_START", show);
 		Assert.Contains("roses 1/1, hearts 2/3", show);
@@ -223,7 +226,10 @@ public class JobTests : TestBase
 		for (int life = 3; life > 0; life--)
 			Do("tap waitPanel", "wait 4", "click reviveBtn", "wait 2.5");
 		DieInSecondLevel();
-		Assert.Contains("\"0/3\"  (heartTxt)", Do("show"));
+		string over = Do("show");
+		Assert.Contains("\"0/3\"  (heartTxt)", over);
+		Assert.Contains("movieBtn", over);
+		Assert.DoesNotContain("reviveBtn", over);
 		string show = Do("click GameOverUI/movieBtn", "wait 2.5", "show");
 		Assert.Contains("ads: show rewardedVideo", show);
 		Assert.Contains("game: TAP_FOR_START", show);
@@ -257,6 +263,7 @@ public class JobTests : TestBase
 		Vector3 at = Gm.curPlayerCtrl.transform.position;
 		Do("wait 1");
 		Assert.Equal(at, Gm.curPlayerCtrl.transform.position);
+		Assert.Contains("pauseBtn cannot be touched now (its CanvasGroup topBar does not block raycasts)", Do("click pauseBtn"));
 		Assert.Contains("game: STARTED", Do("click levelResume", "wait 1", "show"));
 		Assert.Contains("game: PAUSE", Do("focus off", "focus on", "wait 1", "show"));
 		string map = Do("click pausePanel/levelBtn", "wait 3", "show");
@@ -396,6 +403,13 @@ public class JobTests : TestBase
 		Assert.Contains("[Share]", Do("click unownedBtn", "wait 1", "show"));
 		Do("click Share/okBtn", "wait 2", "focus off", "focus on", "wait 1");
 		Assert.True(Player.HasAvatarSnsGained(30002));
+		Do("back", "wait 2");
+		Enter("LV_1_1");
+		WinFirstLevel();
+		Until("[NewCloth]");
+		string level = Do("wait 1", "click NewCloth/cancelBtn", "wait 1", "click ShareBtn", "wait 1", "show");
+		Assert.Contains("[Share]", level);
+		Assert.DoesNotContain("picture coat", level);
 	}
 
 	[Fact]
@@ -481,6 +495,10 @@ public class JobTests : TestBase
 		Until("[NewCloth]");
 		Do("wait 1", "click NewCloth/cancelBtn", "wait 1", "click PlayBackBtn");
 		Assert.Equal(new[] { "recording: start", "recording: stop", "recording: replay" }, Log("recording").Skip(Log("recording").Count - 3));
+		Do("click NextBtn", "wait 3", "click GameMapUI/homeBtn", "wait 3", "click recStopBtn");
+		Enter("LV_1_1");
+		WinFirstLevel();
+		Assert.DoesNotContain("PlayBackBtn", Until("click NextBtn", true));
 	}
 
 	[Fact]

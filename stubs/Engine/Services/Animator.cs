@@ -10,6 +10,8 @@
 //    .AddState(new AnimationClip { name = "HomeOut", length = 0.5f })
 //    .AddTransition("HomeIn", "HomeIdle")                    // when HomeIn ends
 //    .AddTransition("HomeIdle", "HomeOut", "NextPanel", true); // as soon as NextPanel is true
+// A clip may also set objects under the Animator's object active or inactive as its state starts,
+// as a clip animating GameObject.activeSelf does: clip.SetActive("okBtn", false).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -41,6 +43,7 @@ namespace UnityEngine
 		public float frameRate = 60f;
 
 		readonly List<AnimationEvent> m_Events = new List<AnimationEvent>();
+		internal readonly Dictionary<string, bool> actives = new Dictionary<string, bool>();
 
 		public AnimationEvent[] events
 		{
@@ -50,6 +53,13 @@ namespace UnityEngine
 		public void AddEvent(AnimationEvent evt)
 		{
 			m_Events.Add(evt);
+		}
+
+		// Host-facing: the object at path under the Animator's object is set active or inactive
+		// as the clip's state starts.
+		public void SetActive(string path, bool value)
+		{
+			actives[path] = value;
 		}
 	}
 
@@ -151,11 +161,17 @@ namespace UnityEngine
 			return run;
 		}
 
-		static void Enter(Run run, AnimationClip state)
+		void Enter(Run run, AnimationClip state)
 		{
 			run.state = state;
 			run.time = 0f;
 			run.fresh = true;
+			if (state == null) return;
+			foreach (KeyValuePair<string, bool> a in state.actives)
+			{
+				Transform t = transform.Find(a.Key);
+				if (t != null) t.gameObject.SetActive(a.Value);
+			}
 		}
 
 		public bool isInitialized
