@@ -3,8 +3,6 @@ public class HEGameLibEventArgs : System.EventArgs
 {
 	public string Message { get; set; }
 
-	public HEGameLibEventArgs() { }
-
 	public HEGameLibEventArgs(string message)
 	{
 		Message = message;

@@ -8,7 +8,6 @@ public static class HEPlatform
 	// Host-facing: an open device dialog as the player sees it.
 	public sealed class Dialog
 	{
-		public string Title;
 		public string Message;
 		public string[] Buttons;
 	}
@@ -36,7 +35,7 @@ public static class HEPlatform
 
 	public static void ShowDialog(Action<int> callback, string title, string message, string button0, string button1, string button2)
 	{
-		OpenDialog = new Dialog { Title = title, Message = message, Buttons = new[] { button0, button1, button2 } };
+		OpenDialog = new Dialog { Message = message, Buttons = new[] { button0, button1, button2 } };
 		_dialogCallback = callback;
 		ServiceLog.Add("dialog", "open " + message);
 	}

@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine: Component, Behaviour and MonoBehaviour (Invoke, coroutines).
-using System;
 using System.Collections;
 
 namespace UnityEngine
@@ -14,17 +13,11 @@ namespace UnityEngine
 
 		public GameObject gameObject { get { return go; } }
 		public Transform transform { get { return go is null ? null : go.tr; } }
-		public string tag { get { return go.tag; } set { go.tag = value; } }
 		public bool CompareTag(string tag) { return go.CompareTag(tag); }
 
 		public T GetComponent<T>() { return go.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return go.GetComponent(type); }
-		public T[] GetComponents<T>() { return go.GetComponents<T>(); }
 		public T GetComponentInChildren<T>(bool includeInactive = false) { return go.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return go.GetComponentsInChildren<T>(includeInactive); }
-		public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
-		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { go.SendMessage(methodName, value, options); }
-		public void SendMessage(string methodName, SendMessageOptions options) { go.SendMessage(methodName, null, options); }
 	}
 
 	public class Behaviour : Component
@@ -62,9 +55,6 @@ namespace UnityEngine
 				if (ReferenceEquals(i.target, this) && (methodName == null || i.method == methodName)) i.cancelled = true;
 			Engine.invokes.RemoveAll(i => i.cancelled);
 		}
-
-		public bool IsInvoking() { return IsInvoking(null); }
-		public bool IsInvoking(string methodName) { return Engine.invokes.Exists(i => ReferenceEquals(i.target, this) && (methodName == null || i.method == methodName)); }
 
 		// Runs the routine to its first yield now; the loop resumes it. Stops when the object goes inactive.
 		public Coroutine StartCoroutine(IEnumerator routine)

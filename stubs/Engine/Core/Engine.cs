@@ -127,8 +127,8 @@ namespace UnityEngine
 
 		static readonly Dictionary<(Type, string, Type), MethodInfo> methods = new Dictionary<(Type, string, Type), MethodInfo>();
 
-		// An instance method of any access, inherited too. arg: null = no parameter, typeof(void) = one parameter
-		// that takes null, else one parameter that takes an arg.
+		// An instance method of any access, inherited too. arg: null = no parameter, else one parameter
+		// that takes an arg.
 		internal static MethodInfo FindMethod(Type type, string name, Type arg)
 		{
 			var key = (type, name, arg);
@@ -139,7 +139,7 @@ namespace UnityEngine
 				{
 					if (m.Name != name || m.IsGenericMethodDefinition) continue;
 					ParameterInfo[] ps = m.GetParameters();
-					if (arg == null ? ps.Length == 0 : ps.Length == 1 && (arg == typeof(void) ? !ps[0].ParameterType.IsValueType : ps[0].ParameterType.IsAssignableFrom(arg)))
+					if (arg == null ? ps.Length == 0 : ps.Length == 1 && ps[0].ParameterType.IsAssignableFrom(arg))
 					{
 						found = m;
 						break;

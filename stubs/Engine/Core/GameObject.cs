@@ -50,8 +50,7 @@ namespace UnityEngine
 		{
 			if (type == typeof(Transform)) return tr;
 			foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type need in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-					if (need != null && GetComponent(need) is null && !need.IsAbstract) AddComponent(need);
+				if (GetComponent(r.m_Type0) is null && !r.m_Type0.IsAbstract) AddComponent(r.m_Type0);
 			if (type == typeof(RectTransform) && tr is RectTransform) return tr;
 			Component c = Create(type);
 			Engine.Refresh(c);
@@ -101,13 +100,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public T[] GetComponents<T>()
-		{
-			var found = new List<T>();
-			foreach (Component c in components) if (c is T t) found.Add(t);
-			return found.ToArray();
-		}
-
 		// Self first, then children depth first; inactive objects only with includeInactive.
 		public T GetComponentInChildren<T>(bool includeInactive = false)
 		{
@@ -126,31 +118,6 @@ namespace UnityEngine
 			return found.ToArray();
 		}
 
-		public T GetComponentInParent<T>()
-		{
-			for (Transform t = tr; !(t is null); t = t.parentT)
-				if (t.go.activeInHierarchy) { T found = t.go.GetComponent<T>(); if (found != null) return found; }
-			return default(T);
-		}
-
-		// Calls the method on every component of an active object (disabled ones too), like Unity.
-		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			bool received = false;
-			if (activeInHierarchy)
-				foreach (Component c in components.ToArray())
-				{
-					MethodInfo m = Engine.FindMethod(c.GetType(), methodName, value == null ? typeof(void) : value.GetType());
-					if (m != null) { received = true; Engine.Call(c, m, new[] { value }); continue; }
-					m = Engine.FindMethod(c.GetType(), methodName, null);
-					if (m != null) { received = true; Engine.Call(c, m, null); }
-				}
-			if (!received && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-
-		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-
 		// Active scene objects by name, or by path ("a/b/c"; a leading '/' means from a root).
 		public static GameObject Find(string name)
 		{
@@ -167,17 +134,9 @@ namespace UnityEngine
 			return null;
 		}
 
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-
-		public static GameObject FindGameObjectWithTag(string tag)
+		public static GameObject FindWithTag(string tag)
 		{
-			GameObject[] all = FindGameObjectsWithTag(tag);
-			return all.Length > 0 ? all[0] : null;
-		}
-
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			return Engine.scene.FindAll(g => !g.destroyed && g.tagName == tag && g.activeInHierarchy).ToArray();
+			return Engine.scene.Find(g => !g.destroyed && g.tagName == tag && g.activeInHierarchy);
 		}
 	}
 }

@@ -62,10 +62,7 @@ namespace UnityEngine
 		}
 
 		public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null, false, false, Vector3.zero, Quaternion.identity); }
-		public static T Instantiate<T>(T original, Transform parent) where T : Object { return Instantiate(original, parent, false); }
-		public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object { return (T)Clone(original, parent, instantiateInWorldSpace, false, Vector3.zero, Quaternion.identity); }
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Clone(original, null, false, true, position, rotation); }
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Clone(original, parent, false, true, position, rotation); }
 
 		static Object Clone(Object original, Transform parent, bool worldStays, bool posed, Vector3 pos, Quaternion rot)
 		{

@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine: Time, Application, SystemLanguage, Debug (to standard error), Random
-// (seeded, so runs repeat) and SendMessageOptions.
+// Stand-in for the Unity engine: Time, Application, SystemLanguage, Debug (to standard error) and Random
+// (seeded, so runs repeat).
 using System;
 using System.IO;
 
@@ -57,20 +57,10 @@ namespace UnityEngine
 		Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown,
 	}
 
-	public enum SendMessageOptions
-	{
-		RequireReceiver,
-		DontRequireReceiver,
-	}
-
 	public static class Debug
 	{
 		public static void Log(object message) { Console.Error.WriteLine(message); }
-		public static void Log(object message, Object context) { Log(message); }
-		public static void LogWarning(object message) { Console.Error.WriteLine("Warning: " + message); }
-		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
-		public static void LogError(object message, Object context) { LogError(message); }
 		public static void LogException(Exception exception) { Console.Error.WriteLine("Exception: " + exception); }
 	}
 
@@ -80,10 +70,7 @@ namespace UnityEngine
 
 		internal static void Reseed() { rng = new System.Random(1); }
 
-		public static float value { get { return (float)rng.NextDouble(); } }
 		// Both ends included.
 		public static float Range(float min, float max) { return min + (max - min) * (float)rng.NextDouble(); }
-		// max excluded.
-		public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
 	}
 }

@@ -41,11 +41,8 @@ namespace UnityEngine
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 		public Vector3 lossyScale { get { return parentT is null ? ls : Vector3.Scale(parentT.lossyScale, ls); } }
 		public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
 
 		public Transform parent { get { return parentT; } set { SetParent(value, true); } }
-		public Transform root { get { return parentT is null ? this : parentT.root; } }
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
@@ -120,8 +117,6 @@ namespace UnityEngine
 			p = Quaternion.Inverse(lr) * p;
 			return new Vector3(ls.x == 0f ? 0f : p.x / ls.x, ls.y == 0f ? 0f : p.y / ls.y, ls.z == 0f ? 0f : p.z / ls.z);
 		}
-
-		public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
 
 		public void LookAt(Vector3 worldPosition, Vector3 worldUp = default(Vector3))
 		{

@@ -56,7 +56,6 @@ namespace UnityEngine
 
 		public Collider collider { get; private set; }
 		public GameObject gameObject { get { return collider.gameObject; } }
-		public Transform transform { get { return collider.transform; } }
 	}
 
 	public struct Ray
@@ -82,7 +81,6 @@ namespace UnityEngine
 		public Collider collider { get; internal set; }
 		public Vector3 point { get; internal set; }
 		public float distance { get; internal set; }
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
 	}
 
 	public static class Physics

@@ -60,7 +60,6 @@ namespace UnityEngine
 
 	public class Renderer : Component
 	{
-		public bool enabled = true;
 		public Material sharedMaterial;
 
 		bool m_OwnMaterial;

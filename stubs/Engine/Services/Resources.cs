@@ -13,23 +13,9 @@ namespace UnityEngine
 	{
 		readonly byte[] m_Bytes;
 
-		public TextAsset() : this(string.Empty)
-		{
-		}
-
-		public TextAsset(string text)
-		{
-			m_Bytes = Encoding.UTF8.GetBytes(text);
-		}
-
 		internal TextAsset(byte[] bytes)
 		{
 			m_Bytes = bytes;
-		}
-
-		public byte[] bytes
-		{
-			get { return m_Bytes; }
 		}
 
 		public string text
@@ -91,11 +77,6 @@ namespace UnityEngine
 			ResourceRequest.Forget();
 		}
 
-		public static Object Load(string path)
-		{
-			return Load(path, typeof(Object));
-		}
-
 		public static T Load<T>(string path) where T : Object
 		{
 			return Load(path, typeof(T)) as T;
@@ -128,19 +109,9 @@ namespace UnityEngine
 			return null;
 		}
 
-		public static ResourceRequest LoadAsync(string path)
-		{
-			return new ResourceRequest(Load(path));
-		}
-
 		public static ResourceRequest LoadAsync<T>(string path) where T : Object
 		{
 			return new ResourceRequest(Load<T>(path));
-		}
-
-		public static ResourceRequest LoadAsync(string path, Type type)
-		{
-			return new ResourceRequest(Load(path, type));
 		}
 
 		// Registered assets stay; nothing is held in memory for them here.

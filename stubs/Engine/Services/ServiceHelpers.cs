@@ -15,8 +15,9 @@ namespace UnityEngine
 		// argFor gives the argument for the method's parameter type, or NoArg when it cannot serve it.
 		internal static void Send(GameObject go, string name, Func<Type, object> argFor)
 		{
-			foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
+			foreach (Component c in go.components.ToArray())
 			{
+				MonoBehaviour mb = c as MonoBehaviour;
 				if (mb == null) continue;
 				foreach (MethodInfo m in Methods(mb.GetType(), name))
 				{

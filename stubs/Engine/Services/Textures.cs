@@ -31,10 +31,7 @@ namespace UnityEngine
 		{
 			this.width = width;
 			this.height = height;
-			this.format = format;
 		}
-
-		public TextureFormat format { get; private set; }
 
 		// Takes the size from a PNG's IHDR header; anything else is refused, as Unity refuses what
 		// it cannot read.
@@ -175,12 +172,10 @@ namespace UnityEngine
 	public class Sprite : Object
 	{
 		public Texture2D texture { get; private set; }
-		public Rect rect { get; private set; }
-		public Vector2 pivot { get; private set; }
 
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
 		{
-			return new Sprite { texture = texture, rect = rect, pivot = pivot };
+			return new Sprite { texture = texture };
 		}
 	}
 }

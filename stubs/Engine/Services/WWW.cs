@@ -16,7 +16,7 @@ namespace UnityEngine
 
 		static readonly HttpClient s_Client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 
-		readonly Task<(byte[] bytes, string error)> m_Task;
+		readonly Task<byte[]> m_Task;
 
 		static Dictionary<string, string> ReadHosts(string setting)
 		{
@@ -31,7 +31,6 @@ namespace UnityEngine
 
 		public WWW(string url)
 		{
-			this.url = url;
 			string target = url;
 			Uri uri;
 			string address;
@@ -40,24 +39,18 @@ namespace UnityEngine
 			m_Task = Task.Run(() => Get(target));
 		}
 
-		static async Task<(byte[], string)> Get(string url)
+		static async Task<byte[]> Get(string url)
 		{
 			try
 			{
 				using (HttpResponseMessage response = await s_Client.GetAsync(url))
-				{
-					byte[] body = await response.Content.ReadAsByteArrayAsync();
-					string error = response.IsSuccessStatusCode ? null : (int)response.StatusCode + " " + response.ReasonPhrase;
-					return (body, error);
-				}
+					return await response.Content.ReadAsByteArrayAsync();
 			}
-			catch (Exception e)
+			catch (Exception)
 			{
-				return (new byte[0], e.Message);
+				return new byte[0];
 			}
 		}
-
-		public string url { get; private set; }
 
 		public bool isDone
 		{
@@ -69,14 +62,9 @@ namespace UnityEngine
 			get { return !isDone; }
 		}
 
-		public string error
-		{
-			get { return isDone ? m_Task.Result.error : null; }
-		}
-
 		public byte[] bytes
 		{
-			get { return isDone ? m_Task.Result.bytes : new byte[0]; }
+			get { return isDone ? m_Task.Result : new byte[0]; }
 		}
 
 		public string text
