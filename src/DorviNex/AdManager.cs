@@ -1,27 +1,15 @@
 using UnityEngine.Advertisements;
+using FensaTra;
 
 namespace DorviNex
 {
     /// <summary>
     /// The game's ads through Unity Ads: a rewarded video and a skippable interstitial.
     /// </summary>
-    public class AdManager
+    public class AdManager : Singleton<AdManager>
     {
         private const string VideoPlacement = "rewardedVideo";
         private const string InterstitialPlacement = "video";
-
-        private static AdManager _instance;
-        public static AdManager Instance
-        {
-            get
-            {
-                if (_instance == null)
-                {
-                    _instance = new AdManager();
-                }
-                return _instance;
-            }
-        }
 
         public bool IsVideoReady()
         {

@@ -18,8 +18,7 @@ namespace DorviNex
         // Clips are shared assets, so each gets the end event once for every animator playing it
         private static HashSet<AnimationClip> _clipsWithEvent = new HashSet<AnimationClip>();
 
-        // Made on first use, so a copy of this object never shares it
-        private Dictionary<string, Action> _completeCallbacks;
+        private Dictionary<string, Action> _completeCallbacks = new Dictionary<string, Action>();
         private Animator _animator;
 
         private Animator animator
@@ -39,10 +38,6 @@ namespace DorviNex
         /// </summary>
         public void AddCompleteEvent(string clipName, Action callback)
         {
-            if (_completeCallbacks == null)
-            {
-                _completeCallbacks = new Dictionary<string, Action>();
-            }
             Action callbacks;
             _completeCallbacks.TryGetValue(clipName, out callbacks);
             _completeCallbacks[clipName] = callbacks + callback;
@@ -61,7 +56,7 @@ namespace DorviNex
         public void OnAnimatorHelperClipComplete(string clipName)
         {
             Action callbacks;
-            if (_completeCallbacks != null && _completeCallbacks.TryGetValue(clipName, out callbacks) && callbacks != null)
+            if (_completeCallbacks.TryGetValue(clipName, out callbacks) && callbacks != null)
             {
                 callbacks();
             }

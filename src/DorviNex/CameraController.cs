@@ -3,8 +3,8 @@ using UnityEngine;
 namespace DorviNex
 {
     /// <summary>
-    /// On the main camera: follows target at a fixed offset and holds the camera's effect state
-    /// (blur, old film, shake, slow move). Nothing is drawn here.
+    /// On the main camera: follows target at a fixed offset (easing toward it in slow move), shakes,
+    /// and keeps whether the view is blurred. Nothing is drawn here.
     /// </summary>
     public class CameraController : MonoBehaviour
     {
@@ -17,12 +17,10 @@ namespace DorviNex
         public float shakeStrength = 0.2f;
 
         public bool isBlur { get; private set; }
-        public bool isOldFilm { get; private set; }
-        public bool isSlowMove { get; private set; }
-        public bool isShaking { get { return _shakeLeft > 0f; } }
 
         // Position without the shake
         private Vector3 _followPosition;
+        private bool _slowMove;
         private float _shakeLeft;
         private float _shakeSign = 1f;
 
@@ -36,15 +34,15 @@ namespace DorviNex
             isBlur = value;
         }
 
+        // The old film look is drawing only; nothing is kept for it here
         public void SetOldFilm(bool value)
         {
-            isOldFilm = value;
         }
 
         // The camera eases toward the target instead of jumping, e.g. between portals
         public void SetSlowMove(bool value)
         {
-            isSlowMove = value;
+            _slowMove = value;
         }
 
         public void Shake()
@@ -57,7 +55,7 @@ namespace DorviNex
             if (target != null)
             {
                 Vector3 wanted = target.position + offset;
-                _followPosition = isSlowMove ? Vector3.Lerp(_followPosition, wanted, slowMoveSpeed * Time.deltaTime) : wanted;
+                _followPosition = _slowMove ? Vector3.Lerp(_followPosition, wanted, slowMoveSpeed * Time.deltaTime) : wanted;
             }
             else if (_shakeLeft <= 0f)
             {

@@ -13,8 +13,7 @@ namespace DorviNex
         public float step = 0.5f;
         public int maxPrints = 20;
 
-        // Made on first use, so a copy of this object never shares it
-        private Queue<GameObject> _prints;
+        private Queue<GameObject> _prints = new Queue<GameObject>();
         private Vector3 _lastPosition;
 
         void OnEnable()
@@ -29,10 +28,6 @@ namespace DorviNex
                 return;
             }
             _lastPosition = transform.position;
-            if (_prints == null)
-            {
-                _prints = new Queue<GameObject>();
-            }
             _prints.Enqueue(Instantiate(footPrintPrefab, transform.position, transform.rotation) as GameObject);
             if (_prints.Count > maxPrints)
             {
@@ -42,10 +37,6 @@ namespace DorviNex
 
         void OnDestroy()
         {
-            if (_prints == null)
-            {
-                return;
-            }
             foreach (GameObject print in _prints)
             {
                 if (print != null)

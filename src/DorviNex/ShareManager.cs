@@ -158,7 +158,9 @@ namespace DorviNex
 		private void OnShareClose()
 		{
 		    if (this._socialStep != SocialSteps.Begin)
+		    {
 		        CancelShareCompleteListen();
+		    }
             if (this._shareCloseCallback != null)
             {
                 this._shareCloseCallback();
