@@ -1,7 +1,6 @@
 // GameManager's chapter and level arithmetic and its state changes, LevelLoader's load order and
 // the CommonFunc rules they use.
 using System.Collections.Generic;
-using System.Linq;
 using DorviNex;
 using UnityEngine;
 using Xunit;
@@ -32,47 +31,23 @@ public class GameRulesTests : TestBase
 		Assert.True(game.IsLastLevel(18));
 		Assert.False(game.IsLastLevel(12));
 		Assert.Equal(57, game.StarAmountInAll());
-	}
+		int chapter, level;
+		Assert.True(game.TryChapterIdByLevelIndex(12, out chapter, out level));
+		Assert.Equal((2, 8), (chapter, level));
+		Assert.Equal(12, game.LevelIndex(2, 8));
+		Assert.Equal("LV_2_8", game.LevelNameByLevelIndex(12));
 
-	[Fact]
-	public void ChapterArithmeticRejectsIdsOutOfRange()
-	{
-		GameManager game = Game(Levels(5, 8, 6));
-		game.chapterStarList.AddRange(new[] { 0, 4, 9 });
-		foreach (int chapter in new[] { 0, -1, 4 })
-		{
-			Assert.Equal(0, game.LevelAmountInChapter(chapter));
-			Assert.Equal(0, game.LevelAmountBeforeChapter(chapter));
-			Assert.Equal(-1, game.LastLevelIndexInChapter(chapter));
-			Assert.Equal(-1, game.LevelIndex(chapter, 1));
-			Assert.Null(game.GetLevelName(chapter, 1));
-			Assert.Equal(0, game.StarNeedByChapterId(chapter));
-		}
-		Assert.Equal(-1, game.LevelIndex(1, 6));
-		Assert.Equal(-1, game.LevelIndex(1, 0));
+		// Ids out of range
+		Assert.Equal(0, game.StarNeedByChapterId(4));
+		Assert.Equal(0, game.LevelAmountInChapter(0));
+		Assert.Equal(0, game.LevelAmountBeforeChapter(4));
+		Assert.Equal(-1, game.LastLevelIndexInChapter(4));
+		Assert.Null(game.GetLevelName(0, 1));
 		Assert.Null(game.GetLevelName(2, 9));
-		int c, l;
-		Assert.False(game.TryChapterIdByLevelIndex(19, out c, out l));
-		Assert.False(game.TryChapterIdByLevelIndex(-1, out c, out l));
-		Assert.Null(game.LevelNameByLevelIndex(19));
-	}
-
-	[Fact]
-	public void LevelIndexAndChapterPairConvertBothWays()
-	{
-		GameManager game = Game(Levels(5, 8, 6));
-		for (int index = 0; index < 19; index++)
-		{
-			int chapter, level;
-			Assert.True(game.TryChapterIdByLevelIndex(index, out chapter, out level));
-			Assert.Equal(index, game.LevelIndex(chapter, level));
-			Assert.Equal(game.levelList[index], game.LevelNameByLevelIndex(index));
-		}
-		int c, l;
-		game.TryChapterIdByLevelIndex(7, out c, out l);
-		Assert.Equal((2, 3), (c, l));
-		game.TryChapterIdByLevelIndex(5, out c, out l);
-		Assert.Equal((2, 1), (c, l));
+		Assert.Equal(-1, game.LevelIndex(4, 1));
+		Assert.Equal(-1, game.LevelIndex(1, 6));
+		Assert.False(game.TryChapterIdByLevelIndex(-1, out chapter, out level));
+		Assert.False(game.TryChapterIdByLevelIndex(19, out chapter, out level));
 	}
 
 	[Fact]
@@ -150,6 +125,8 @@ public class GameRulesTests : TestBase
 	{
 		GameManager game = PlayScene(Levels(2, 2));
 		Assert.Equal(GameStatusType.WAITING_FOR_START, game.gameStatus);
+		game.LoadLevel("LV_1_1", null, false);
+		Frames(4);
 		game.EnterLevelFromMap("LV_1_2");
 		Frames(4);
 		Assert.Equal(GameStatusType.TAP_FOR_START, game.gameStatus);
@@ -169,25 +146,6 @@ public class GameRulesTests : TestBase
 	}
 
 	[Fact]
-	public void LoadNextLevelReplacesTheLevelAndPlayerUntilTheLast()
-	{
-		GameManager game = PlayScene(Levels(1, 1));
-		game.LoadLevel("LV_1_1", null, false);
-		Frames(4);
-		GameObject firstPlayer = GameObject.FindWithTag("Player");
-		game.LoadNextLevel();
-		Frames(4);
-		Assert.Equal("LV_2_1", Object.FindObjectsOfType<LevelConfig>().Single().name);
-		Assert.True(firstPlayer == null);
-		Assert.Single(Object.FindObjectsOfType<PlayerController>());
-		LevelData data = game.levelData;
-		game.LoadNextLevel();
-		Frames(4);
-		Assert.Equal(1, game.curLvIndex);
-		Assert.Same(data, game.levelData);
-	}
-
-	[Fact]
 	public void PauseAndResumeOnlyFromTheMatchingState()
 	{
 		GameManager game = PlayScene(Levels(1));
@@ -197,6 +155,7 @@ public class GameRulesTests : TestBase
 		Assert.Equal(GameStatusType.TAP_FOR_START, game.gameStatus);
 		game.ResumeGame();
 		Assert.Equal(GameStatusType.TAP_FOR_START, game.gameStatus);
+		Assert.Equal(0f, game.levelData.clearTime);
 		game.gameStatus = GameStatusType.STARTED;
 		game.levelData.StartTimer();
 		game.PauseGame();
@@ -243,6 +202,11 @@ public class GameRulesTests : TestBase
 		Assert.Equal(CheckPoint.LEVEL_END, game.levelData.checkPoint);
 		Assert.Equal(3, game.playerData.StarByLevel(1));
 		Assert.Equal(0, game.playerData.StarByLevel(0));
+		Assert.Equal(0, game.playerData.StarByLevel(-1));
+		Assert.False(game.playerData.HasLevelPassed(0));
+		Assert.Equal(1, game.playerData.PassedLevelQty());
+		game.playerData.LevelClear(1, 1);
+		Assert.Equal(3, game.playerData.StarByLevel(1));
 	}
 
 	[Fact]

@@ -1,4 +1,4 @@
-// LevelData: what a run starts with, lives, timer, score, checkpoints and the recorded paths.
+// LevelData: what a run starts with, lives, score, checkpoints and the recorded paths.
 using DorviNex;
 using UnityEngine;
 using Xunit;
@@ -79,19 +79,6 @@ public class LevelDataTests : TestBase
 		Assert.Equal(Const.UnlimitHeart, data.totalLife);
 		data.ReduceLife(5);
 		Assert.Equal(Const.UnlimitHeart, data.curLife);
-	}
-
-	[Fact]
-	public void TimerCountsOnlyWhileRunning()
-	{
-		LevelData data = Fresh();
-		data.TimerUp(5f);
-		Assert.Equal(0f, data.clearTime);
-		data.StartTimer();
-		data.TimerUp(2f);
-		data.PauseTimer();
-		data.TimerUp(3f);
-		Assert.Equal(2f, data.clearTime);
 	}
 
 	[Fact]

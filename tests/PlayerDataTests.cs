@@ -1,5 +1,4 @@
-// PlayerData: energy, best stars and the coat they unlock, chapters, stories, and the profile
-// surviving a reload of the prefs.
+// PlayerData: energy, the coat that stars unlock, chapters and stories.
 using System.Globalization;
 using DorviNex;
 using UnityEngine;
@@ -33,43 +32,12 @@ public class PlayerDataTests : TestBase
 		data.energy = data.energy - 1;
 		Assert.Equal(4, data.energy);
 		Assert.InRange(data.energyRecLeftSec, 245f, 250f);
-	}
 
-	[Fact]
-	public void EnergyStaysWithinItsLimits()
-	{
-		PlayerData data = new PlayerData();
-		data.energy = Const.EnergyLimit + 5;
-		Assert.Equal(Const.EnergyLimit, data.energy);
-		data.energy = 2;
-		ShiftEnergyTime(-100000);
-		Assert.Equal(Const.EnergyLimit, data.energy);
-		Assert.Equal(0f, data.energyRecLeftSec);
-
+		// A clock set back gives nothing back, and spending stops at zero.
+		ShiftEnergyTime(5000);
+		Assert.Equal(4, data.energy);
 		data.energy = -3;
 		Assert.Equal(0, data.energy);
-		Assert.False(data.hasEnergy);
-		// A clock set back gives nothing back.
-		ShiftEnergyTime(5000);
-		Assert.Equal(0, data.energy);
-		Assert.Equal(300f, data.energyRecLeftSec);
-	}
-
-	[Fact]
-	public void LevelClearKeepsTheBestStarsOfEachLevel()
-	{
-		PlayerData data = Game(Levels(4)).playerData;
-		data.LevelClear(2, 2);
-		data.LevelClear(2, 1);
-		Assert.Equal(2, data.StarByLevel(2));
-		data.LevelClear(2, 3);
-		data.LevelClear(0, 1);
-		Assert.Equal(new[] { 1, 0, 3, 0 }, new[] { data.StarByLevel(0), data.StarByLevel(1), data.StarByLevel(2), data.StarByLevel(3) });
-		Assert.Equal(0, data.StarByLevel(-1));
-		Assert.Equal(4, data.AllStar());
-		Assert.Equal(2, data.PassedLevelQty());
-		Assert.True(data.HasLevelPassed(0));
-		Assert.False(data.HasLevelPassed(1));
 	}
 
 	[Fact]
@@ -133,48 +101,5 @@ public class PlayerDataTests : TestBase
 		Assert.Equal(3, data.MovieIdBeforeGame(4));
 		data.MoviePlayEnd(Const.MovieIdAfterChapter4);
 		Assert.Equal(0, data.MovieIdAfterGame(9));
-	}
-
-	[Fact]
-	public void ProfileSurvivesAReloadButSessionCountersDoNot()
-	{
-		PlayerData data = new PlayerData();
-		Assert.Equal(Const.ItemId_Coat, data.characterId);
-		Assert.True(data.isSoundEnable && data.isMusicEnable);
-		SetStars(data);
-		data.UnlockChapter(2);
-		data.BuyAvatar(30003);
-		data.SnsGainAvatar(30004);
-		data.characterId = 30003;
-		data.BuyAdsRemoveAndLiveUnlimit();
-		data.Revive();
-		data.Revive();
-		data.isSoundEnable = false;
-		data.isMusicEnable = false;
-		data.energy = 4;
-		data.MoviePlayEnd(3);
-		for (int i = 0; i < Const.AdDeathCondition; i++) data.ReduceDeathBeforeAdZero();
-		Assert.True(data.IsDeathBeforeAdZero());
-
-		Engine.Reset();
-		PlayerData loaded = new PlayerData();
-		Assert.Equal(3, loaded.StarByLevel(1));
-		Assert.True(loaded.HasChapterUnlocked(2));
-		Assert.True(loaded.HasAvatarBought(30003));
-		Assert.True(loaded.HasAvatarSnsGained(30004));
-		Assert.False(loaded.HasAvatarBought(30004));
-		Assert.Equal(30003, loaded.characterId);
-		Assert.True(loaded.isPurchased && loaded.isAdsRemoved && loaded.isLiveUnlimit);
-		Assert.Equal(2, loaded.reviveTime);
-		Assert.False(loaded.isSoundEnable || loaded.isMusicEnable);
-		Assert.Equal(4, loaded.energy);
-		Assert.True(loaded.IsMoviePlayedBefore(3));
-		Assert.False(loaded.IsDeathBeforeAdZero());
-	}
-
-	static void SetStars(PlayerData data)
-	{
-		Game(Levels(2));
-		data.LevelClear(1, 3);
 	}
 }

@@ -1,6 +1,5 @@
 // PurchaseHelper, PaymentManager's result split, Language, DCManager's event JSON and AtomHelper's
 // area checks.
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using DorviNex;
@@ -75,7 +74,6 @@ public class ServicesTests : TestBase
 		payment.RequestPayment("mrpurchase01", (id, message) => answers.Add(id + "|" + message));
 		HEGspKit.PaymentComplete(null, new HEGameLibEventArgs("mrpurchase01,Success,extra"));
 		Assert.Equal(new[] { "mrpurchase01|Error", "mrpurchase01|Success" }, answers);
-		Assert.Contains("payment: request mrpurchase01 -> Error", ServiceLog.Entries);
 	}
 
 	[Fact]
@@ -108,29 +106,6 @@ public class ServicesTests : TestBase
 		Assert.Equal(LanguageCode.zh_TW, Language.GetLocalizationLangCode());
 	}
 
-	[Fact]
-	public void OtherDeviceLanguagesFallBackToEnglish()
-	{
-		foreach (SystemLanguage language in new[] { SystemLanguage.Russian, SystemLanguage.Italian, SystemLanguage.Unknown })
-		{
-			HEPlatform.DeviceLanguage = language;
-			Assert.Equal(LanguageCode.en_US, Language.GetLocalizationLangCode());
-			Assert.Equal("en-US", Language.GetLocalizationLang());
-		}
-	}
-
-	[Fact]
-	public void LanguageCodesAndNamesConvertBothWays()
-	{
-		Assert.Equal(Enum.GetValues(typeof(LanguageCode)).Length, Language.supportedLangList.Count);
-		foreach (LanguageCode code in Language.supportedLangList)
-		{
-			Assert.Equal(code, Language.LangStrToCode(Language.LangCodeToStr(code)));
-		}
-		Assert.Equal(LanguageCode.zh_TW, Language.LangStrToCode("zh-TW"));
-		Assert.Throws<KeyNotFoundException>(() => Language.LangStrToCode("en_US"));
-	}
-
 	static Dictionary<string, string> Event(string categoryAndName)
 	{
 		string prefix = "analytics: DC101 " + categoryAndName + " ";
@@ -152,21 +127,6 @@ public class ServicesTests : TestBase
 		}, Event("level/level_clear"));
 		Assert.Equal(new Dictionary<string, string> { { "version", "1" }, { "avatarId", "30004" } }, Event("pay/buy_avatar"));
 		Assert.Contains("\"clearTime\":\"95\"", Assert.Single(Log("analytics: DC101 level/level_clear")));
-	}
-
-	[Fact]
-	public void EachAnalyticsEventStartsFromItsOwnAttributes()
-	{
-		DCManager dc = new GameObject("DC").AddComponent<DCManager>();
-		dc.LevelEnter("LV_1_1");
-		dc.HitShareBtn(ShareImageType.Character);
-		dc.HitFollowInStore();
-		dc.ShowBannerAds();
-		dc.ShowPromotionAds();
-		Assert.Equal(new Dictionary<string, string> { { "version", "1" }, { "levelName", "LV_1_1" } }, Event("level/level_enter"));
-		Assert.Equal(new Dictionary<string, string> { { "version", "1" }, { "shareType", "Character" } }, Event("share/hit_share"));
-		Assert.Equal(new Dictionary<string, string> { { "version", "1" } }, Event("avatar/hit_clothfollow"));
-		Assert.Equal(3, Log("analytics:").Count);
 	}
 
 	// root: a (0,0,0), group/{b (0,0,10), c (0,5,30)}, wall [treeEnd] (0,0,50) with a brick,

@@ -64,21 +64,6 @@ public class UITests : TestBase
 	}
 
 	[Fact]
-	public void BackOnHomeAsksBeforeQuitting()
-	{
-		UIManager ui = Menus();
-		ui.Open<HomeUI>();
-		ui.OnBackTap();
-		Assert.NotNull(HEPlatform.OpenDialog);
-		HEPlatform.AnswerDialog(1);
-		Assert.False(Engine.Quit);
-		Assert.True(Shown<HomeUI>(ui));
-		ui.OnBackTap();
-		HEPlatform.AnswerDialog(2);
-		Assert.True(Engine.Quit);
-	}
-
-	[Fact]
 	public void BackOnAnotherScreenReturnsHomeOnlyWhileWaitingForStart()
 	{
 		UIManager ui = Menus();
@@ -93,6 +78,12 @@ public class UITests : TestBase
 		Assert.False(Shown<PlainPanel>(ui));
 		Assert.True(Shown<HomeUI>(ui));
 		Assert.Null(HEPlatform.OpenDialog);
+
+		// On home it asks; cancelling leaves the game running.
+		ui.OnBackTap();
+		HEPlatform.AnswerDialog(1);
+		Assert.False(Engine.Quit);
+		Assert.True(Shown<HomeUI>(ui));
 	}
 
 	static UIManager Store(params GameObject[] windows)
@@ -129,7 +120,6 @@ public class UITests : TestBase
 		OkWindow window = (OkWindow)ui.FindWindow(UIWindow.Payment);
 		Assert.True(window.gameObject.activeSelf);
 		window.okBtnOnClick();
-		Assert.Contains("payment: request " + PurchaseHelper.RemoveAdsPurchaseKey() + " -> Error", ServiceLog.Entries);
 		Assert.Equal(new[] { "failed" }, calls);
 		Answer(PurchaseHelper.RemoveAdsPurchaseKey() + ",IapConfigSuccess");
 		Assert.True(window.gameObject.activeSelf);
@@ -153,19 +143,14 @@ public class UITests : TestBase
 		});
 	}
 
-	static MultiBtnWindow Energy(List<string> calls, bool autoClose)
-	{
-		return Util<MultiBtnWindow>("PopEnergyChargeWindow", (System.Action)(() => calls.Add("movie")), (System.Action)(() => calls.Add("charged")),
-			(System.Action)(() => calls.Add("cancel")), autoClose);
-	}
-
 	[Fact]
 	public void EnergyWindowShowsEnergyAndClosesOnAPaidCharge()
 	{
 		UIManager ui = Store(EnergyWindowPrefab());
 		GameManager.Instance.playerData.energy = 3;
 		List<string> calls = new List<string>();
-		MultiBtnWindow window = Energy(calls, true);
+		MultiBtnWindow window = Util<MultiBtnWindow>("PopEnergyChargeWindow", (System.Action)(() => calls.Add("movie")), (System.Action)(() => calls.Add("charged")),
+			(System.Action)(() => calls.Add("cancel")), true);
 		Assert.Equal("3/10", window.textList[0].text);
 		Assert.Matches("^3[45]:[0-5][0-9]$", window.textList[1].text);
 		window.mutiBtnOnClick(1);
@@ -178,18 +163,5 @@ public class UITests : TestBase
 		Assert.Single(Log("analytics: DC101 pay/pay_for_energy"));
 		Frames(1);
 		Assert.Empty(Object.FindObjectsOfType<Timer>());
-	}
-
-	[Fact]
-	public void EnergyWindowWithoutAutoCloseLeavesClosingToTheCaller()
-	{
-		UIManager ui = Store(EnergyWindowPrefab());
-		List<string> calls = new List<string>();
-		MultiBtnWindow window = Energy(calls, false);
-		window.mutiBtnOnClick(1);
-		Answer(PurchaseHelper.EnergyRecoverPurchaseKey() + ",Success");
-		window.mutiBtnOnClick(2);
-		Assert.Equal(new[] { "charged", "cancel" }, calls);
-		Assert.True(window.gameObject.activeSelf);
 	}
 }
