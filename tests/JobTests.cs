@@ -565,7 +565,7 @@ public class JobTests : TestBase
 	public void Job26_ProgressSurvivesRestart()
 	{
 		Start("3,2");
-		Do("click HomeUI/settingBtn", "wait 2", "click soundBtn", "click SettingUI/homeBtn", "wait 2", "click HomeUI/levelBtn", "wait 3",
+		Do("click HomeUI/settingBtn", "wait 2", "click soundBtn", "click musicBtn", "click SettingUI/homeBtn", "wait 2", "click HomeUI/levelBtn", "wait 3",
 			"click ChapterPassed/cancelBtn", "wait 4", "click clothBtn", "wait 2", "click pageRightBtn", "wait 1", "click pageRightBtn", "wait 1",
 			"click pageRightBtn", "wait 1", "click unownedBtn", "wait 1", "focus off", "focus on", "wait 1", "click selectBtn", "wait 3",
 			"click LV_2_1/btn", "wait 3");
@@ -574,7 +574,7 @@ public class JobTests : TestBase
 		string show = Do("wait 3", "show");
 		Assert.Contains("energy 9/10", show);
 		Assert.Contains("stars 5, levels passed 2, coat 30003", show);
-		Assert.Contains("sound off", show);
+		Assert.Contains("music: none, sound off, music off", show);
 		Assert.True(Player.HasChapterUnlocked(2));
 		Assert.True(Player.HasAvatarSnsGained(30003));
 	}
