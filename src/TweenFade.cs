@@ -28,7 +28,7 @@ public class TweenFade : MonoBehaviour
 
     void Start()
     {
-        Material sourceMaterial = GetComponent<Renderer>().material;
+        Material sourceMaterial = GetComponent<Renderer>().sharedMaterial;
         // Copying the material gives this renderer its own instance, so fading here leaves other
         // users of the source material unchanged.
         Material material = new Material(sourceMaterial);

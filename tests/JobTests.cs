@@ -487,6 +487,18 @@ public class JobTests : TestBase
 		WWW.HostMap["shpromotion.pelrarex.com"] = PromotionServer.Start();
 		try
 		{
+			// The image's host at a closed port: the failed download shows no offer and caches nothing.
+			WWW.HostMap["127.0.0.1"] = "127.0.0.1:9";
+			Start();
+			for (int i = 0; i < 20; i++)
+			{
+				Do("wait 0.1");
+				System.Threading.Thread.Sleep(50);
+			}
+			Assert.DoesNotContain("click promotionBtn", Do("show"));
+			Assert.Empty(Directory.GetFiles(Engine.SaveFolder, "*.png"));
+			WWW.HostMap.Remove("127.0.0.1");
+			Engine.Reset();
 			Start();
 			string home = Until("click promotionBtn", true);
 			Assert.Contains("click promotionBtn", home);
@@ -504,6 +516,7 @@ public class JobTests : TestBase
 		finally
 		{
 			PromotionServer.Stop();
+			WWW.HostMap.Remove("127.0.0.1");
 		}
 	}
 

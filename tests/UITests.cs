@@ -114,12 +114,19 @@ public class UITests : TestBase
 	[Fact]
 	public void BuyGameWindowClosesOnlyWhenThePaymentSucceeds()
 	{
-		UIManager ui = Store(WindowPrefab<OkWindow>(UIWindow.Payment));
+		UIManager ui = Store(WindowPrefab<OkWindow>(UIWindow.Payment, w =>
+		{
+			GameObject ok = new GameObject("Ok");
+			ok.transform.SetParent(w.transform);
+			w.okBtn = ok.AddComponent<Button>();
+		}));
 		List<string> calls = new List<string>();
 		Util<object>("PopBuyGameWindow", (System.Action)(() => calls.Add("paid")), (System.Action)(() => calls.Add("failed")));
 		OkWindow window = (OkWindow)ui.FindWindow(UIWindow.Payment);
 		Assert.True(window.gameObject.activeSelf);
-		window.okBtnOnClick();
+		// Without an in animation the button is bound a frame after the window opens.
+		Frames(1);
+		window.okBtn.onClick.Invoke();
 		Assert.Equal(new[] { "failed" }, calls);
 		Answer(PurchaseHelper.RemoveAdsPurchaseKey() + ",IapConfigSuccess");
 		Assert.True(window.gameObject.activeSelf);
@@ -139,6 +146,9 @@ public class UITests : TestBase
 				GameObject text = new GameObject("Text" + i);
 				text.transform.SetParent(w.transform);
 				w.textList.Add(text.AddComponent<Text>());
+				GameObject button = new GameObject("Button" + i);
+				button.transform.SetParent(w.transform);
+				w.buttonList.Add(button.AddComponent<Button>());
 			}
 		});
 	}
@@ -153,7 +163,7 @@ public class UITests : TestBase
 			(System.Action)(() => calls.Add("cancel")), true);
 		Assert.Equal("3/10", window.textList[0].text);
 		Assert.Matches("^3[45]:[0-5][0-9]$", window.textList[1].text);
-		window.mutiBtnOnClick(1);
+		window.buttonList[1].onClick.Invoke();
 		Assert.Single(Log("analytics: DC101 hit/hit_pay_for_energy"));
 		Assert.True(window.gameObject.activeSelf);
 		Assert.Empty(calls);

@@ -37,15 +37,13 @@ namespace DorviNex
             // target, so they arrive exactly when the remaining time reaches zero.
             if (_colorTime > 0.0f)
             {
-                // The last step snaps to the target; the targets are then cleared, so a later
-                // ChangeColor with clear colours is not skipped as a duplicate.
+                // The last step snaps to the target, which stays set, so the current colours are
+                // what a later ChangeColor is compared with.
                 if (deltaTime >= _colorTime)
                 {
                     _curIconColor = _targetIconColor;
-                    _targetIconColor = Color.clear;
 
                     _curBgColor = _targetBgColor;
-                    _targetBgColor = Color.clear;
 
                     _colorTime = 0.0f;
                 }

@@ -63,15 +63,15 @@ namespace DorviNex
                 return;
             }
             //不要把特效记到刷出来的barrier中，因为那样没法播放
+            _hasBroken = true;
             if (brokenEffectPrefab != null)
             {
-                _hasBroken = true;
                 GameObject _clone = Instantiate(brokenEffectPrefab, transform.position, brokenEffectPrefab.transform.rotation) as GameObject;
                 // Parented to the barrier's parent so the effect survives the Destroy below.
                 _clone.transform.parent = transform.parent;
-                Singleton<SoundManager>.Instance.PlaySound(brokenSound);
-                Destroy(gameObject);
             }
+            Singleton<SoundManager>.Instance.PlaySound(brokenSound);
+            Destroy(gameObject);
         }
 
     }

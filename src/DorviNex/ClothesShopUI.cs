@@ -96,6 +96,7 @@ namespace DorviNex
         private void OnUnownedBtn()
         {
             Singleton<UIManager>.Instance.DisableUITouch();
+            CoatData unlockData = _currentData;
 
             // Touch is disabled for the whole unlock flow; every path except an unknown lock type
             // re-enables it, payment doing so in its callback.
@@ -118,14 +119,14 @@ namespace DorviNex
                     break;
 
                 case CharacterLockType.Share:
-                    Singleton<ShareManager>.Instance.ShareImage(ShareImageType.Character, OnShareOrFollowComplete, _currentData.cid.ToString());
+                    Singleton<ShareManager>.Instance.ShareImage(ShareImageType.Character, result => OnShareOrFollowComplete(result, unlockData), _currentData.cid.ToString());
                     Singleton<UIManager>.Instance.EnableUITouch();
                     break;
 
                 case CharacterLockType.Follow:
                     Singleton<DCManager>.Instance.HitFollowInStore();
 
-                    Singleton<ShareManager>.Instance.FollowMainPage(OnShareOrFollowComplete);
+                    Singleton<ShareManager>.Instance.FollowMainPage(result => OnShareOrFollowComplete(result, unlockData));
                     Singleton<UIManager>.Instance.EnableUITouch();
                     break;
 
@@ -136,29 +137,29 @@ namespace DorviNex
         }
 
         /// <summary>
-        /// Share and follow results may arrive later; the lock type is checked again since the
-        /// visible coat may have changed.
+        /// Share and follow results may arrive later, after the visible coat has changed, so the
+        /// coat asked for comes with the result.
         /// </summary>
-        private void OnShareOrFollowComplete(bool result)
+        private void OnShareOrFollowComplete(bool result, CoatData data)
         {
-            if (result && _currentData != null)
+            if (result && data != null)
             {
-                if(_currentData.lockType == CharacterLockType.Share || _currentData.lockType == CharacterLockType.Follow)
+                if(data.lockType == CharacterLockType.Share || data.lockType == CharacterLockType.Follow)
                 {
-                    if (_currentData.lockType == CharacterLockType.Follow)
+                    if (data.lockType == CharacterLockType.Follow)
                     {
                         Singleton<DCManager>.Instance.GainAvatarByFollow();
                     }
 
                     // The local ownership table is updated so RefreshViews shows the owned state
                     // without rereading player data.
-                    tmpOwnDict[_currentData.cid] = true;
-                    Singleton<GameManager>.Instance.playerData.SnsGainAvatar(_currentData.cid);
-                    Singleton<CharacterManager>.Instance.ColorCharacter(_currentData.cid);
+                    tmpOwnDict[data.cid] = true;
+                    Singleton<GameManager>.Instance.playerData.SnsGainAvatar(data.cid);
+                    Singleton<CharacterManager>.Instance.ColorCharacter(data.cid);
 
                     if (pageScroll != null)
                     {
-                        int index = Singleton<CharacterManager>.Instance.PosIndexByCoatId(_currentData.cid);
+                        int index = Singleton<CharacterManager>.Instance.PosIndexByCoatId(data.cid);
                         // Rebuilding the pages can change their size, so the page index is
                         // restored and the camera scale recomputed.
                         pageScroll.ReInitialized(index >= 0 ? index : 0);

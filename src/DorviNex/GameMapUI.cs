@@ -32,6 +32,7 @@ namespace DorviNex
 		float _paramScreenToMap;
 		float _mapMaxY;
 		float _mapMinY;
+		Tween _flingTween;
 
 		Animator _animator;
 		delegate void OnBeforeOutCompleteCall();
@@ -99,6 +100,8 @@ namespace DorviNex
 		void OnBeginDrag(BaseEventData eventData)
 		{
 			var e = eventData as PointerEventData;
+			// A new drag stops the fling of the last release.
+			_flingTween.Kill();
 		}
 
 		void OnEndDrag(BaseEventData eventData)
@@ -128,7 +131,7 @@ namespace DorviNex
 				var targetTransform = backContainer.gameObject.transform;
 				if (targetTransform)
 				{
-					targetTransform
+					_flingTween = targetTransform
 						.DOMoveY(endPos.y, 0.3f)
 						.SetEase(Ease.OutQuad);
 				}

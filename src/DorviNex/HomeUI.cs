@@ -69,14 +69,16 @@ namespace DorviNex
                 promotionBtn.gameObject.SetActive(false);
             }
 
-            // The promotion button stays hidden until the config reports "success". This handler
-            // uses promotionBtn without a null check, unlike the listener setup above.
+            // The promotion button stays hidden until the config reports "success".
             Singleton<PromotionManager>.Instance.GetAppConfig((result,bundleId,linkUrl,texture)=> {
                 if (result == "success")
                 {
                     _promotionTexture = texture;
                     _promotionLink = linkUrl;
-                    promotionBtn.gameObject.SetActive(true);
+                    if (promotionBtn)
+                    {
+                        promotionBtn.gameObject.SetActive(true);
+                    }
                 }
 
             });

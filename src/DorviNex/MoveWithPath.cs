@@ -54,6 +54,7 @@ namespace DorviNex
 
         private float _warpTimePos;
         private bool _needWarpTime;
+        private Vector3 _startPosition;
 
         void Start()
         {
@@ -151,8 +152,11 @@ namespace DorviNex
                     // Distance of an offset from the origin is just its length; for example offset
                     // (3,0,4) at moveSpeed 2 takes 5 / 2 = 2.5 seconds.
                     Vector3 lastPosition = Vector3.zero;
+                    _startPosition = _transform.position;
                     Sequence moveSeq = DOTween.Sequence();
                     moveSeq.SetEase(Ease.Linear);
+                    // Unscaled, as Update copies the global time scale onto it.
+                    moveSeq.SetUpdate(true);
                     if (loopType == LoopType.loop)
                     {
                         // In loop mode the trails are restored at the start of each pass and cut
@@ -282,17 +286,18 @@ namespace DorviNex
 
         /// <summary>
         /// Picks the segment whose two points give the smallest detour, dis3 + dis2 - dis1, which
-        /// is zero when position lies on the segment, and returns that segment's end point. Returns
-        /// path[0] when path has one entry.
+        /// is zero when position lies on the segment, and returns that segment's offset. The
+        /// points are the offsets added up from where the move started.
         /// </summary>
         private Vector3 FindNextPosOnPath(Vector3 position)
         {
             Vector3 nextPos = path[0];
             float minDelta = float.MaxValue;
-            for (int i = 0; i < path.Length - 1; ++i)
+            Vector3 pathPos2 = _startPosition;
+            for (int i = 0; i < path.Length; ++i)
             {
-                Vector3 pathPos1 = path[i];
-                Vector3 pathPos2 = path[i + 1];
+                Vector3 pathPos1 = pathPos2;
+                pathPos2 = pathPos1 + path[i];
 
                 float dis1 = Vector3.Distance(pathPos1, pathPos2);
 
@@ -304,7 +309,7 @@ namespace DorviNex
                 if (delta2 < minDelta)
                 {
                     minDelta = delta2;
-                    nextPos = pathPos2;
+                    nextPos = path[i];
                 }
             }
             return nextPos;

@@ -89,7 +89,7 @@ namespace DorviNex
             }
             else
             {
-                Singleton<UIManager>.Instance.EnableUITouch();
+                OnInComplete();
             }
         }
 

@@ -95,7 +95,8 @@ namespace DorviNex
         }
 
         /// <summary>
-        /// Touch stays disabled during the in animation; OnInComplete turns it back on.
+        /// Touch stays disabled during the in animation; OnInComplete turns it back on and binds
+        /// the buttons.
         /// </summary>
         public override void Open()
         {
@@ -106,7 +107,8 @@ namespace DorviNex
             }
             else
             {
-                Singleton<UIManager>.Instance.EnableUITouch();
+                // Next frame, once the caller of PopWindow has set the callbacks.
+                Invoke("OnInComplete", 0f);
             }
         }
 

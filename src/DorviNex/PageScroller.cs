@@ -208,6 +208,8 @@ namespace DorviNex
                     pageTrans = panel_group.GetChild(i) as RectTransform;
                     if (!_pages.Contains(pageTrans))
                     {
+                        // Taken out of the group at once, as the destroy waits for the frame's end.
+                        pageTrans.SetParent(null);
                         GameObject.DestroyObject(pageTrans.gameObject);
                     }
                 }

@@ -510,9 +510,11 @@ namespace DorviNex
 					}
 					break;
 			}
-			// Repeated use spawns a new effect and overwrites info.effect, so only the latest
-			// instance is destroyed on cleanup.
+			// Repeated use replaces the effect with a new one; the earlier one is destroyed.
 			if (effectPrefab != null) {
+				if (info.effect != null) {
+					Destroy (info.effect);
+				}
 				GameObject effect = GameObject.Instantiate (effectPrefab);
 				effect.transform.position = _transform.position;
 				effect.transform.parent = _transform;
@@ -577,6 +579,10 @@ namespace DorviNex
 			// triggers and checks while the rewind plays, and it is cleared in OnComplete.
 			_transMissionInfo = new TransMissionInfo ();
 			HideAll ();
+			// Alive again, so a GameOver still pending from the death is skipped.
+			_alive = true;
+			_deadComplete = false;
+			GetComponent<Rigidbody> ().isKinematic = true;
 			if(revivePrefab != null){
 				GameObject effect = GameObject.Instantiate (revivePrefab, transform.position, Quaternion.identity) as GameObject;
 				effect.transform.localEulerAngles = revivePrefab.transform.localEulerAngles;

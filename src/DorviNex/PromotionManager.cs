@@ -37,7 +37,7 @@ namespace DorviNex
             WWW www = new WWW("http://shpromotion.pelrarex.com/promotion.php?bundleId=com.beltedor.dorvinex_"+lan+"&platform="+platform);
 
             yield return www;
-            if (www.isDone == false)
+            if (!string.IsNullOrEmpty(www.error))
             {
                 Debug.Log("LoadRemoteConfig--->download failed");
                 this.m_Delegate("failed",null, null,null);
@@ -49,6 +49,11 @@ namespace DorviNex
                 yield break;
             }
             Hashtable data = MiniJSON.jsonDecode(www.text) as Hashtable;
+            if (data == null)
+            {
+                this.m_Delegate("failed", null, null, null);
+                yield break;
+            }
             string linkUrl = data["LinkUrl"] as string;
             string imageUrl = data["ImageUrl"] as string;
             string bundleId = data["bundleId"] as string;
@@ -85,7 +90,7 @@ namespace DorviNex
             Debug.Log("LoadRemoteImage--->begin download");
             WWW www = new WWW(imageUrl);
             yield return www;
-            if (www.isDone == false)
+            if (!string.IsNullOrEmpty(www.error))
             {
                 Debug.Log("LoadRemoteImage--->download failed");
                 this.m_Delegate("failed", null, null, null);

@@ -193,6 +193,7 @@ namespace DorviNex
 			yield return new WaitForEndOfFrame();
 
 	        byte[] bytes = image.EncodeToJPG();
+	        Destroy(image);
 
 	        string filename = Path.Combine(Application.persistentDataPath, "Screenshot.jpg");
 	        Debug.Log("screenshotPath:" + filename);

@@ -29,7 +29,7 @@ namespace DorviNex
             _audioSource.playOnAwake = false;
             _audioSource.loop = loop;
 
-            Singleton<SoundManager>.Instance.musicEnableChangedCallback += SoundEnabledCallback;
+            Singleton<SoundManager>.Instance.soundEnableChangedCallback += SoundEnabledCallback;
 
             // With playProbability 1 the sound always plays; with 0.3 it plays when the random
             // roll is at most 0.3, roughly three times in ten.
@@ -49,7 +49,7 @@ namespace DorviNex
             // during shutdown.
             if (Singleton<SoundManager>.Instance)
             {
-                Singleton<SoundManager>.Instance.musicEnableChangedCallback -= SoundEnabledCallback;
+                Singleton<SoundManager>.Instance.soundEnableChangedCallback -= SoundEnabledCallback;
             }
         }
 

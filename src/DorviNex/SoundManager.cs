@@ -114,6 +114,8 @@ namespace DorviNex
         #region LoopSound
         public void PlayLoopSound(SoundType sound)
         {
+            if (isSoundEnable == false)
+                return;
             int index = (int)sound;
             if (index >= soundList.Count)
             {

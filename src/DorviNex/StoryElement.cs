@@ -335,8 +335,8 @@ namespace DorviNex
         }
 
         /// <summary>
-        /// Resumes sound, unloads the bound texture and destroys the loaded scene and every child
-        /// before resetting state; base.Close runs two frames later.
+        /// Resumes sound, unloads the bound texture and destroys the loaded scene, if any, and every
+        /// child before resetting state; base.Close runs two frames later.
         /// </summary>
         private IEnumerator UnLoadResAndClose()
         {
@@ -346,20 +346,24 @@ namespace DorviNex
             }
             
 
-            //去除texture
-            var imageList = _storyObj.GetComponentsInChildren<Image>();
-            for (var i = 0; i < imageList.Length; i++)
+            // A story ended before anything loaded has no scene to unload.
+            if (_storyObj != null)
             {
-                var texture = imageList[i].mainTexture;
-                // Only the first image whose texture name matches bindingTexture is unloaded.
-                if (texture.name == _currentData.bindingTexture)
+                //去除texture
+                var imageList = _storyObj.GetComponentsInChildren<Image>();
+                for (var i = 0; i < imageList.Length; i++)
                 {
-                    Resources.UnloadAsset(texture);
-                    break;
+                    var texture = imageList[i].mainTexture;
+                    // Only the first image whose texture name matches bindingTexture is unloaded.
+                    if (texture.name == _currentData.bindingTexture)
+                    {
+                        Resources.UnloadAsset(texture);
+                        break;
+                    }
                 }
+                //销毁prefab
+                Destroy(_storyObj);
             }
-            //销毁prefab
-            Destroy(_storyObj);
 
             yield return new WaitForEndOfFrame();
             //销毁资源结束

@@ -126,7 +126,7 @@ namespace DorviNex
             {
                 // If the first edge points the same way as the current movement, the shape has not
                 // turned back yet, so nothing is sealed.
-                if (Vector3.Dot(_keyPoints[1] - _keyPoints[0], _lastDirection) == 1.0f)
+                if (Vector3.Dot((_keyPoints[1] - _keyPoints[0]).normalized, _lastDirection) == 1.0f)
                 {
                     return;
                 }
@@ -166,6 +166,7 @@ namespace DorviNex
                     }
 
                     // 调整矩形的对角线上的两个定点的位置值
+                    _keyPoints[_keyPoints.Count - 1] = end;
                     min = start;
                     max = start;
 

@@ -360,9 +360,10 @@ namespace DorviNex
             }
             if (_frontList != null)
             {
-                foreach (WindowBase window in _frontList)
+                foreach (UIBase ui in _frontList)
                 {
-                    if (window.windowType == windowType)
+                    WindowBase window = ui as WindowBase;
+                    if (window != null && window.windowType == windowType)
                     {
                         return window;
                     }

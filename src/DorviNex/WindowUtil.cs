@@ -239,10 +239,9 @@ namespace DorviNex
             }
             else
             {
-                // window is dereferenced before the null check, so a missing window throws here.
-                window.Open();
                 if (window != null)
                 {
+                    window.Open();
                     window.okBtnOnClick = () =>
                     {
                     Singleton<DCManager>.Instance.HitShareInCongratulation();

@@ -17,6 +17,7 @@ namespace UnityEngine
 		static readonly HttpClient s_Client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 
 		readonly Task<byte[]> m_Task;
+		string m_Error;
 
 		static Dictionary<string, string> ReadHosts(string setting)
 		{
@@ -39,17 +40,28 @@ namespace UnityEngine
 			m_Task = Task.Run(() => Get(target));
 		}
 
-		static async Task<byte[]> Get(string url)
+		// The body, also of an HTTP error; error holds the status or the failure.
+		async Task<byte[]> Get(string url)
 		{
 			try
 			{
 				using (HttpResponseMessage response = await s_Client.GetAsync(url))
+				{
+					if (!response.IsSuccessStatusCode) m_Error = (int)response.StatusCode + " " + response.ReasonPhrase;
 					return await response.Content.ReadAsByteArrayAsync();
+				}
 			}
-			catch (Exception)
+			catch (Exception e)
 			{
+				m_Error = e.Message;
 				return new byte[0];
 			}
+		}
+
+		// Null while the request runs or when it succeeded.
+		public string error
+		{
+			get { return isDone ? m_Error : null; }
 		}
 
 		public bool isDone
