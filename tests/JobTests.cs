@@ -308,8 +308,8 @@ public class JobTests : TestBase
 		Assert.Contains("ads: show rewardedVideo", watched);
 		Assert.Contains("\"1/10\"  (numText)", watched);
 		// Five minutes pass on the device clock.
-		long saved = long.Parse(PlayerPrefs.GetString(Const.PrefsKey_EnerngyModifiedTime));
-		PlayerPrefs.SetString(Const.PrefsKey_EnerngyModifiedTime, (saved - 300).ToString());
+		long saved = long.Parse(PlayerPrefs.GetString(Const.PrefsKey_EnergyModifiedTime));
+		PlayerPrefs.SetString(Const.PrefsKey_EnergyModifiedTime, (saved - 300).ToString());
 		Assert.Contains("\"2/10\"  (numText)", Do("wait 1.5", "show"));
 		// The bar closed by Back holds one listener when it opens again.
 		string again = Do("back", "wait 2", "click HomeUI/levelBtn", "wait 2", "click TopRight/addButton", "wait 1", "show");

@@ -9,8 +9,8 @@ public class PlayerDataTests : TestBase
 	// Moves the time of the last energy change by the given seconds (negative: into the past).
 	static void ShiftEnergyTime(long seconds)
 	{
-		long saved = long.Parse(PlayerPrefs.GetString(Const.PrefsKey_EnerngyModifiedTime, "0"), CultureInfo.InvariantCulture);
-		PlayerPrefs.SetString(Const.PrefsKey_EnerngyModifiedTime, (saved + seconds).ToString(CultureInfo.InvariantCulture));
+		long saved = long.Parse(PlayerPrefs.GetString(Const.PrefsKey_EnergyModifiedTime, "0"), CultureInfo.InvariantCulture);
+		PlayerPrefs.SetString(Const.PrefsKey_EnergyModifiedTime, (saved + seconds).ToString(CultureInfo.InvariantCulture));
 	}
 
 	[Fact]

@@ -66,7 +66,7 @@ namespace DorviNex
             _hasBroken = true;
             if (brokenEffectPrefab != null)
             {
-                GameObject _clone = Instantiate(brokenEffectPrefab, transform.position, brokenEffectPrefab.transform.rotation) as GameObject;
+                GameObject _clone = Instantiate(brokenEffectPrefab, transform.position, brokenEffectPrefab.transform.rotation);
                 // Parented to the barrier's parent so the effect survives the Destroy below.
                 _clone.transform.parent = transform.parent;
             }

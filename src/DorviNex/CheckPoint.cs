@@ -69,7 +69,7 @@ namespace DorviNex
 
             // Registered by uniqueId in Awake; a duplicate id makes Dictionary.Add throw, and an
             // empty id is never registered.
-            AddCheakPoint(this);
+            AddCheckPoint(this);
         }
 
         void Start()
@@ -221,7 +221,7 @@ namespace DorviNex
             _checkPoints.Clear();
         }
 
-        private static bool AddCheakPoint(CheckPoint cp)
+        private static bool AddCheckPoint(CheckPoint cp)
         {
             if (string.IsNullOrEmpty(cp.uniqueId))
             {

@@ -60,8 +60,8 @@ namespace DorviNex
                 // A negative star value never unlocks by stars.
                 if (_lockType == CharacterLockType.StarOrMoney && _star >= 0)
                 {
-                    var star = Singleton<GameManager>.Instance.playerData.AllStar();
-                    if (_star <= star)
+                    var allStar = Singleton<GameManager>.Instance.playerData.AllStar();
+                    if (_star <= allStar)
                         return true;
                 }
                 return false;
@@ -129,36 +129,36 @@ namespace DorviNex
         /// Builds a localized list of abilities joined by the separator; returns an empty string
         /// when the outfit has none.
         /// </summary>
-        public string GetAbilityDesc(string separator = ",", bool withAdLife=true)
+        public string GetAbilityDesc(string separator = ",", bool withAdditionLife=true)
         {
-            var ab = new List<string>();
-            // Extra life is listed only when positive and withAdLife is true.
-            if (_additionLife > 0 && withAdLife == true)
+            var abilities = new List<string>();
+            // Extra life is listed only when positive and withAdditionLife is true.
+            if (_additionLife > 0 && withAdditionLife == true)
             {
-                ab.Add(HESingleton<Localizatron>.Instance.Translate("game_character_desc_life", "num", _additionLife.ToString()));
+                abilities.Add(HESingleton<Localizatron>.Instance.Translate("game_character_desc_life", "num", _additionLife.ToString()));
             }
 
             // A zero speed bonus adds no entry.
             if (_additionSpeed > 0)
             {
-                ab.Add(HESingleton<Localizatron>.Instance.Translate("game_character_desc_speedup"));
+                abilities.Add(HESingleton<Localizatron>.Instance.Translate("game_character_desc_speedup"));
             }
             else if (_additionSpeed < 0)
             {
-                ab.Add(HESingleton<Localizatron>.Instance.Translate("game_character_desc_speeddown"));
+                abilities.Add(HESingleton<Localizatron>.Instance.Translate("game_character_desc_speeddown"));
             }
 
             if (_brokenBarrier)
             {
-                ab.Add(HESingleton<Localizatron>.Instance.Translate("game_character_desc_brokenbarrier"));
+                abilities.Add(HESingleton<Localizatron>.Instance.Translate("game_character_desc_brokenbarrier"));
             }
 
             if (_bulletTime)
             {
-                ab.Add(HESingleton<Localizatron>.Instance.Translate("game_character_desc_bulletTime"));
+                abilities.Add(HESingleton<Localizatron>.Instance.Translate("game_character_desc_bulletTime"));
             }
 
-            return string.Join(separator, ab.ToArray());
+            return string.Join(separator, abilities.ToArray());
         }
     }
 }

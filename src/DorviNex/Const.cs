@@ -125,7 +125,7 @@ namespace DorviNex
         public static readonly Color DefaultTemplet_IconColor = new Color(245, 129, 132, 255) / 255f;
 
         public static readonly Color ClothTemplet_BgColor = new Color(78, 175, 236, 255) / 255f;
-        public static readonly Color ClothTemplet_IcontColor = new Color(97, 185, 240, 255) / 255f;
+        public static readonly Color ClothTemplet_IconColor = new Color(97, 185, 240, 255) / 255f;
 
         /// <summary>
         /// The XMas background and icon pairs for Default and Cloth hold identical values.
@@ -203,8 +203,8 @@ namespace DorviNex
         /// The misspelling is part of the stored key string; changing it would make values saved
         /// under the current key unreachable.
         /// </summary>
-        public static readonly string PrefsKey_EnerngyModifiedTime = "V1_EnerngyModifiedTime";
-        public static readonly string PrefsKey_EnerngyModifiedValue = "V1_EnerngyModifiedValue";
+        public static readonly string PrefsKey_EnergyModifiedTime = "V1_EnerngyModifiedTime";
+        public static readonly string PrefsKey_EnergyModifiedValue = "V1_EnerngyModifiedValue";
 
 
         public static readonly string PrefsKey_LevelIndexWalkInMap = "V1_LevelIndexWalkInMap";

@@ -165,7 +165,7 @@ namespace DorviNex
                 {
                     for (int i = 0; i < perNum; i++)
                     {
-                        GameObject objClone = GameObject.Instantiate(target) as GameObject;
+                        GameObject objClone = GameObject.Instantiate(target);
                         objClone.transform.position = _transform.position;
                         // Clones are spawned at the emitter's position and placed under the
                         // emitter's parent.

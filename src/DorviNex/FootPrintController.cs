@@ -28,7 +28,7 @@ namespace DorviNex
                 return;
             }
             _lastPosition = transform.position;
-            _prints.Enqueue(Instantiate(footPrintPrefab, transform.position, transform.rotation) as GameObject);
+            _prints.Enqueue(Instantiate(footPrintPrefab, transform.position, transform.rotation));
             if (_prints.Count > maxPrints)
             {
                 Destroy(_prints.Dequeue());

@@ -162,20 +162,20 @@ namespace DorviNex
 			_resetPlayerAfterLoadLevel;
 
 		// 关卡数
-		private List<int> _levelAmoutInChapterList;
+		private List<int> _levelAmountInChapterList;
 
 		private void Awake()
 		{
 			// Language is set before any UI opens in Start.
 			HESingleton<Localizatron>.Instance.SetLanguage(Language.GetLocalizationLang());
 			_passedSecond = 0;
-			if (_levelAmoutInChapterList == null)
+			if (_levelAmountInChapterList == null)
 			{
-				_levelAmoutInChapterList = new List<int>();
+				_levelAmountInChapterList = new List<int>();
 			}
 			// The chapter helpers below read this list as the level count of each chapter, in
 			// chapter order.
-			CommonFunc.ParseLvAmount(levelList, _levelAmoutInChapterList);
+			CommonFunc.ParseLvAmount(levelList, _levelAmountInChapterList);
 		}
 
 		// Use this for initialization
@@ -251,10 +251,9 @@ namespace DorviNex
 				Vector3 maxPoint = playerTran.position + new Vector3(99, 0, maxZ);
 				// The box spans x ±99 and z from 20 behind to 17 ahead of the player, ignoring y;
 				// a player at z = 50 checks z 30 to 67.
-				GameObject[] allGODic = AtomHelper.helper.CheckAreaIgnoreY(minPoint, maxPoint);
+				GameObject[] objectsInArea = AtomHelper.helper.CheckAreaIgnoreY(minPoint, maxPoint);
 				int delayCount = 0;
-				int removeCount = 0;
-				foreach (GameObject go in allGODic)
+				foreach (GameObject go in objectsInArea)
 				{
 					if (playAnimation)
 					{
@@ -272,7 +271,6 @@ namespace DorviNex
 						else
 						{
 							go.SetActive(false);
-							removeCount++;
 						}
 					}
 					else
@@ -321,7 +319,7 @@ namespace DorviNex
 				DOTween.To(() => Time.timeScale, (float value) => Time.timeScale = value, 0.1f, 0.25f).SetEase(Ease.Linear).timeScale = 1;
 				PlayerController playerCtrl = _curPlayerTransform.GetComponent<PlayerController>();
 				playerCtrl.EnterBulletTime();
-				playerCtrl.HideBallon();
+				playerCtrl.HideBalloon();
 				SoundManager.Instance.PlaySound(SoundType.EnterBulletTime);
 				SoundManager.Instance.PlayLoopSound(SoundType.Tick);
 				SoundManager.Instance.PauseMusic();
@@ -339,7 +337,7 @@ namespace DorviNex
 				{
 					if (playerCtrl != null && !playerCtrl.inTransmission)
 					{
-						playerCtrl.ShowBallon();
+						playerCtrl.ShowBalloon();
 					}
 					SoundManager.Instance.StopLoopSound();
 					SoundManager.Instance.ResumeMusic();
@@ -481,7 +479,7 @@ namespace DorviNex
 					PlayerController playerCtrl = playerGO.GetComponent<PlayerController>();
 					if (playerCtrl)
 					{
-						playerCtrl.DestoryBallon();
+						playerCtrl.DestroyBalloon();
 					}
 					Destroy(playerGO);
 				}
@@ -720,7 +718,7 @@ namespace DorviNex
 
 				if (playerCtrl)
 				{
-					playerCtrl.DestoryBallon();
+					playerCtrl.DestroyBalloon();
 				}
 
 				Destroy(playerGO);
@@ -776,29 +774,29 @@ namespace DorviNex
 		// 多少个章节
 		public int ChapterAmount()
 		{
-			if (_levelAmoutInChapterList == null) return 0;
+			if (_levelAmountInChapterList == null) return 0;
 			
-			return _levelAmoutInChapterList.Count;
+			return _levelAmountInChapterList.Count;
 		}
 		// 在当前章节中一共有多少个关卡
 		public int LevelAmountInChapter(int chapterId)
 		{
-			if (_levelAmoutInChapterList == null) return 0;
+			if (_levelAmountInChapterList == null) return 0;
 			// chapterId is one-based; zero, negative values or ids above the chapter count return
 			// 0.
-			if (_levelAmoutInChapterList.Count < chapterId || chapterId <= 0) return 0;
-			return _levelAmoutInChapterList[chapterId - 1];
+			if (_levelAmountInChapterList.Count < chapterId || chapterId <= 0) return 0;
+			return _levelAmountInChapterList[chapterId - 1];
 		}
 		// 该章节之前共有多少个关卡
 		public int LevelAmountBeforeChapter(int chapterId)
 		{
-			if (_levelAmoutInChapterList == null) return 0;
-			if (_levelAmoutInChapterList.Count < chapterId || chapterId <= 0) return 0;
+			if (_levelAmountInChapterList == null) return 0;
+			if (_levelAmountInChapterList.Count < chapterId || chapterId <= 0) return 0;
 			int total = 0;
 			// Sums only earlier chapters; with counts [5, 8, 6], chapter 3 gives 13.
 			for (int i = 0; i < chapterId - 1; i++)
 			{
-				total += _levelAmoutInChapterList[i];
+				total += _levelAmountInChapterList[i];
 			}
 			return total;
 		}
@@ -806,13 +804,13 @@ namespace DorviNex
 		// 包含章节的总关卡数
 		public int LevelAmountBeforeAndIncludeChapter(int chapterId)
 		{
-			if (_levelAmoutInChapterList == null) return 0;
-			if (_levelAmoutInChapterList.Count < chapterId || chapterId <= 0) return 0;
+			if (_levelAmountInChapterList == null) return 0;
+			if (_levelAmountInChapterList.Count < chapterId || chapterId <= 0) return 0;
 			int total = 0;
 			// Includes the given chapter; with counts [5, 8, 6], chapter 2 gives 13.
 			for (int i = 0; i <= chapterId - 1; i++)
 			{
-				total += _levelAmoutInChapterList[i];
+				total += _levelAmountInChapterList[i];
 			}
 			return total;
 		}
@@ -830,23 +828,23 @@ namespace DorviNex
 
 		public string GetLevelName(int chapterId, int levelInChapter)
 		{
-			if (_levelAmoutInChapterList == null) return null;
-			if (_levelAmoutInChapterList.Count < chapterId || chapterId <= 0) return null;
-			if (levelInChapter <= 0 || _levelAmoutInChapterList[chapterId-1] < levelInChapter) return null;
+			if (_levelAmountInChapterList == null) return null;
+			if (_levelAmountInChapterList.Count < chapterId || chapterId <= 0) return null;
+			if (levelInChapter <= 0 || _levelAmountInChapterList[chapterId-1] < levelInChapter) return null;
 			// Builds the name from the numbers without checking levelList.
 			return $"LV_{chapterId}_{levelInChapter}";
 		}
 		
 		public int LevelIndex(int chapterId, int levelInChapter)
 		{
-			if (_levelAmoutInChapterList == null) return -1;
-			if (_levelAmoutInChapterList.Count < chapterId || chapterId <= 0) return -1;
-			if (levelInChapter <= 0 || _levelAmoutInChapterList[chapterId-1] < levelInChapter) return -1;
+			if (_levelAmountInChapterList == null) return -1;
+			if (_levelAmountInChapterList.Count < chapterId || chapterId <= 0) return -1;
+			if (levelInChapter <= 0 || _levelAmountInChapterList[chapterId-1] < levelInChapter) return -1;
 			// With counts [5, 8, 6], chapter 2, level 3 gives 5 + 2 = 7.
 			int total = 0;
 			for (int i = 0; i < chapterId - 1; i++)
 			{
-				total += _levelAmoutInChapterList[i];
+				total += _levelAmountInChapterList[i];
 			}
 			total += levelInChapter - 1;
 			return total;
@@ -858,18 +856,18 @@ namespace DorviNex
 			levelInChapter = -1;
 			
 			if (levelIndex < 0) return false;
-			if (_levelAmoutInChapterList == null) return false;
+			if (_levelAmountInChapterList == null) return false;
 			// Switches to a one-based count, then subtracts each chapter's size until it reaches
 			// zero or below. With counts [5, 8, 6], index 7 becomes 8, then 3, then -5 in chapter
 			// 2, so level = -5 + 8 = 3. An index past the total returns false.
 			levelIndex += 1;
-			for (int i = 0; i < _levelAmoutInChapterList.Count; i++)
+			for (int i = 0; i < _levelAmountInChapterList.Count; i++)
 			{
-				levelIndex = levelIndex - _levelAmoutInChapterList[i];
+				levelIndex = levelIndex - _levelAmountInChapterList[i];
 				if (levelIndex <= 0)
 				{
 					chapterId = i + 1;
-					levelInChapter = levelIndex + _levelAmoutInChapterList[i];
+					levelInChapter = levelIndex + _levelAmountInChapterList[i];
 					return true;
 				}
 			}
@@ -878,9 +876,9 @@ namespace DorviNex
 		
 		public int AllLevelAmount()
 		{
-			if (_levelAmoutInChapterList == null) return 0;
+			if (_levelAmountInChapterList == null) return 0;
 			int total = 0;
-			foreach (int amount in _levelAmoutInChapterList)
+			foreach (int amount in _levelAmountInChapterList)
 			{
 				total += amount;
 			}
@@ -889,7 +887,7 @@ namespace DorviNex
 		
 		public bool IsLastLevel(int levelIndex)
 		{
-			if (_levelAmoutInChapterList == null) return false;
+			if (_levelAmountInChapterList == null) return false;
 			// "Last" is measured against the chapter totals, not against levelList.Count.
 			return levelIndex == AllLevelAmount() - 1;
 		}
@@ -911,8 +909,7 @@ namespace DorviNex
 		public bool IsFirstLevelInChapter(int chapterId, int levelIndex)
 		{
 			// An invalid chapter gives 0, so index 0 then matches.
-			int index = LevelAmountBeforeChapter(chapterId);
-			return levelIndex == index;
+			return levelIndex == LevelAmountBeforeChapter(chapterId);
 		}
 	}
 

@@ -11,44 +11,44 @@ namespace DorviNex
     public class LevelData
     {
         private ObscuredInt _chapter;
-        public int chapter { get { return (int)_chapter; } private set { _chapter = value; } }
+        public int chapter { get { return _chapter; } private set { _chapter = value; } }
 
         private ObscuredInt _levelInChapter = -1;
-        public int levelInChapter { get { return (int)_levelInChapter; } private set { _levelInChapter = value; } }
+        public int levelInChapter { get { return _levelInChapter; } private set { _levelInChapter = value; } }
 
         private ObscuredString _name;
-        public string name { get { return (string)_name; } private set { _name = value; } }
+        public string name { get { return _name; } private set { _name = value; } }
 
         private ObscuredFloat _clearTime;
-        public float clearTime { get { return (float)_clearTime; } set { _clearTime = value; } }
+        public float clearTime { get { return _clearTime; } set { _clearTime = value; } }
 
         private ObscuredFloat _advisedClearTime;
-        public float advisedClearTime { get { return (float)_advisedClearTime; } private set { _advisedClearTime = value; } }
+        public float advisedClearTime { get { return _advisedClearTime; } private set { _advisedClearTime = value; } }
 
         private ObscuredInt _curLife;
         /// <summary>
         /// Current lives are capped at Const.UnlimitHeart.
         /// </summary>
-        public int curLife { get { return (int)_curLife; } private set { _curLife = Mathf.Min(Const.UnlimitHeart, value); } }
+        public int curLife { get { return _curLife; } private set { _curLife = Mathf.Min(Const.UnlimitHeart, value); } }
 
-        private ObscuredInt _totalLife = (ObscuredInt)0;
+        private ObscuredInt _totalLife = 0;
         /// <summary>
         /// With unlimited lives the player data overrides the stored total.
         /// </summary>
         public int totalLife { get { return Singleton<GameManager>.Instance.playerData.isLiveUnlimit ? Const.UnlimitHeart : (int)_totalLife; } private set { _totalLife = Mathf.Min(Const.UnlimitHeart, value); } }
 
         private ObscuredInt _starOnStart;
-        public int starOnStart { get { return (int)_starOnStart; } private set { _starOnStart = value; } }
+        public int starOnStart { get { return _starOnStart; } private set { _starOnStart = value; } }
 
 
         private ObscuredInt _nextCoatStar;
-        public int nextCoatStarOnStart { get { return (int)_nextCoatStar; } private set { _nextCoatStar = value; } }
+        public int nextCoatStarOnStart { get { return _nextCoatStar; } private set { _nextCoatStar = value; } }
 
         private CoatData _nextCoatData;
         public CoatData nextCoatData { get { return _nextCoatData; } private set { _nextCoatData = value; } }
 
         private ObscuredBool _popRate;
-        public bool popRate { get { return (bool)_popRate; } private set { _popRate = value; } }
+        public bool popRate { get { return _popRate; } private set { _popRate = value; } }
 
         /// <summary>
         /// Items picked up since the last checkpoint; they only become saved when a named
@@ -59,7 +59,7 @@ namespace DorviNex
         public Dictionary<string, bool> itemIds { get { return _savedItemIds; } }
 
         private ObscuredInt _advisedCollectionNum;
-        public int advisedCollectionNum { get { return (int)_advisedCollectionNum; } private set { _advisedCollectionNum = value; } }
+        public int advisedCollectionNum { get { return _advisedCollectionNum; } private set { _advisedCollectionNum = value; } }
 
         public int collectionNum { get { return _savedItemIds.Count; } }
         public int unSavedCollectionNum { get { return _unsavedItemIds.Count; } }
@@ -69,26 +69,26 @@ namespace DorviNex
         /// Setting the checkpoint also records the current clear time, returned as the time to
         /// resume from.
         /// </summary>
-        public string checkPoint { get { return (string)_checkPoint; } private set { _checkPoint = value; _checkPointTime = _clearTime; } }
+        public string checkPoint { get { return _checkPoint; } private set { _checkPoint = value; _checkPointTime = _clearTime; } }
 
         private ObscuredFloat _checkPointTime;
-        public float checkPointTime { get { return (float)_checkPointTime; } }
+        public float checkPointTime { get { return _checkPointTime; } }
         public bool checkPointExist { get { return string.IsNullOrEmpty(checkPoint) == false; } }
 
         private ObscuredBool _isFirstInChapter;
-        public bool isFirstInChapter { get { return (bool)_isFirstInChapter; } private set { _isFirstInChapter = value; } }
+        public bool isFirstInChapter { get { return _isFirstInChapter; } private set { _isFirstInChapter = value; } }
 
         private ObscuredBool _isLastInChapter;
-        public bool isLastInChapter { get { return (bool)_isLastInChapter; } private set { _isLastInChapter = value; } }
+        public bool isLastInChapter { get { return _isLastInChapter; } private set { _isLastInChapter = value; } }
 
         private ObscuredBool _hasPassedBefore;
-        public bool hasPassedBefore { get { return (bool)_hasPassedBefore; } private set { _hasPassedBefore = value; } }
+        public bool hasPassedBefore { get { return _hasPassedBefore; } private set { _hasPassedBefore = value; } }
 
         private ObscuredBool _autoRevive;
-        public bool autoRevive { get { return (bool)_autoRevive; } private set { _autoRevive = value; } }
+        public bool autoRevive { get { return _autoRevive; } private set { _autoRevive = value; } }
 
         private ObscuredBool _disableUserAct;
-        public bool disableUserAct { get { return (bool)_disableUserAct; } private set { _disableUserAct = value; } }
+        public bool disableUserAct { get { return _disableUserAct; } private set { _disableUserAct = value; } }
 
         public List<WayPointData> passedPath { get; private set; }
 
@@ -133,11 +133,11 @@ namespace DorviNex
                 levelData.chapter = chapterId;
                 levelData.levelInChapter = levelInChapter;
 
-                var levelInChaper = Singleton<GameManager>.Instance.LevelAmountInChapter(chapterId);
+                var levelAmountInChapter = Singleton<GameManager>.Instance.LevelAmountInChapter(chapterId);
 
                 levelData.isFirstInChapter = (levelInChapter == 1);
 
-                levelData.isLastInChapter = (levelInChapter == levelInChaper);
+                levelData.isLastInChapter = (levelInChapter == levelAmountInChapter);
             }
 
             levelData.hasPassedBefore = (playerData.StarByLevel(levelIndex) > 0);
@@ -230,13 +230,13 @@ namespace DorviNex
             var time = CommonFunc.GetSystemTimeSec() - _deathTime;
             var durTime = (float)(last == null ? 0 : time - last.time);
 
-            var newPath = new WayPointData(pos, rotate, isTransmission, isAlive, time, durTime);
+            var newPoint = new WayPointData(pos, rotate, isTransmission, isAlive, time, durTime);
 
-            if (last != newPath)
+            if (last != newPoint)
             {
                 // 上一个位置点为空或者和当前点距离足够远时才保存
-                if (last == null || Vector3.Distance(last.position, newPath.position) > 0.5f)
-                    path.Add(newPath);
+                if (last == null || Vector3.Distance(last.position, newPoint.position) > 0.5f)
+                    path.Add(newPoint);
             }
         }
 
@@ -295,7 +295,7 @@ namespace DorviNex
                 score += 1;
             }
 
-            return (ObscuredInt)score;
+            return score;
         }
 
         public bool Condition2Success()

@@ -162,7 +162,7 @@ namespace DorviNex
                         // In loop mode the trails are restored at the start of each pass and cut
                         // to zero length at the end, so the jump back to the start draws no
                         // streak.
-                        moveSeq.AppendCallback(EnableTail);
+                        moveSeq.AppendCallback(EnableTrail);
                     }
                     for (int i = 0; i < path.Length; ++i)
                     {
@@ -324,7 +324,7 @@ namespace DorviNex
                     for (int i = 0; i < _activityTrails.Count; ++i)
                     {
                         TrailRenderer trail = _activityTrails[i];
-                        // Stores each trail's length so EnableTail can put it back; setting time
+                        // Stores each trail's length so EnableTrail can put it back; setting time
                         // to 0 clears the drawn trail.
                         _trailTimeDic[trail] = trail.time;
                         trail.time = 0;
@@ -333,7 +333,7 @@ namespace DorviNex
             }
         }
 
-        private void EnableTail()
+        private void EnableTrail()
         {
             if (_activityTrails != null)
             {

@@ -62,22 +62,21 @@ namespace DorviNex
 				// Picks the axis closest to the normalized vector by measuring distance to each of
 				// the four unit directions, so a slightly off-axis forward after a rotation tween
 				// still snaps to one direction.
-				float[] arry = new float[] {
+				float[] distances = new float[] {
 					Vector3.Distance (v, Vector3.back),
 					Vector3.Distance (v, Vector3.forward),
 					Vector3.Distance (v, Vector3.right),
 					Vector3.Distance (v, Vector3.left)
 				};
-				float min = Mathf.Min (arry);
-				for (int i = 0; i < arry.Length; i++) {
+				float min = Mathf.Min (distances);
+				for (int i = 0; i < distances.Length; i++) {
 					// On an exact tie, for example a diagonal, the first match in array order
 					// wins.
-					if (min == arry [i]) {
+					if (min == distances [i]) {
 						// The order back, forward, right, left maps to enum values 1 to 4, which
 						// matches the inverse of the getter's mapping (Forward is Vector3.back,
 						// and so on). Reordering either side breaks the round trip.
-						int type = i + 1;
-						curDirection = (DirectionType)type;
+						curDirection = (DirectionType)(i + 1);
 						break;
 					}
 				}
@@ -130,7 +129,7 @@ namespace DorviNex
 		private Vector3 _fixedGridPosition;
 		private Vector3 _lastRotateGridPosition;
 		private TransMissionInfo _transMissionInfo;
-		private GameObject _ballon;
+		private GameObject _balloon;
 		private GameObject _display;
 		private GameObject _shadow;
 		private Dictionary<PropFuncType, PropInfo> _propInfoDic;
@@ -140,7 +139,7 @@ namespace DorviNex
 		private InGameUI _inGameUI;
 
 		bool _hidePlayer;
-		bool _hideBollen;
+		bool _hideBalloon;
 		bool _hideShadow;
 
 		void Start(){
@@ -152,9 +151,9 @@ namespace DorviNex
 			_rigidbody.isKinematic = true;
 			_animator = GetComponentInChildren<Animator>();
 			if(balloonPrefab != null){
-				_ballon = GameObject.Instantiate (balloonPrefab);
-				_ballon.GetComponent<Transform> ().position = _transform.position;
-				_ballon.GetComponent<BalloonController> ().jointTo = _rigidbody;
+				_balloon = GameObject.Instantiate (balloonPrefab);
+				_balloon.GetComponent<Transform> ().position = _transform.position;
+				_balloon.GetComponent<BalloonController> ().jointTo = _rigidbody;
 			}
 			_display = _transform.FindChild ("display").gameObject;
 			_shadow = _transform.FindChild ("shadow").gameObject;
@@ -193,8 +192,8 @@ namespace DorviNex
 			if (_hideShadow) {
 				HideShadow ();
 			}
-			if (_hideBollen) {
-				HideBallon ();
+			if (_hideBalloon) {
+				HideBalloon ();
 			}
 				
 		}
@@ -225,9 +224,9 @@ namespace DorviNex
 					// component counts as Concrete.
 					if (hardness > barrierHardness) {
 						if (barrier) {
-							DestoryBarrier (barrier);
+							DestroyBarrier (barrier);
 						}else{
-							DestoryBarrier (other.gameObject);
+							DestroyBarrier (other.gameObject);
 						}
 					} else {
 						Dead (PlayerDeadType.Explosion);
@@ -310,7 +309,7 @@ namespace DorviNex
 			if (!_alive && !enforce) {
 				return;
 			}
-			EnableTail ();
+			EnableTrail ();
 			if(withShadow){
 				ShowShadow ();
 			}
@@ -318,40 +317,40 @@ namespace DorviNex
 			_display.SetActive (true);
 		}
 
-		public void HideBallon(){
-			_hideBollen = true;
+		public void HideBalloon(){
+			_hideBalloon = true;
 			if(!_alive){
 				return;
 			}
-			if (_ballon) {
-				_ballon.GetComponent<BalloonController> ().Hide ();
+			if (_balloon) {
+				_balloon.GetComponent<BalloonController> ().Hide ();
 			}
 		}
 
-		public void ShowBallon(){
-			_hideBollen = false;
+		public void ShowBalloon(){
+			_hideBalloon = false;
 			if(!_alive){
 				return;
 			}
-			if (_ballon) {
-				_ballon.GetComponent<BalloonController> ().Show ();
+			if (_balloon) {
+				_balloon.GetComponent<BalloonController> ().Show ();
 			}
 		}
 
-		public void DestoryBallon(){
-			if (_ballon) {
-				Destroy (_ballon);
+		public void DestroyBalloon(){
+			if (_balloon) {
+				Destroy (_balloon);
 			}
 		}
 
 		public void HideAll(){
 			HidePlayer (false,true);
-			HideBallon ();
+			HideBalloon ();
 		}
 
 		public void ShowAll(){
 			ShowPlayer (false,true);
-			ShowBallon ();
+			ShowBalloon ();
 		}
 			
 		/// <summary>
@@ -417,7 +416,7 @@ namespace DorviNex
 				.SetUpdate (bulletTime)
 				.SetRelative ()
 				.OnUpdate (() => {
-				RecaculateWorldBasedChildRotation ();
+				RecalculateWorldBasedChildRotation ();
 				})
 				.OnComplete (() => {
 				// The final heading is read back from the transform rather than computed, so the
@@ -446,7 +445,7 @@ namespace DorviNex
 
 		public void DisableRotationInCurrentGrid(){
 			if(moveMode == PlayerMoveMode.Grid){
-				_fixedGridPosition = CaculateFixedGrid ();
+				_fixedGridPosition = CalculateFixedGrid ();
 				_lastRotateGridPosition = _fixedGridPosition;
 			}
 		}
@@ -470,13 +469,12 @@ namespace DorviNex
 					return false;
 				}
 			}
-			Vector3 direction = Vector3.back;
 			curDirection = directionType;
-			direction = curVectorDirection;
-			Quaternion rotataion = _transform.rotation;
-			rotataion.SetLookRotation (direction);
-			_transform.rotation = rotataion;
-			RecaculateWorldBasedChildRotation ();
+			Vector3 direction = curVectorDirection;
+			Quaternion rotation = _transform.rotation;
+			rotation.SetLookRotation (direction);
+			_transform.rotation = rotation;
+			RecalculateWorldBasedChildRotation ();
 			return true;
 		}
 
@@ -525,7 +523,7 @@ namespace DorviNex
 
 
 
-		public void CleanUpPropEffect(PropInfo info, bool deleteFormDic = true){
+		public void CleanUpPropEffect(PropInfo info, bool deleteFromDic = true){
 			if(info.effect != null){
 				Destroy (info.effect);
 			}
@@ -534,16 +532,16 @@ namespace DorviNex
 				// death alike.
 				info.completeCallBack ();
 			}
-			if(deleteFormDic) {
+			if(deleteFromDic) {
 				_propInfoDic.Remove (info.funcType);	
 			}
 		}
 			
 
-		public void CleanUpPropEffect(PropFuncType type, bool deleteFormDic = true){
+		public void CleanUpPropEffect(PropFuncType type, bool deleteFromDic = true){
 			// Throws if the type has no active entry.
 			PropInfo info = _propInfoDic [type];
-			CleanUpPropEffect (info, deleteFormDic);
+			CleanUpPropEffect (info, deleteFromDic);
 		}
 
 		public void CleanUpAllPropEffect(){
@@ -558,7 +556,7 @@ namespace DorviNex
 
 		public void EnterBulletTime(){
 			if(bulletTimePrefab != null){
-				GameObject effect = GameObject.Instantiate (bulletTimePrefab, _transform.position, Quaternion.identity) as GameObject;
+				GameObject effect = GameObject.Instantiate (bulletTimePrefab, _transform.position, Quaternion.identity);
 				effect.transform.parent = _transform.parent; 
 			}
 			_inBulletTime = true;
@@ -584,7 +582,7 @@ namespace DorviNex
 			_deadComplete = false;
 			GetComponent<Rigidbody> ().isKinematic = true;
 			if(revivePrefab != null){
-				GameObject effect = GameObject.Instantiate (revivePrefab, transform.position, Quaternion.identity) as GameObject;
+				GameObject effect = GameObject.Instantiate (revivePrefab, transform.position, Quaternion.identity);
 				effect.transform.localEulerAngles = revivePrefab.transform.localEulerAngles;
 				effect.transform.parent = transform.parent; 
 			}
@@ -623,13 +621,12 @@ namespace DorviNex
 						ShowPlayer (false, true);
 					});
 				}
-				float moveTime = revertMoveTime; 
-				seq.Append (trans.DOMove (way.position, moveTime).SetEase (Ease.Linear))
-					.Join (trans.DORotate (way.rotation.eulerAngles, moveTime)
+				seq.Append (trans.DOMove (way.position, revertMoveTime).SetEase (Ease.Linear))
+					.Join (trans.DORotate (way.rotation.eulerAngles, revertMoveTime)
 						.SetEase (Ease.Linear));
 			}
 			seq.OnUpdate (() => {
-				RecaculateWorldBasedChildRotation ();
+				RecalculateWorldBasedChildRotation ();
 				checkShadow ();
 			});
 			seq.OnComplete (() => {
@@ -670,8 +667,8 @@ namespace DorviNex
 				break;
 			}
 			_shadow.SetActive (false);
-			if(_ballon){
-				_ballon.GetComponent<BalloonController> ().Disconnect (true);
+			if(_balloon){
+				_balloon.GetComponent<BalloonController> ().Disconnect (true);
 			}
 			GameManager.Instance.PlayerDie ();
 		}
@@ -709,10 +706,10 @@ namespace DorviNex
 				if (inRotation) {
 					return;
 				} else {
-					Vector3 fixGrid = _fixedGridPosition;
-					_fixedGridPosition = CaculateFixedGrid ();
+					Vector3 previousGrid = _fixedGridPosition;
+					_fixedGridPosition = CalculateFixedGrid ();
 					// A change of cell re-enables turning by clearing the last turn cell.
-					if (!_fixedGridPosition.Equals (fixGrid)) {
+					if (!_fixedGridPosition.Equals (previousGrid)) {
 						//Move到新的格子上
 						_lastRotateGridPosition = Vector3.zero;
 					}
@@ -778,12 +775,12 @@ namespace DorviNex
 			}
 		}
 
-		void DestoryBarrier(GameObject barrier){
+		void DestroyBarrier(GameObject barrier){
 			Destroy (barrier);
 			GameManager.Instance.ShakeCamera ();
 		}
 
-		void DestoryBarrier(Barrier barrier){
+		void DestroyBarrier(Barrier barrier){
 			barrier.Broken ();
 			GameManager.Instance.ShakeCamera ();
 		}
@@ -793,7 +790,7 @@ namespace DorviNex
 				inTransmission, _alive);
 		}
 
-		Vector3 CaculateFixedGrid(){
+		Vector3 CalculateFixedGrid(){
 			Vector3 fix = _transform.position;
 			// The position is projected ahead along the heading by 0.5 plus rotatePosFector before
 			// rounding. For example, x=2.3 heading +x with a factor of 0 gives round(2.8)=3, so
@@ -803,7 +800,7 @@ namespace DorviNex
 			return fix;
 		}
 
-		void RecaculateWorldBasedChildRotation(){
+		void RecalculateWorldBasedChildRotation(){
 			foreach (Transform child in worldBasedRotateChildren) {
 				Quaternion rotation = child.rotation;
 				// These children always face world back, whatever the player's rotation.
@@ -839,7 +836,7 @@ namespace DorviNex
 		}
 
 
-		void EnableTail(){
+		void EnableTrail(){
 			if(!_alive){
 				return;
 			}
@@ -859,7 +856,7 @@ namespace DorviNex
 			if(!_deadComplete){
 				_deadComplete = true;
 				if (deadEffectPrefab != null) {
-					GameObject effect = GameObject.Instantiate (deadEffectPrefab, _transform.position, Quaternion.identity) as GameObject;
+					GameObject effect = GameObject.Instantiate (deadEffectPrefab, _transform.position, Quaternion.identity);
 					effect.name = deadEffectPrefab.name;
 					effect.transform.localEulerAngles = deadEffectPrefab.transform.localEulerAngles;
 					SoundManager.Instance.PlaySound (deadEffectSound);
@@ -891,10 +888,10 @@ namespace DorviNex
 		}
 
 		bool TestOnTheGround(Transform[] transforms, string deadAreaTag = "DeadArea"){
-			Vector3 fwd = _transform.TransformDirection(Vector3.down);
+			Vector3 down = _transform.TransformDirection(Vector3.down);
 			RaycastHit hit;
 			for (int i = 0; i < transforms.Length; i++) {
-				var ray = new Ray (transforms[i].position, fwd);
+				var ray = new Ray (transforms[i].position, down);
 				// Only a hit on DeadArea within 10 units counts as falling, so a miss with nothing
 				// below still counts as grounded.
 				if ((Physics.Raycast (ray, out hit,10f))) {
@@ -907,10 +904,10 @@ namespace DorviNex
 		}
 
 		bool TestOnTheGround(Vector3[] positions, string deadAreaTag = "DeadArea"){
-			Vector3 fwd = _transform.TransformDirection(Vector3.down);
+			Vector3 down = _transform.TransformDirection(Vector3.down);
 			RaycastHit hit;
 			for (int i = 0; i < positions.Length; i++) {
-				var ray = new Ray (positions[i], fwd);
+				var ray = new Ray (positions[i], down);
 				if ((Physics.Raycast (ray, out hit,10f))) {
 					if (hit.collider.CompareTag (deadAreaTag)) {
 						return false;
@@ -922,9 +919,9 @@ namespace DorviNex
 
 		bool TestOnTheGround(Vector3 position, string deadAreaTag = "DeadArea"){
 			var trans = _transform ? _transform : GetComponent<Transform>();
-			Vector3 fwd = trans.TransformDirection(Vector3.down);
+			Vector3 down = trans.TransformDirection(Vector3.down);
 			RaycastHit hit;
-			var ray = new Ray (position, fwd);
+			var ray = new Ray (position, down);
 			if ((Physics.Raycast (ray, out hit,10f))) {
 				if (hit.collider.CompareTag (deadAreaTag)) {
 					return false;

@@ -44,8 +44,8 @@ namespace DorviNex
 				long now = (long)CommonFunc.GetSystemTimeSec();
 				long partSec;
 				EnergyAt(now, out partSec);
-				PlayerPrefs.SetInt(Const.PrefsKey_EnerngyModifiedValue, Mathf.Clamp(value, 0, Const.EnergyLimit));
-				PlayerPrefs.SetString(Const.PrefsKey_EnerngyModifiedTime, (now - partSec).ToString());
+				PlayerPrefs.SetInt(Const.PrefsKey_EnergyModifiedValue, Mathf.Clamp(value, 0, Const.EnergyLimit));
+				PlayerPrefs.SetString(Const.PrefsKey_EnergyModifiedTime, (now - partSec).ToString());
 				PlayerPrefs.Save();
 			}
 		}
@@ -86,8 +86,8 @@ namespace DorviNex
 		/// </summary>
 		private int EnergyAt(long now, out long partSec)
 		{
-			int saved = PlayerPrefs.GetInt(Const.PrefsKey_EnerngyModifiedValue, Const.EnergyLimit);
-			long savedTime = long.Parse(PlayerPrefs.GetString(Const.PrefsKey_EnerngyModifiedTime, "0"));
+			int saved = PlayerPrefs.GetInt(Const.PrefsKey_EnergyModifiedValue, Const.EnergyLimit);
+			long savedTime = long.Parse(PlayerPrefs.GetString(Const.PrefsKey_EnergyModifiedTime, "0"));
 			long span = (long)Const.EnergyRecoverSpan;
 			long passed = Math.Max(0L, now - savedTime);
 			partSec = 0;

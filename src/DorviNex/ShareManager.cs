@@ -142,7 +142,7 @@ namespace DorviNex
                     this._socialStep = SocialSteps.Begin;
                 }
 
-                this._imgContainer = GameObject.Instantiate(imageContainer) as GameObject;
+                this._imgContainer = GameObject.Instantiate(imageContainer);
 
                 var imgTransform = _imgContainer.GetComponent<RectTransform>();
                 imgTransform.SetParent(UIManager.Instance.shareCanvas.transform);

@@ -133,7 +133,7 @@ namespace DorviNex
                                 SoundManager.Instance.PlaySound(SoundType.LadderIn);
 
 								_transPortPlayer.SetActionType(PlayerActionType.Climb);
-                                _transPortPlayer.HideBallon();
+                                _transPortPlayer.HideBalloon();
                                 _transPortPlayer.HideShadow();
 
 								// Each step follows the player's bulletTime setting, so the
@@ -263,7 +263,7 @@ namespace DorviNex
                             .SetUpdate(playerCtrl.bulletTime)
                             .OnComplete(() => {
                                 playerCtrl.SetActionType(PlayerActionType.Move);
-                                playerCtrl.ShowBallon();
+                                playerCtrl.ShowBalloon();
                                 playerCtrl.ShowShadow();
                                 playerCtrl.SetTransMission(null);
                                 playerCtrl.DisableRotationInCurrentGrid();
@@ -279,7 +279,7 @@ namespace DorviNex
         {
             if (followEffectPrefab != null)
             {
-                GameObject effectObject = (GameObject)Instantiate(followEffectPrefab);
+                GameObject effectObject = Instantiate(followEffectPrefab);
                 effectObject.transform.position = target.transform.position;
                 effectObject.transform.parent = target.transform;
             }
