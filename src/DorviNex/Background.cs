@@ -60,8 +60,8 @@ namespace DorviNex
             }
     
             // A zero OffsetDistance disables scrolling entirely.
-            float offsetsm = Vector2.SqrMagnitude(OffsetDistance);
-            if (offsetsm == 0.0f)
+            float offsetSqrMagnitude = Vector2.SqrMagnitude(OffsetDistance);
+            if (offsetSqrMagnitude == 0.0f)
             {
                 return;
             }
@@ -71,7 +71,7 @@ namespace DorviNex
 
             // Once the content drifts further than OffsetDistance, each axis wraps by modulo; with
             // 174 on x, a position of 180 becomes 6, so a tiled pattern loops seamlessly.
-            if(Vector2.SqrMagnitude(newPos) > offsetsm)
+            if(Vector2.SqrMagnitude(newPos) > offsetSqrMagnitude)
             {
                 // A zero component is left unwrapped on that axis to avoid a modulo by zero.
                 if (OffsetDistance.x == 0.0f)
@@ -101,16 +101,16 @@ namespace DorviNex
             }
         }
 
-        public void ChangeColor(Color IconColor, Color bgColor, float time = 0.0f)
+        public void ChangeColor(Color iconColor, Color bgColor, float time = 0.0f)
         {
             // Requests matching the current target are ignored, so repeated calls do not restart a
             // running transition.
-            if(_targetIconColor == IconColor && _targetBgColor == bgColor)
+            if(_targetIconColor == iconColor && _targetBgColor == bgColor)
             {
                 return;
             }
 
-            _targetIconColor = IconColor;
+            _targetIconColor = iconColor;
             _targetBgColor = bgColor;
 
             if (time <= 0.0f)

@@ -66,9 +66,9 @@ namespace DorviNex
             _hasBroken = true;
             if (brokenEffectPrefab != null)
             {
-                GameObject _clone = Instantiate(brokenEffectPrefab, transform.position, brokenEffectPrefab.transform.rotation);
+                GameObject effect = Instantiate(brokenEffectPrefab, transform.position, brokenEffectPrefab.transform.rotation);
                 // Parented to the barrier's parent so the effect survives the Destroy below.
-                _clone.transform.parent = transform.parent;
+                effect.transform.parent = transform.parent;
             }
             Singleton<SoundManager>.Instance.PlaySound(brokenSound);
             Destroy(gameObject);

@@ -56,7 +56,7 @@ namespace DorviNex
                 case ActiveType.BySwitch:
                     if (switchTrigger)
                     {
-                        switchTrigger.AddCallBack(setEmitterActivity);
+                        switchTrigger.AddCallBack(SetEmitterActivity);
                     }
                     break;
                 case ActiveType.ByProp:
@@ -89,7 +89,7 @@ namespace DorviNex
             TimeMoveForward(Time.fixedDeltaTime);
         }
 
-        public void setEmitterActivity(bool value)
+        public void SetEmitterActivity(bool value)
         {
             if (value)
             {
@@ -207,7 +207,7 @@ namespace DorviNex
                     //有可能还此 Switch 绑定有空回调，现在机制下不允许
                     if (switchTrigger)
                     {
-                        switchTrigger.RemoveCallBack(setEmitterActivity);
+                        switchTrigger.RemoveCallBack(SetEmitterActivity);
                     }
                     Destroy(gameObject);
                 }

@@ -20,7 +20,7 @@ namespace DorviNex
 
         private ChangeDirectionTrigger _changeDirTrigger;
 
-        private bool inBounce = false;
+        private bool _inBounce = false;
 
         private void Start()
         {
@@ -49,17 +49,17 @@ namespace DorviNex
         {
             // Drops triggers while a bounce or its return is running, so offsets never stack on a
             // layer that is already displaced.
-            if (inBounce)
+            if (_inBounce)
             {
                 return;
             }
-            inBounce = true;
+            _inBounce = true;
             SoundManager.Instance.PlaySound(SoundType.Bounce);
             //逐层晃动效果
             //每一层间隔distX
             float distX = 0.12f;
             //每一层动画时间
-            float duractionTime = 0.8f;
+            float durationTime = 0.8f;
             for (int i = 0; i < _nodeTransList.Count; i++)
             {
                 Tweener move = null;
@@ -68,16 +68,16 @@ namespace DorviNex
                     case DirectionType.Forward:
                         // Offset grows with layer depth: with distX 0.12, layer 0 moves 0.12 and
                         // layer 2 moves 0.36 along the trigger direction.
-                        move = _nodeTransList[i].DOMoveZ((i + 1) * -distX, duractionTime).SetRelative().SetEase(Ease.OutElastic);
+                        move = _nodeTransList[i].DOMoveZ((i + 1) * -distX, durationTime).SetRelative().SetEase(Ease.OutElastic);
                         break;
                     case DirectionType.Backward:
-                        move = _nodeTransList[i].DOMoveZ((i + 1) * distX, duractionTime).SetRelative().SetEase(Ease.OutElastic);
+                        move = _nodeTransList[i].DOMoveZ((i + 1) * distX, durationTime).SetRelative().SetEase(Ease.OutElastic);
                         break;
                     case DirectionType.Left:
-                        move = _nodeTransList[i].DOMoveX((i + 1) * distX, duractionTime).SetRelative().SetEase(Ease.OutElastic);
+                        move = _nodeTransList[i].DOMoveX((i + 1) * distX, durationTime).SetRelative().SetEase(Ease.OutElastic);
                         break;
                     case DirectionType.Right:
-                        move = _nodeTransList[i].DOMoveX((i + 1) * (-distX), duractionTime).SetRelative().SetEase(Ease.OutElastic);
+                        move = _nodeTransList[i].DOMoveX((i + 1) * (-distX), durationTime).SetRelative().SetEase(Ease.OutElastic);
                         break;
                     default:
                         break;
@@ -87,7 +87,7 @@ namespace DorviNex
                     // Only the deepest layer's tween gets the completion callback; all layers
                     // share the same duration, so it finishing means every layer is done. If the
                     // direction hits the default case, move stays null, Reset never runs and
-                    // inBounce stays true.
+                    // _inBounce stays true.
                     if (i == _nodeTransList.Count - 1)
                     {
                         move.OnComplete(Reset);
@@ -113,7 +113,7 @@ namespace DorviNex
         private void OnResetComplete()
         {
             // Clearing the flag last re-enables triggers only once every layer is back in place.
-            inBounce = false;
+            _inBounce = false;
         }
     }
 }

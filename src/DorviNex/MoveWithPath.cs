@@ -50,7 +50,7 @@ namespace DorviNex
         private Transform _transform;
         private Tween _tween;
         private Dictionary<TrailRenderer, float> _trailTimeDic;
-        private List<TrailRenderer> _activityTrails;
+        private List<TrailRenderer> _activeTrails;
 
         private float _warpTimePos;
         private bool _needWarpTime;
@@ -62,11 +62,11 @@ namespace DorviNex
 
             _trailTimeDic = new Dictionary<TrailRenderer, float>();
 
-            _activityTrails = new List<TrailRenderer>();
+            _activeTrails = new List<TrailRenderer>();
 
             // noLimitTrails always stay active; trails are kept only when moveSpeed reaches
             // minTrailSpeed, otherwise their objects are switched off.
-            _activityTrails.AddRange(noLimitTrails);
+            _activeTrails.AddRange(noLimitTrails);
 
             if (moveSpeed < minTrailSpeed)
             {
@@ -77,7 +77,7 @@ namespace DorviNex
             }
             else
             {
-                _activityTrails.AddRange(trails);
+                _activeTrails.AddRange(trails);
             }
             // BySwitch uses SetMove so a switch can both start and pause the move; pickups and
             // zombies can only start it.
@@ -212,7 +212,7 @@ namespace DorviNex
                     }
                     if (autoDestory)
                     {
-                        _tween.OnComplete(DestorySelf);
+                        _tween.OnComplete(DestroySelf);
                     }
                     _tween.SetAutoKill(true);
                     _tween.Play();
@@ -305,10 +305,10 @@ namespace DorviNex
 
                 float dis3 = Vector3.Distance(position, pathPos1);
 
-                float delta2 = dis3 + dis2 - dis1;
-                if (delta2 < minDelta)
+                float delta = dis3 + dis2 - dis1;
+                if (delta < minDelta)
                 {
-                    minDelta = delta2;
+                    minDelta = delta;
                     nextPos = path[i];
                 }
             }
@@ -317,13 +317,13 @@ namespace DorviNex
 
         private void DisableTrail()
         {
-            if (_activityTrails != null)
+            if (_activeTrails != null)
             {
-                if (_activityTrails.Count > 0)
+                if (_activeTrails.Count > 0)
                 {
-                    for (int i = 0; i < _activityTrails.Count; ++i)
+                    for (int i = 0; i < _activeTrails.Count; ++i)
                     {
-                        TrailRenderer trail = _activityTrails[i];
+                        TrailRenderer trail = _activeTrails[i];
                         // Stores each trail's length so EnableTrail can put it back; setting time
                         // to 0 clears the drawn trail.
                         _trailTimeDic[trail] = trail.time;
@@ -335,13 +335,13 @@ namespace DorviNex
 
         private void EnableTrail()
         {
-            if (_activityTrails != null)
+            if (_activeTrails != null)
             {
-                if (_activityTrails.Count > 0)
+                if (_activeTrails.Count > 0)
                 {
-                    for (int i = 0; i < _activityTrails.Count; ++i)
+                    for (int i = 0; i < _activeTrails.Count; ++i)
                     {
-                        TrailRenderer trail = _activityTrails[i];
+                        TrailRenderer trail = _activeTrails[i];
                         // On the first pass nothing is stored yet, so the trails keep their
                         // inspector lengths.
                         if (_trailTimeDic.ContainsKey(trail))
@@ -354,7 +354,7 @@ namespace DorviNex
             }
         }
 
-        private void DestorySelf()
+        private void DestroySelf()
         {
             GameObject.Destroy(gameObject);
         }

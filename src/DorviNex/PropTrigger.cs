@@ -70,7 +70,7 @@ namespace DorviNex
                 {
                     _callback();
                 }
-                DestorySelf();
+                DestroySelf();
             }
         }
 
@@ -97,7 +97,7 @@ namespace DorviNex
             }
         }
 
-        private void DestorySelf()
+        private void DestroySelf()
         {
             Destroy(gameObject);
         }

@@ -10,7 +10,7 @@ namespace DorviNex
     /// </summary>
     public class TransMissionInfo
     {
-        public TransportProtalTrigger targetProtal;
+        public TransportProtalTrigger targetPortal;
         public float playerOrgPosY;
     }
 
@@ -107,8 +107,7 @@ namespace DorviNex
                 // GetComponent can return null if the tagged object has no PlayerController.
                 if (!player.inTransmission && player.alive)
                 {
-                    string name = gameObject.name;
-                    string targetName = name == "A" ? "B" : "A";
+                    string targetName = gameObject.name == "A" ? "B" : "A";
                     Transform targetObject = gameObject.transform.parent.FindChild(targetName);
                     TransportProtalTrigger targetTrigger = targetObject ? targetObject.gameObject.GetComponent<TransportProtalTrigger>() : null;
                     // Without a partner nothing happens and the player is not marked as in
@@ -116,7 +115,7 @@ namespace DorviNex
                     if (targetObject)
                     {
                         TransMissionInfo transInfo = new TransMissionInfo();
-                        transInfo.targetProtal = targetTrigger;
+                        transInfo.targetPortal = targetTrigger;
                         transInfo.playerOrgPosY = player.transform.position.y;
                         player.SetTransMission(transInfo);
                         _transPortPlayer = player;
@@ -186,7 +185,7 @@ namespace DorviNex
             PlayerController player = _transPortPlayer;
             Transform playerTransform = _transPortPlayer.gameObject.GetComponent<Transform>();
             TransMissionInfo info = _transPortPlayer.GetTransMission();
-            TransportProtalTrigger targetTrigger = info.targetProtal;
+            TransportProtalTrigger targetTrigger = info.targetPortal;
             Transform targetTransform = targetTrigger.transform;
 
             // Must be set before the player is moved onto the target, so its OnTriggerEnter
@@ -195,7 +194,7 @@ namespace DorviNex
 
             // The player's horizontal offset from the centre of this portal; it is reapplied at
             // the target only in the None/off-centre case.
-            Vector3 orgPosition = new Vector3(playerTransform.position.x - transform.position.x, 0f, playerTransform.position.z - transform.position.z);
+            Vector3 entryOffset = new Vector3(playerTransform.position.x - transform.position.x, 0f, playerTransform.position.z - transform.position.z);
             Vector3 targetPosition = new Vector3(targetTransform.position.x, playerTransform.position.y, targetTransform.position.z);
             switch (targetTrigger.outDirection)
             {
@@ -210,7 +209,7 @@ namespace DorviNex
 						// Keeps the sideways part of that offset and drops the part along the
 						// direction of travel. For example, moving along x with offset (0.3, 0,
 						// 0.2) exits at target + (0, 0, 0.2).
-						Vector3 offset = new Vector3 (isXMove ? 0 : orgPosition.x, orgPosition.y, isZMove ? 0 : orgPosition.z);
+						Vector3 offset = new Vector3 (isXMove ? 0 : entryOffset.x, entryOffset.y, isZMove ? 0 : entryOffset.z);
 
 						playerTransform.position = targetPosition + offset;
 					}
@@ -242,7 +241,7 @@ namespace DorviNex
             if (playerCtrl.inTransmission && playerCtrl.alive)
             {
                 TransMissionInfo transInfo = playerCtrl.GetTransMission();
-                TransportProtalTrigger targetProtal = transInfo.targetProtal;
+                TransportProtalTrigger targetPortal = transInfo.targetPortal;
                 _cameraCtrl.SetSlowMove(false);
                 switch (transPortType)
                 {
@@ -251,8 +250,8 @@ namespace DorviNex
                         playerCtrl.ShowAll();
                         // The effect and particle come from the exit portal, but the effect type
                         // is chosen by this portal's transPortType.
-                        targetProtal.AddFollowEffect(playerCtrl.gameObject);
-                        targetProtal.PlayParticle(targetProtal.exitEffect);
+                        targetPortal.AddFollowEffect(playerCtrl.gameObject);
+                        targetPortal.PlayParticle(targetPortal.exitEffect);
                         playerCtrl.SetTransMission(null);
                         playerCtrl.DisableRotationInCurrentGrid();
                         break;

@@ -67,11 +67,11 @@ namespace DorviNex
             {
                 return false;
             }
-            DestorySelf();
+            DestroySelf();
             return true;
         }
 
-        private void DestorySelf()
+        private void DestroySelf()
         {
             // Listeners run before destruction, once per enclosure, since the object is gone
             // afterwards.
