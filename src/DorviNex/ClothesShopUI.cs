@@ -46,7 +46,7 @@ namespace DorviNex
         private Outline _btnTxtOutLine;
 
         private OnComplete _beforeCompleteCallback;
-        private Dictionary<int, bool> tmpOwnDict;
+        private Dictionary<int, bool> _ownedByCoatId;
 
         void Awake()
         {
@@ -65,7 +65,7 @@ namespace DorviNex
             _btnTxt = unownedBtn.GetComponentInChildren<Text>();
             _btnTxtOutLine = unownedBtn.GetComponentInChildren<Outline>();
 
-            tmpOwnDict = new Dictionary<int, bool>();
+            _ownedByCoatId = new Dictionary<int, bool>();
             pageScroll.AddPageLoadedListener(OnPageLoaded);
         }
 
@@ -153,7 +153,7 @@ namespace DorviNex
 
                     // The local ownership table is updated so RefreshViews shows the owned state
                     // without rereading player data.
-                    tmpOwnDict[data.cid] = true;
+                    _ownedByCoatId[data.cid] = true;
                     Singleton<GameManager>.Instance.playerData.SnsGainAvatar(data.cid);
                     Singleton<CharacterManager>.Instance.ColorCharacter(data.cid);
 
@@ -162,11 +162,11 @@ namespace DorviNex
                         int index = Singleton<CharacterManager>.Instance.PosIndexByCoatId(data.cid);
                         // Rebuilding the pages can change their size, so the page index is
                         // restored and the camera scale recomputed.
-                        pageScroll.ReInitialized(index >= 0 ? index : 0);
+                        pageScroll.Reinitialize(index >= 0 ? index : 0);
        
-                        // The camera moves 3.5 world units across the full content width; a
-                        // content width of 700 gives a scale of 0.005 per pixel.
-                        _scrollScaleX = 3.5f / pageScroll.ContentSize.x;
+                        // The camera moves 3.5 world units across one page width; a page
+                        // width of 700 gives a scale of 0.005 per pixel.
+                        _scrollScaleX = 3.5f / pageScroll.PageSize.x;
                         RefreshViews();
                     }
                 }
@@ -191,16 +191,16 @@ namespace DorviNex
             {
                 Singleton<DCManager>.Instance.BuyAvatar(_currentData.cid);
 
-                tmpOwnDict[_currentData.cid] = true;
+                _ownedByCoatId[_currentData.cid] = true;
                 Singleton<GameManager>.Instance.playerData.BuyAvatar(_currentData.cid);
                 Singleton<CharacterManager>.Instance.ColorCharacter(_currentData.cid);
  
                 if (pageScroll != null)
                 {
                     int index = Singleton<CharacterManager>.Instance.PosIndexByCoatId(_currentData.cid);
-                    pageScroll.ReInitialized(index >= 0 ? index : 0);
+                    pageScroll.Reinitialize(index >= 0 ? index : 0);
                    
-                    _scrollScaleX = 3.5f / pageScroll.ContentSize.x;
+                    _scrollScaleX = 3.5f / pageScroll.PageSize.x;
                     RefreshViews();
                 }
                     
@@ -250,7 +250,7 @@ namespace DorviNex
 
             // The ownership table is rebuilt on every open; RefreshViews indexes it by coat id, so
             // every coat in the stage must be in it.
-            tmpOwnDict.Clear();
+            _ownedByCoatId.Clear();
             Singleton<GameManager>.Instance.playerData.ClearNewClothFlag();
             CoatData data = null;
             var listCount = Singleton<CharacterManager>.Instance.CharacterAmountInStage();
@@ -262,12 +262,12 @@ namespace DorviNex
                 if (data.own)
                 {
                     // Add throws on a duplicate id, so coat ids in the stage must be unique.
-                    tmpOwnDict.Add(data.cid, true);
+                    _ownedByCoatId.Add(data.cid, true);
                     Singleton<CharacterManager>.Instance.ColorCharacter(data.cid);
                 }
                 else
                 {
-                    tmpOwnDict.Add(data.cid, false);
+                    _ownedByCoatId.Add(data.cid, false);
                     Singleton<CharacterManager>.Instance.DiscolorCharacter(data.cid);
                 }
             }
@@ -283,14 +283,14 @@ namespace DorviNex
      
             for(int i = 0; i < listCount; ++i)
             {
-                GameObject newpage = GameObject.Instantiate(pagePrefab);
-                pageScroll.AddPage(newpage.GetComponent<RectTransform>());
+                GameObject newPage = GameObject.Instantiate(pagePrefab);
+                pageScroll.AddPage(newPage.GetComponent<RectTransform>());
             }
 
             var charPos = Singleton<CharacterManager>.Instance.PosIndexByCoatId(_currentData.cid);
             // Starts on the page of the currently worn coat, or the first page if it is not found.
-            pageScroll.ReInitialized(charPos >= 0 ? charPos : 0);
-            _scrollScaleX = 3.5f / pageScroll.ContentSize.x;
+            pageScroll.Reinitialize(charPos >= 0 ? charPos : 0);
+            _scrollScaleX = 3.5f / pageScroll.PageSize.x;
 
             RefreshViews();
         }
@@ -298,7 +298,7 @@ namespace DorviNex
         public override void Close()
         {
             base.Close();
-            tmpOwnDict.Clear();
+            _ownedByCoatId.Clear();
             Singleton<UIManager>.Instance.ReleaseUseDefaultBackground();
             Singleton<CharacterManager>.Instance.Hide();
             _targetCamera = null;
@@ -330,7 +330,7 @@ namespace DorviNex
 
             // Reads the local table, not data.own, so coats unlocked during this visit show as
             // owned at once.
-            if (tmpOwnDict[_currentData.cid])
+            if (_ownedByCoatId[_currentData.cid])
             {
                 lockObj.SetActive(false);
                 buyDescTxt.gameObject.SetActive(false);
@@ -346,21 +346,21 @@ namespace DorviNex
                     CommonFunc.SwitchChildActive(lockObj.transform, "NoStar", "Star");
                     buyDescTxt.gameObject.SetActive(true);
                     string descKey = null;
-                    string btnTxtkey = null;
+                    string btnTxtKey = null;
 
                     if (_currentData.lockType == CharacterLockType.Share)
                     {
                         descKey = "game_clothesshop_ui_shareget";
-                        btnTxtkey = "game_clothesshop_ui_share";       
+                        btnTxtKey = "game_clothesshop_ui_share";       
                     }
                     else
                     {
                         descKey = "game_clothesshop_ui_followget";
-                        btnTxtkey = "game_clothesshop_ui_follow";          
+                        btnTxtKey = "game_clothesshop_ui_follow";          
                     }
 
                     buyDescTxt.text = HESingleton<Localizatron>.Instance.Translate(descKey);
-                    _btnTxt.text =  HESingleton<Localizatron>.Instance.Translate(btnTxtkey);
+                    _btnTxt.text =  HESingleton<Localizatron>.Instance.Translate(btnTxtKey);
                     // The outline colour is given in 0-255 channels and divided down to Unity's
                     // 0-1 range.
                     _btnTxtOutLine.effectColor = (new Color(242.0f , 58.0f, 127.0f , 255.0f)) / 255.0f;

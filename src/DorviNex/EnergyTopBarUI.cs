@@ -44,7 +44,7 @@ namespace DorviNex
         }
 
         [Header("Icon")]
-        private Transform bettaryTransform;
+        private Transform _batteryTransform;
 
         [Header("Text")]
         private Text starText;
@@ -92,7 +92,7 @@ namespace DorviNex
                 if (typeList[i].type == energyBarType)
                 {
                     typeList[i].container.SetActive(true);
-                    bettaryTransform = typeList[i].bettaryTransform;
+                    _batteryTransform = typeList[i].bettaryTransform;
                     starText = typeList[i].starText;
                     numText = typeList[i].numText;
                     timeText = typeList[i].timeText;
@@ -148,7 +148,7 @@ namespace DorviNex
 
             if (to)
             {
-                FlyBatteryIcon(bettaryTransform, to, completeCallback);
+                FlyBatteryIcon(_batteryTransform, to, completeCallback);
             }
             else if (completeCallback != null)
             {
@@ -164,7 +164,7 @@ namespace DorviNex
             {
                 // Text updates only when the icon arrives, so the count rises in step with the
                 // animation.
-                FlyBatteryIcon(from, bettaryTransform, completeCallback, TextUpdateMoment.AtEnd);
+                FlyBatteryIcon(from, _batteryTransform, completeCallback, TextUpdateMoment.AtEnd);
             }
             else if (completeCallback != null)
             {

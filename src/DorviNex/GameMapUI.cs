@@ -50,17 +50,17 @@ namespace DorviNex
 
 		void Awake()
 		{
-			CommonFunc.AddEventCallToGameObject(this.gameObject.gameObject, EventTriggerType.Drag, (eventData) =>
+			CommonFunc.AddEventCallToGameObject(this.gameObject, EventTriggerType.Drag, (eventData) =>
 			{
 				OnDrag(eventData);
 			});
 
-			CommonFunc.AddEventCallToGameObject(this.gameObject.gameObject, EventTriggerType.BeginDrag, (eventData) =>
+			CommonFunc.AddEventCallToGameObject(this.gameObject, EventTriggerType.BeginDrag, (eventData) =>
 			{
 				OnBeginDrag(eventData);
 			});
 
-			CommonFunc.AddEventCallToGameObject(this.gameObject.gameObject, EventTriggerType.EndDrag, (eventData) =>
+			CommonFunc.AddEventCallToGameObject(this.gameObject, EventTriggerType.EndDrag, (eventData) =>
 			{
 				OnEndDrag(eventData);
 			});
@@ -99,7 +99,6 @@ namespace DorviNex
 
 		void OnBeginDrag(BaseEventData eventData)
 		{
-			var e = eventData as PointerEventData;
 			// A new drag stops the fling of the last release.
 			_flingTween.Kill();
 		}
@@ -108,13 +107,13 @@ namespace DorviNex
 		{
 			var e = eventData as PointerEventData;
 
-			var tempPlusY = ScreenToMap(e.delta.y);
+			var lastDragDeltaY = ScreenToMap(e.delta.y);
 
 			var curPos = backContainer.anchoredPosition;
 			// On release the last drag delta is scaled by 3.6 to add a short fling past the
 			// finger, then clamped to the same range as dragging. Example: a final delta of 10 map
 			// units moves the map 36 further.
-			var posY = tempPlusY * 3.6f + curPos.y;
+			var posY = lastDragDeltaY * 3.6f + curPos.y;
 			posY = Mathf.Min(_mapMaxY, posY);
 			posY = Mathf.Max(_mapMinY, posY);
 
@@ -255,20 +254,20 @@ namespace DorviNex
 			// Walks chapters from last to first and stops at the first one already congratulated,
 			// so only chapters finished since then are checked. A congratulation window returns
 			// early; its close handler continues the unlock checks.
-			for (int chapterI = FensaTra.Singleton<GameManager>.Instance.ChapterAmount(); chapterI > 0; chapterI--)
+			for (int chapterId = FensaTra.Singleton<GameManager>.Instance.ChapterAmount(); chapterId > 0; chapterId--)
 			{
-				if (FensaTra.Singleton<GameManager>.Instance.playerData.HasChapterCongratulated(chapterI))
+				if (FensaTra.Singleton<GameManager>.Instance.playerData.HasChapterCongratulated(chapterId))
 				{
 					break;
 				}
 
-				int levelAmount = FensaTra.Singleton<GameManager>.Instance.LevelAmountBeforeAndIncludeChapter(chapterI);
+				int levelAmount = FensaTra.Singleton<GameManager>.Instance.LevelAmountBeforeAndIncludeChapter(chapterId);
 				if (passedLevelAmount == levelAmount)
 				{
-					FensaTra.Singleton<GameManager>.Instance.playerData.CongratulateChapter(chapterI);
+					FensaTra.Singleton<GameManager>.Instance.playerData.CongratulateChapter(chapterId);
 
 					OkWindow window;
-					if (chapterI == FensaTra.Singleton<GameManager>.Instance.ChapterAmount())
+					if (chapterId == FensaTra.Singleton<GameManager>.Instance.ChapterAmount())
 					{
 						window = WindowUtil.PopChapterPassedWindow(OnAllChapterPassed);
 					}
@@ -277,7 +276,7 @@ namespace DorviNex
 						window = WindowUtil.PopChapterPassedWindow(OnChapterPassed);
 					}
 
-					window.texts[0].text = chapterI.ToString();
+					window.texts[0].text = chapterId.ToString();
 
 					if (window != null)
 					{
@@ -286,7 +285,7 @@ namespace DorviNex
 				}
 			}
 
-			CheckUnlockAniamtion();
+			CheckUnlockAnimation();
 		}
 
 		void OnUIOut()
@@ -301,11 +300,11 @@ namespace DorviNex
 
 		void OnChapterPassed()
 		{
-			CheckUnlockAniamtion();
+			CheckUnlockAnimation();
 		}
 		void OnAllChapterPassed()
 		{
-			WindowUtil.PopCompleteGameWindow(CheckUnlockAniamtion);
+			WindowUtil.PopCompleteGameWindow(CheckUnlockAnimation);
 		}
 
 		public override void Open()
@@ -320,9 +319,8 @@ namespace DorviNex
 
 				// Scales the map uniformly so its width fills the parent viewport; every later
 				// clamp uses this scaled height.
-				var paramA = _contentSize.x / backContainer.rect.size.x;
-				var tempScale = backContainer.localScale;
-				backContainer.localScale = new Vector3(paramA, paramA, 1f);
+				var mapScale = _contentSize.x / backContainer.rect.size.x;
+				backContainer.localScale = new Vector3(mapScale, mapScale, 1f);
 
 				// Converts screen pixels to canvas units along x, and the same factor is applied
 				// to vertical drag deltas. Example: canvas 1080 wide on a 2160 pixel screen gives
@@ -333,7 +331,7 @@ namespace DorviNex
 				// The map sits at the top when y is 0 and may scroll down until its scaled bottom
 				// meets the viewport bottom. Example: viewport height 1920 and scaled map height
 				// 5000 give a minimum of -3080.
-				_mapMinY = _contentSize.y - backContainer.rect.size.y * paramA;
+				_mapMinY = _contentSize.y - backContainer.rect.size.y * mapScale;
 
 				_initSize = true;
 			}
@@ -375,7 +373,7 @@ namespace DorviNex
 			int playerStarQty = FensaTra.Singleton<GameManager>.Instance.playerData.AllStar();
 
 			int passedIndex = FensaTra.Singleton<GameManager>.Instance.curLvIndex;
-			bool playIndexHome = passedIndex < 0;
+			bool noLevelPlayed = passedIndex < 0;
 			passedIndex = Mathf.Max(0, passedIndex);
 			passedIndex = Mathf.Min(passedIndex, levelAmount - 1);
 
@@ -471,7 +469,7 @@ namespace DorviNex
 			{
 				FocusToLevel(_maxAvailableIndex - 1);
 			}
-			else if (playIndexHome)
+			else if (noLevelPlayed)
 			{
 				FocusToLevel(_maxAvailableIndex);
 			}
@@ -534,7 +532,7 @@ namespace DorviNex
 			}
 		}
 
-		void playWalkAnimToLevel(int levelIndex)
+		void PlayWalkAnimToLevel(int levelIndex)
 		{
 			FensaTra.Singleton<UIManager>.Instance.DisableUITouch();
 			FensaTra.Singleton<GameManager>.Instance.playerData.LevelWalkAnimationPlayed(levelIndex);
@@ -563,7 +561,7 @@ namespace DorviNex
 					// The scroll limit is recalculated after the board opens so the newly unlocked
 					// area can be reached.
 					UpdateMinY();
-					playWalkAnimToLevel(_maxAvailableIndex);
+					PlayWalkAnimToLevel(_maxAvailableIndex);
 				}
 			);
 		}
@@ -652,17 +650,16 @@ namespace DorviNex
 		/// Order matters: a pending chapter unlock runs before the walk, and touch returns right
 		/// away only when neither is pending.
 		/// </summary>
-		void CheckUnlockAniamtion()
+		void CheckUnlockAnimation()
 		{
 			ChapterBoard needUnlockAnimChapter = FirstWaitToUnlockChapter();
 			if (needUnlockAnimChapter != null)
 			{
 				PlayChapterBoardUnlock(needUnlockAnimChapter.chapterId);
-				needUnlockAnimChapter = null;
 			}
 			else if (_playWalkAnim)
 			{
-				playWalkAnimToLevel(_maxAvailableIndex);
+				PlayWalkAnimToLevel(_maxAvailableIndex);
 				_playWalkAnim = false;
 			}
 			else

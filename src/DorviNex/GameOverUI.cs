@@ -149,33 +149,33 @@ namespace DorviNex
 
 			//Achievement
 			FensaTra.Singleton<GameManager>.Instance.playerData.Revive();
-			long _revive = FensaTra.Singleton<GameManager>.Instance.playerData.reviveTime;
+			long reviveTime = FensaTra.Singleton<GameManager>.Instance.playerData.reviveTime;
 			// Achievement steps are checked against the count after this revive. For example, on
 			// the 10th revive NeverQuit gets 100*10/20 = 50 and TrueMrRight gets 100*10/50 = 20.
-			if (_revive == 1)
+			if (reviveTime == 1)
 			{
 				HEGameKit.ReportAchievement(Const.NotRight, 100, true);
 			}
-			else if (_revive == 20)
+			else if (reviveTime == 20)
 			{
 				HEGameKit.ReportAchievement(Const.NeverQuit, 100, true);
 			}
-			else if (_revive == 50)
+			else if (reviveTime == 50)
 			{
 				HEGameKit.ReportAchievement(Const.TrueMrRight, 100, true);
 			}
 
 			// Only counts below each threshold report partial progress. That keeps the value under
 			// 100 and never sends a second completion after the equality branch above.
-			if (_revive < 20)
+			if (reviveTime < 20)
 			{
-				double neverQuitProgress = ((100f*(_revive))/(20)); 
+				double neverQuitProgress = ((100f*(reviveTime))/(20)); 
 				HEGameKit.ReportAchievement(Const.NeverQuit, neverQuitProgress, neverQuitProgress >= 100);
 			}
 
-			if (_revive < 50)
+			if (reviveTime < 50)
 			{
-				double trueMrProgress = ((100f*(_revive))/(50)); 
+				double trueMrProgress = ((100f*(reviveTime))/(50)); 
 				HEGameKit.ReportAchievement(Const.TrueMrRight, trueMrProgress, trueMrProgress >= 100);
 			}
 		}

@@ -16,7 +16,7 @@ namespace DorviNex
 	/// </summary>
 	public class GameWinUI : FensaTra.UIBase 
 	{
-		#region Animatior Keys 
+		#region Animator Keys 
 
 		private static readonly string ANIM_KEY_STAR_PREFIX = "Star";
 		private static readonly string ANIM_KEY_SMALL_STAR_PREFIX =  "SmallStar";
@@ -58,7 +58,7 @@ namespace DorviNex
 		#endregion
 
 
-		private Animator _animatior;
+		private Animator _animator;
 		private Localizatron _localization;
 
 		private int _newCharacterId = 0;
@@ -88,10 +88,10 @@ namespace DorviNex
 		private void Awake()
 		{
 			_localization = HESingleton<Localizatron>.Instance;
-			_animatior = GetComponent<Animator>();
+			_animator = GetComponent<Animator>();
 			// Each WinSmallStarN event passes N to OnSmallStarComplete, and all big-star clips
 			// share one handler.
-			_animatior.AddCompleteEvent("WinOut", "OnOutComplete")
+			_animator.AddCompleteEvent("WinOut", "OnOutComplete")
 					  .AddCompleteEvent("WinOut", "OnStartOut", 1)
 					  .AddCompleteEvent("WinIn", "OnInComplete")
 					  .AddCompleteEvent("WinSmallStar1", "OnSmallStarComplete", 1, 0)
@@ -123,7 +123,7 @@ namespace DorviNex
 			base.Open();
 			FensaTra.Singleton<UIManager>.Instance.DisableUITouch();
 
-			if (_animatior.isInitialized)
+			if (_animator.isInitialized)
 			{
 				UpdateUI();
 			}
@@ -155,7 +155,7 @@ namespace DorviNex
 
 			// Condition 1, finishing the level, is always counted as met, so at least one star is
 			// always awarded.
-			int starNumOnWin = (int)levelData.CalculateScore();
+			int starNumOnWin = levelData.CalculateScore();
 
 			_result = new WinResult{totalStar = starNumOnWin,
 									conditionResult = new bool[]{true, levelData.Condition2Success(), levelData.Condition3Success()},
@@ -168,7 +168,7 @@ namespace DorviNex
 			string met = "#FFFFFFFF";
 
 			ConditionText1.text = _result.hasPassedBefore ? _localization.Translate("game_win_ui_condition_1") : _localization.Translate("game_win_ui_firstpass");
-			ConditionText2.text = _localization.Translate("game_win_ui_condition_2", new string[]{"num1", "num2"}, new string[]{"<color="+(_result.conditionResult[1] ? met : notMet) + ">" + ((int)levelData.collectionNum) + "</color>", "<color="+met + ">" + ((int)levelData.advisedCollectionNum) + "</color>"});
+			ConditionText2.text = _localization.Translate("game_win_ui_condition_2", new string[]{"num1", "num2"}, new string[]{"<color="+(_result.conditionResult[1] ? met : notMet) + ">" + levelData.collectionNum + "</color>", "<color="+met + ">" + levelData.advisedCollectionNum + "</color>"});
 			ConditionText3.text = _localization.Translate("game_win_ui_condition_3", new string[]{"time1", "time2"}, new string[]{"<color="+(_result.conditionResult[2] ? met : notMet) + ">" + CommonFunc.TransSecondToString(Mathf.CeilToInt(levelData.clearTime)) + "</color>", "<color="+met + ">" + CommonFunc.TransSecondToString(levelData.advisedClearTime) + "</color>"});
 
 			int starNumOnStart = levelData.starOnStart;
@@ -213,14 +213,14 @@ namespace DorviNex
 				}
 			}
 
-			FensaTra.Singleton<DCManager>.Instance.LevelClear(levelData.name, (int)levelData.clearTime, (int)levelData.collectionNum, starNumOnWin, levelData.totalLife - levelData.curLife);
+			FensaTra.Singleton<DCManager>.Instance.LevelClear(levelData.name, (int)levelData.clearTime, levelData.collectionNum, starNumOnWin, levelData.totalLife - levelData.curLife);
 		}
 
 		private void UpdateStarProgress(bool animation = true)
 		{
 			StarNumText.text = _result.coatCurStar + "/" + _result.coatNextStar;
 
-			float progress = (float)_result.coatCurStar / (float)_result.coatNextStar;
+			float progress = (float)_result.coatCurStar / _result.coatNextStar;
 			if (animation)
 			{
 				StarProgress.DOFillAmount(progress, 0.5f);
@@ -241,7 +241,7 @@ namespace DorviNex
 		/// </summary>
 		private void OnInComplete()
 		{
-			_animatior.SetBool(ANIM_KEY_REPLAY, FensaTra.Singleton<RecordManager>.Instance.enableRecordInLevel);
+			_animator.SetBool(ANIM_KEY_REPLAY, FensaTra.Singleton<RecordManager>.Instance.enableRecordInLevel);
 			SetSmallStar(1);
 		}
 
@@ -269,9 +269,9 @@ namespace DorviNex
 
 			// Example with conditions {true,false,true}: after the first big star, index 2 is
 			// skipped and small star 3 plays next.
-			if (_result.curSmallStarIndex < 3)
+			if (_result.curSmallStarIndex < Const.StarPerLevel)
 			{
-				for (int idx = _result.curSmallStarIndex+1; idx <= 3; idx++)
+				for (int idx = _result.curSmallStarIndex+1; idx <= Const.StarPerLevel; idx++)
 				{
 					if (_result.conditionResult[idx - 1])
 					{
@@ -291,7 +291,7 @@ namespace DorviNex
 		private void OnSmallStarComplete(int starIndex)
 		{
 			_result.curSmallStarIndex = starIndex;
-			if (starIndex <= 3 && _result.conditionResult[starIndex - 1])
+			if (starIndex <= Const.StarPerLevel && _result.conditionResult[starIndex - 1])
 			{
 				if (starIndex == 1 && !_result.hasPassedBefore && _energyBar != null)
 				{
@@ -316,13 +316,13 @@ namespace DorviNex
 
 			// The Animator parameter names are "Star1" to "Star3", built from the prefix and the
 			// running big-star count.
-			_animatior.SetBool(ANIM_KEY_STAR_PREFIX + _result.curBigStarNum,  true);
+			_animator.SetBool(ANIM_KEY_STAR_PREFIX + _result.curBigStarNum,  true);
 			_result.curBigStarNum++;
 		}
 
 		private void SetSmallStar(int starIndex)
 		{
-			_animatior.SetBool(ANIM_KEY_SMALL_STAR_PREFIX + starIndex, true);
+			_animator.SetBool(ANIM_KEY_SMALL_STAR_PREFIX + starIndex, true);
 		}
 
 		/// <summary>
@@ -341,24 +341,24 @@ namespace DorviNex
 				_newCharacterId = FensaTra.Singleton<GameManager>.Instance.playerData.newCharacterId;
 
 				//Achievement
-				int avaliableNum = FensaTra.Singleton<CharacterManager>.Instance.AvailableCharacterCount();
-                if (avaliableNum == 2)
+				int availableCount = FensaTra.Singleton<CharacterManager>.Instance.AvailableCharacterCount();
+                if (availableCount == 2)
                 {
                     HEGameKit.ReportAchievement(Const.FirstClothesUnlocked, 100, true);
                 }
-                else if (avaliableNum == 4)
+                else if (availableCount == 4)
                 {
                     HEGameKit.ReportAchievement(Const.ClothesUnlocked3, 100, true);
                 }
-                else if (avaliableNum == 7)
+                else if (availableCount == 7)
                 {
                     HEGameKit.ReportAchievement(Const.ClothesUnlocked6, 100, true);
                 }
-                else if (avaliableNum == 10)
+                else if (availableCount == 10)
                 {
                     HEGameKit.ReportAchievement(Const.ClothesUnlocked9, 100, true);
                 }
-                else if (avaliableNum == 17)
+                else if (availableCount == 17)
                 {
                     HEGameKit.ReportAchievement(Const.FashionMaster, 100, true);
                 }
@@ -366,24 +366,24 @@ namespace DorviNex
                 // Progress counts unlocks after the first outfit, so it is available count minus
                 // 1. For example, 5 available gives ClothesUnlocked6 100*4/6 ≈ 66.7 and
                 // FashionMaster 100*4/16 = 25.
-                if (avaliableNum < 4)
+                if (availableCount < 4)
                 {
-                    double clothesUnlocked3New = ((100f * (avaliableNum - 1)) / (3));
+                    double clothesUnlocked3New = ((100f * (availableCount - 1)) / (3));
                     HEGameKit.ReportAchievement(Const.ClothesUnlocked3, clothesUnlocked3New, clothesUnlocked3New >= 100);
                 }
-                if (avaliableNum < 7)
+                if (availableCount < 7)
                 {
-                    double clothesUnlocked6New = ((100f * (avaliableNum - 1)) / (6));
+                    double clothesUnlocked6New = ((100f * (availableCount - 1)) / (6));
                     HEGameKit.ReportAchievement(Const.ClothesUnlocked6, clothesUnlocked6New, clothesUnlocked6New >= 100);
                 }
-                if (avaliableNum < 10)
+                if (availableCount < 10)
                 {
-                    double clothesUnlocked9New = ((100f * (avaliableNum - 1)) / (9));
+                    double clothesUnlocked9New = ((100f * (availableCount - 1)) / (9));
                     HEGameKit.ReportAchievement(Const.ClothesUnlocked9, clothesUnlocked9New, clothesUnlocked9New >= 100);
                 }
-                if (avaliableNum < 17)
+                if (availableCount < 17)
                 {
-                    double fashionMasterNew = ((100f * (avaliableNum - 1)) / (16));
+                    double fashionMasterNew = ((100f * (availableCount - 1)) / (16));
                     HEGameKit.ReportAchievement(Const.FashionMaster, fashionMasterNew, fashionMasterNew >= 100);
                 }
 
@@ -393,9 +393,9 @@ namespace DorviNex
 				Transform target = FensaTra.Singleton<CharacterManager>.Instance.TransformByCharacterId(_newCharacterId);
 				// Only the x position moves, to center the overview camera on the new outfit while
 				// its height and depth stay the same.
-				Vector3 luv = overview.position;
-				luv.x = target.position.x;
-				overview.position = luv;
+				Vector3 overviewPos = overview.position;
+				overviewPos.x = target.position.x;
+				overview.position = overviewPos;
 				FensaTra.Singleton<SoundManager>.Instance.PlaySound(SoundType.ClothesGift);
 
 				AnimationWindow window = FensaTra.Singleton<UIManager>.Instance.PopWindow(UIWindow.Gift) as AnimationWindow;
@@ -425,9 +425,9 @@ namespace DorviNex
 				clothLackStarWindow.texts[2].text = _localization.Translate("cloth_lack_star_desc_2", "num", (_result.coatNextStar - _result.coatTargetStar).ToString());
 				// Closing the offer cancels any pending share listener, so a late share result
 				// does not grant the outfit.
-				clothLackStarWindow.onClose = new System.Action(delegate() {                                                         
+				clothLackStarWindow.onClose = delegate() {                                                         
 					FensaTra.Singleton<ShareManager>.Instance.CancelShareCompleteListen();
-				});
+				};
 				clothLackStarWindow.okBtnOnClick = delegate() 
 				{
 					FensaTra.Singleton<DCManager>.Instance.HitUnlockAvatar(_result.nextCharacterId);
@@ -601,12 +601,12 @@ namespace DorviNex
 
 		private void SetRePlayOpen(bool open)
 		{
-			_animatior.SetBool(ANIM_KEY_REPLAY_OPEN, open);
+			_animator.SetBool(ANIM_KEY_REPLAY_OPEN, open);
 		}
 
 		private bool GetRePlayOpen()
 		{
-			return _animatior.GetBool(ANIM_KEY_REPLAY_OPEN);
+			return _animator.GetBool(ANIM_KEY_REPLAY_OPEN);
 		}
 
 		
@@ -617,7 +617,7 @@ namespace DorviNex
 		/// </summary>
 		private void CloseWithAnimation(CloseCompleteCallback callback = null)
 		{
-			_animatior.SetBool(ANIM_KEY_OUT, true);
+			_animator.SetBool(ANIM_KEY_OUT, true);
 			_closeCallback += callback;
 		}
 

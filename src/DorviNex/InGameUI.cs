@@ -184,7 +184,7 @@ namespace DorviNex
             PlayerController playerCtrl = Singleton<GameManager>.Instance.curPlayerCtrl;
             if (playerCtrl != null)
             {
-                SetLeftFlag(playerCtrl.rotateDirection == DirectionType.Left ? true : false);
+                SetLeftFlag(playerCtrl.rotateDirection == DirectionType.Left);
             }
         }
 
@@ -403,16 +403,16 @@ namespace DorviNex
 
             topBar.blocksRaycasts = true;
 
-            int chpId;
+            int chapterId;
             int levelId;
 
             // If the level index maps to no chapter, Open stops here. The name, counters and clock
             // button are then left as they were.
-            if(!Singleton<GameManager>.Instance.TryChapterIdByLevelIndex(Singleton<GameManager>.Instance.curLvIndex, out chpId, out levelId)){
+            if(!Singleton<GameManager>.Instance.TryChapterIdByLevelIndex(Singleton<GameManager>.Instance.curLvIndex, out chapterId, out levelId)){
                 return;
             }
 
-            nameTxt.text = _localization.Translate("game_wait_ui_level", new string[2] { "num1", "num2" }, new string[2] { chpId.ToString(), levelId.ToString() });
+            nameTxt.text = _localization.Translate("game_wait_ui_level", new string[2] { "num1", "num2" }, new string[2] { chapterId.ToString(), levelId.ToString() });
             LevelData ldata = Singleton<GameManager>.Instance.levelData;
 
             int curCollectNum = ldata.unSavedCollectionNum + ldata.collectionNum;

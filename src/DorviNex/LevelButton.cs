@@ -85,26 +85,26 @@ namespace DorviNex
         {
             // Clears earlier listeners so repeated refreshes keep exactly one click handler.
             btn.onClick.RemoveAllListeners();
-            var cache = 0;
+            var styleIndex = 0;
             switch (type)
             {
                 case LevelType.Disable:
-                    cache = 0;
+                    styleIndex = 0;
                     break;
                 case LevelType.Passed:
                     // Only a full three stars picks the gold style; 1 or 2 stars use the normal
                     // one.
-                    cache = star == 3 ? 2 : 1;
+                    styleIndex = star == Const.StarPerLevel ? 2 : 1;
                     btn.onClick.AddListener(OnButtonClicked);
                     break;
                 case LevelType.Wait:
-                    cache = 1;
+                    styleIndex = 1;
                     btn.onClick.AddListener(OnButtonClicked);
                     break;
             }
 
-            bgImg.sprite = bgSprite[cache];
-            levelTxt.color = levelTxtColor[cache];
+            bgImg.sprite = bgSprite[styleIndex];
+            levelTxt.color = levelTxtColor[styleIndex];
 
             if (star > 0)
             {

@@ -105,7 +105,7 @@ namespace DorviNex
                 }
             }
 
-            pageScroll.ReInitialized(firstCanPlayIndex);
+            pageScroll.Reinitialize(firstCanPlayIndex);
         }
 
         /// <summary>

@@ -1,11 +1,11 @@
 /*
  * Makes a horizontal ScrollRect that treats each registered child of its content as a full-width
  * page and always comes to rest on a whole page. Pages are registered with BindAllPagesInContent
- * or AddPage. ReInitialized then lays them out side by side, sizes the content to fit, rebuilds
+ * or AddPage. Reinitialize then lays them out side by side, sizes the content to fit, rebuilds
  * one toggle dot per page and shows only the arrow buttons that apply. Arrow clicks, dot toggles
  * and drags that end far enough from the current page all go through SwitchToPage. SwitchToPage
  * clamps the index, updates the dots and arrows, tweens the content and tells listeners the new
- * index. ReInitialized must run before any switching, because it caches the page width that every
+ * index. Reinitialize must run before any switching, because it caches the page width that every
  * offset is computed from.
  */
 using System.Collections.Generic;
@@ -43,21 +43,21 @@ namespace DorviNex
         public float pageNodeDistance = 45.2f;
 
         /// <summary>
-        /// Multicast listeners, called with the current index after ReInitialized and after every
+        /// Multicast listeners, called with the current index after Reinitialize and after every
         /// page change; null while none are registered.
         /// </summary>
         private OnPageLoaded _callback;
         private RectTransform _content;
         /// <summary>
-        /// ReInitialized stores the default index as given, while SwitchToPage clamps it to the
+        /// Reinitialize stores the default index as given, while SwitchToPage clamps it to the
         /// range of registered pages.
         /// </summary>
         private int _currentIndex;
         /// <summary>
-        /// Size of the scroller's own rect, cached by ReInitialized; its x is the width of one page
+        /// Size of the scroller's own rect, cached by Reinitialize; its x is the width of one page
         /// and the step between page offsets.
         /// </summary>
-        private Vector2 _pageRect;
+        private Vector2 _pageSize;
 
         /// <summary>
         /// Only horizontal scrolling is allowed, and inertia is off, so the content stops where the
@@ -83,7 +83,7 @@ namespace DorviNex
         private readonly float pageFlipOffset = 100.0f;
 
         public int CurrentIndex => _currentIndex;
-        public Vector2 ContentSize => _pageRect;
+        public Vector2 PageSize => _pageSize;
 
         /// <summary>
         /// Caches the content and wires the arrow buttons; buttons left unassigned are skipped.
@@ -119,13 +119,13 @@ namespace DorviNex
 
         /// <summary>
         /// Replaces the page list with every current child of the content, in sibling order;
-        /// nothing is laid out until ReInitialized.
+        /// nothing is laid out until Reinitialize.
         /// </summary>
         public void BindAllPagesInContent()
         {
             _pages.Clear();
-            var children = _content.childCount;
-            for (int i = 0; i < children; ++i)
+            var childCount = _content.childCount;
+            for (int i = 0; i < childCount; ++i)
             {
                 this.AddPage(_content.GetChild(i) as RectTransform);
             }
@@ -139,10 +139,10 @@ namespace DorviNex
         public void BindAllPagesInContent(int maxCount)
         {
             _pages.Clear();
-            var children = _content.childCount;
-            var count = Mathf.Min(maxCount, children);
+            var childCount = _content.childCount;
+            var count = Mathf.Min(maxCount, childCount);
 
-            for (int i = 0; i < children; ++i)
+            for (int i = 0; i < childCount; ++i)
             {
                 if (i < count)
                 {
@@ -160,16 +160,16 @@ namespace DorviNex
         /// Lays out the registered pages and rebuilds the navigation; call it after binding or
         /// adding pages and whenever the scroller's size changes.
         /// </summary>
-        public void ReInitialized(int defaultIndex)
+        public void Reinitialize(int defaultIndex)
         {
             _currentIndex = defaultIndex;
 
             // The page width comes from the scroller's own rect, so one page fills the viewport.
-            _pageRect = this.GetComponent<RectTransform>().rect.size;
+            _pageSize = this.GetComponent<RectTransform>().rect.size;
 
             var count = _pages.Count;
             // The content is as wide as all pages together: 3 pages of width 800 give 2400.
-            _content.sizeDelta = new Vector2(count * _pageRect.x, _pageRect.y);
+            _content.sizeDelta = new Vector2(count * _pageSize.x, _pageSize.y);
 
             // With the content anchored and pivoted at its bottom-left corner, anchoredPosition.x
             // is minus the scrolled distance, which OffsetXByIndex and OnEndDrag rely on.
@@ -189,7 +189,7 @@ namespace DorviNex
                 pageTrans.anchorMax = new Vector2(0.5f, 0.5f);
                 pageTrans.anchorMin = new Vector2(0.5f, 0.5f);
                 pageTrans.pivot = new Vector2(0.5f, 0.5f);
-                pageTrans.anchoredPosition = new Vector2((i - half) * _pageRect.x, 0);
+                pageTrans.anchoredPosition = new Vector2((i - half) * _pageSize.x, 0);
             }
 
             // The content jumps without a tween to the default page: index 2 at width 800 gives
@@ -200,12 +200,12 @@ namespace DorviNex
             // Dots are rebuilt only when both the toggle group and the dot prefab are assigned.
             if (pageNodeGroup != null && pageNodePrefab != null)
             {
-                var panel_group = pageNodeGroup.GetComponent<RectTransform>();
-                int child_count = panel_group.childCount;
+                var nodeGroupRect = pageNodeGroup.GetComponent<RectTransform>();
+                int childCount = nodeGroupRect.childCount;
                 // Existing children of the dot group that are not registered pages are destroyed.
-                for (int i = child_count - 1; i >= 0; --i)
+                for (int i = childCount - 1; i >= 0; --i)
                 {
-                    pageTrans = panel_group.GetChild(i) as RectTransform;
+                    pageTrans = nodeGroupRect.GetChild(i) as RectTransform;
                     if (!_pages.Contains(pageTrans))
                     {
                         // Taken out of the group at once, as the destroy waits for the frame's end.
@@ -221,7 +221,7 @@ namespace DorviNex
                 {
                     GameObject node = Object.Instantiate(pageNodePrefab);
                     pageTrans = node.GetComponent<RectTransform>();
-                    pageTrans.SetParent(panel_group, false);
+                    pageTrans.SetParent(nodeGroupRect, false);
                     pageTrans.anchoredPosition = new Vector2((i - half) * pageNodeDistance, 0);
 
                     Toggle nodeToggle = node.GetComponent<Toggle>();
@@ -303,7 +303,7 @@ namespace DorviNex
         /// <summary>
         /// An index past the end is clamped to an append, and a negative index makes List.Insert
         /// throw. A page that is already registered is ignored. The page gets centred anchors, but
-        /// its position is set only by ReInitialized.
+        /// its position is set only by Reinitialize.
         /// </summary>
         public void AddPageAt(RectTransform page, int index)
         {
@@ -323,7 +323,7 @@ namespace DorviNex
 
         /// <summary>
         /// Removes the page from the list and destroys its object, even if it was not registered.
-        /// Dots, content size and the current index change only at the next ReInitialized.
+        /// Dots, content size and the current index change only at the next Reinitialize.
         /// </summary>
         public void RemovePage(RectTransform page)
         {
@@ -432,7 +432,7 @@ namespace DorviNex
             index = Mathf.Min(index, _pages.Count - 1);
             index = Mathf.Max(index, 0);
 
-            return index * _pageRect.x;
+            return index * _pageSize.x;
         }
 
         /// <summary>

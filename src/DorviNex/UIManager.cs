@@ -219,8 +219,8 @@ namespace DorviNex
                 return;
             }
 
-            HomeUI hUi = top as HomeUI;
-            if (hUi != null)
+            HomeUI homeUi = top as HomeUI;
+            if (homeUi != null)
             {
                 // The quit confirmation answers through OnQuitCallback; only the button that
                 // reports 2 quits.
@@ -507,7 +507,7 @@ namespace DorviNex
             InitializeFront(td);
             InitializeWindows(td);
             InitializePanels(td);
-            InitLizeBackground(td);
+            InitializeBackground(td);
         }
 
         void InitializeFront(ThemeData td)
@@ -567,7 +567,7 @@ namespace DorviNex
             return color;
         }
 
-        private void InitLizeBackground(ThemeData td)
+        private void InitializeBackground(ThemeData td)
         {
             // Rebuilding replaces the old background and resets the usage count, so earlier Remain
             // calls are forgotten.
@@ -595,7 +595,7 @@ namespace DorviNex
             _defaultBgCount = 0;
         }
 
-        private void InitializeBaseUI<T>(Transform container, GameObject[] prefabs, List<T> handler)
+        private void InitializeBaseUI<T>(Transform container, GameObject[] prefabs, List<T> list)
         {
             if (container == null)
             {
@@ -643,17 +643,17 @@ namespace DorviNex
                     goTransform.SetParent(container, false);
                 }
 
-                T handle = go.GetComponent<T>();
+                T component = go.GetComponent<T>();
 
-                if (handle != null)
+                if (component != null)
                 {
-                    if (handler != null)
+                    if (list != null)
                     {
-                        handler.Add(handle);
+                        list.Add(component);
                     }
                 }
 
-                UIBase uiBase = handle as UIBase;
+                UIBase uiBase = component as UIBase;
                 if (uiBase != null)
                 {
                     // Fonts are applied once at creation with the font chosen in Awake.
