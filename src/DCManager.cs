@@ -18,44 +18,44 @@ public class DCManager : FensaTra.Singleton<DCManager> {
 	{
 		// A fresh map per call keeps attributes from one event out of the next, e.g. levelName
 		// from LevelEnter never leaks into a share event.
-		Dictionary<string, string> ui = CreateAttrDic();
-		ui["levelName"] = levelName;
+		Dictionary<string, string> attrs = CreateAttrDic();
+		attrs["levelName"] = levelName;
 
-		HEGspKit.DC101("level", "level_enter", MiniJsonExtensions.toJson(ui));
+		HEGspKit.DC101("level", "level_enter", MiniJsonExtensions.toJson(attrs));
 	}
 
 	public void LevelClear(string levelName, int clearTime, int collectionNum, int starNum, int reviveNum)
 	{
-		Dictionary<string, string> ui = CreateAttrDic();
-		ui["levelName"] = levelName;
+		Dictionary<string, string> attrs = CreateAttrDic();
+		attrs["levelName"] = levelName;
 		// The number is sent as its decimal text, so clearTime 95 goes out as "95" and not 95.
-		ui["clearTime"] = clearTime.ToString();
-		ui["itemNum"] = collectionNum.ToString();
-		ui["starNum"] = starNum.ToString();
-		ui["reviveNum"] = reviveNum.ToString();
+		attrs["clearTime"] = clearTime.ToString();
+		attrs["itemNum"] = collectionNum.ToString();
+		attrs["starNum"] = starNum.ToString();
+		attrs["reviveNum"] = reviveNum.ToString();
 
-		HEGspKit.DC101("level", "level_clear", MiniJsonExtensions.toJson(ui));
+		HEGspKit.DC101("level", "level_clear", MiniJsonExtensions.toJson(attrs));
 	}
 
 	public void HitShareBtn(DorviNex.ShareImageType type)
 	{
-		Dictionary<string, string> ui = CreateAttrDic();
+		Dictionary<string, string> attrs = CreateAttrDic();
 		// The enum name is sent rather than its numeric value, so renaming a ShareImageType member
 		// changes the reported shareType.
-		ui["shareType"] = type.ToString();
-		HEGspKit.DC101("share", "hit_share", MiniJsonExtensions.toJson(ui));
+		attrs["shareType"] = type.ToString();
+		HEGspKit.DC101("share", "hit_share", MiniJsonExtensions.toJson(attrs));
 	}
 
 	public void HitFollowBtn()
 	{
-		Dictionary<string, string> ui = CreateAttrDic();
-		HEGspKit.DC101("follow", "hit_follow", MiniJsonExtensions.toJson(ui));
+		Dictionary<string, string> attrs = CreateAttrDic();
+		HEGspKit.DC101("follow", "hit_follow", MiniJsonExtensions.toJson(attrs));
 	}
 
 	public void HitFollowInEnd()
 	{
-		Dictionary<string, string> ui = CreateAttrDic();
-		HEGspKit.DC101("follow", "hit_follow_in_end", MiniJsonExtensions.toJson(ui));
+		Dictionary<string, string> attrs = CreateAttrDic();
+		HEGspKit.DC101("follow", "hit_follow_in_end", MiniJsonExtensions.toJson(attrs));
 	}
 
 	/// <summary>
@@ -68,8 +68,8 @@ public class DCManager : FensaTra.Singleton<DCManager> {
 
 	public void HitBannerAds()
 	{
-		Dictionary<string, string> ui = CreateAttrDic();
-		HEGspKit.DC101("ads", "hit_banner_ads", MiniJsonExtensions.toJson(ui));
+		Dictionary<string, string> attrs = CreateAttrDic();
+		HEGspKit.DC101("ads", "hit_banner_ads", MiniJsonExtensions.toJson(attrs));
 	}
 
 	public void ShowVideoAdsBtn()
@@ -78,8 +78,8 @@ public class DCManager : FensaTra.Singleton<DCManager> {
 		
 	public void HitVideoAdsBtn()
 	{
-		Dictionary<string, string> ui = CreateAttrDic();
-		HEGspKit.DC101("ads", "hit_video_ads", MiniJsonExtensions.toJson(ui));
+		Dictionary<string, string> attrs = CreateAttrDic();
+		HEGspKit.DC101("ads", "hit_video_ads", MiniJsonExtensions.toJson(attrs));
 	}
 
 	public void ShowInterstitial()
@@ -88,8 +88,8 @@ public class DCManager : FensaTra.Singleton<DCManager> {
 
 	public void HitInterstitialAds()
 	{
-		Dictionary<string, string> ui = CreateAttrDic();
-		HEGspKit.DC101("ads", "hit_interstitial_ads", MiniJsonExtensions.toJson(ui));
+		Dictionary<string, string> attrs = CreateAttrDic();
+		HEGspKit.DC101("ads", "hit_interstitial_ads", MiniJsonExtensions.toJson(attrs));
 	}
 
 	public void ShowPromotionAds()
@@ -98,154 +98,154 @@ public class DCManager : FensaTra.Singleton<DCManager> {
 
 	public void HitPromotionAds()
 	{
-		Dictionary<string, string> ui = CreateAttrDic();
-		HEGspKit.DC101("ads", "hit_promotion_ads", MiniJsonExtensions.toJson(ui));
+		Dictionary<string, string> attrs = CreateAttrDic();
+		HEGspKit.DC101("ads", "hit_promotion_ads", MiniJsonExtensions.toJson(attrs));
 	}
 
 	public void HitSettingsBtn()
 	{
-		Dictionary<string, string> ui = CreateAttrDic();
-		HEGspKit.DC101("set", "hit_set", MiniJsonExtensions.toJson(ui));
+		Dictionary<string, string> attrs = CreateAttrDic();
+		HEGspKit.DC101("set", "hit_set", MiniJsonExtensions.toJson(attrs));
 	}
 
 	public void HitBeltedorMini()
 	{
-		Dictionary<string, string> ui = CreateAttrDic();
-		HEGspKit.DC101("set", "hit_beltedormini", MiniJsonExtensions.toJson(ui));
+		Dictionary<string, string> attrs = CreateAttrDic();
+		HEGspKit.DC101("set", "hit_beltedormini", MiniJsonExtensions.toJson(attrs));
 	}
 
 	public void HitFollowInStore()
 	{
-		Dictionary<string, string> ui = CreateAttrDic();
+		Dictionary<string, string> attrs = CreateAttrDic();
 		// This event goes under "avatar" and not "follow", so it counts apart from HitFollowBtn.
-		HEGspKit.DC101("avatar", "hit_clothfollow", MiniJsonExtensions.toJson(ui));
+		HEGspKit.DC101("avatar", "hit_clothfollow", MiniJsonExtensions.toJson(attrs));
 	}
 
 	public void GainAvatarByFollow()
 	{
-		Dictionary<string, string> ui = CreateAttrDic();
-		HEGspKit.DC101("avatar", "gainavatar_by_follow", MiniJsonExtensions.toJson(ui));
+		Dictionary<string, string> attrs = CreateAttrDic();
+		HEGspKit.DC101("avatar", "gainavatar_by_follow", MiniJsonExtensions.toJson(attrs));
 	}
 
 	public void BuyAvatar(int avatarId)
 	{
-		Dictionary<string, string> ui = CreateAttrDic();
-		ui["avatarId"] = avatarId.ToString();
-		HEGspKit.DC101("pay", "buy_avatar", MiniJsonExtensions.toJson(ui));
+		Dictionary<string, string> attrs = CreateAttrDic();
+		attrs["avatarId"] = avatarId.ToString();
+		HEGspKit.DC101("pay", "buy_avatar", MiniJsonExtensions.toJson(attrs));
 	}
 
 	public void ShareAvatar(int avatarId)
 	{
-		Dictionary<string, string> ui = CreateAttrDic();
-		ui["avatarId"] = avatarId.ToString();
-		HEGspKit.DC101("avatar", "share_avatar", MiniJsonExtensions.toJson(ui));
+		Dictionary<string, string> attrs = CreateAttrDic();
+		attrs["avatarId"] = avatarId.ToString();
+		HEGspKit.DC101("avatar", "share_avatar", MiniJsonExtensions.toJson(attrs));
 	}
 
 	public void HitUnlockAvatar(int avatarId)
 	{
-		Dictionary<string, string> ui = CreateAttrDic();
-		ui["avatarId"] = avatarId.ToString();
-		HEGspKit.DC101("avatar", "hit_unlock_avatar", MiniJsonExtensions.toJson(ui));
+		Dictionary<string, string> attrs = CreateAttrDic();
+		attrs["avatarId"] = avatarId.ToString();
+		HEGspKit.DC101("avatar", "hit_unlock_avatar", MiniJsonExtensions.toJson(attrs));
 	}
 
 	public void HitShareInHome()
 	{
-		Dictionary<string, string> ui = CreateAttrDic();
-		HEGspKit.DC101("share", "hit_share_home", MiniJsonExtensions.toJson(ui));
+		Dictionary<string, string> attrs = CreateAttrDic();
+		HEGspKit.DC101("share", "hit_share_home", MiniJsonExtensions.toJson(attrs));
 	}
 
 	public void HitAdPlusInEnergy()
 	{
-		Dictionary<string, string> ui = CreateAttrDic();
-		HEGspKit.DC101("ads", "hit_ad_energy", MiniJsonExtensions.toJson(ui));
+		Dictionary<string, string> attrs = CreateAttrDic();
+		HEGspKit.DC101("ads", "hit_ad_energy", MiniJsonExtensions.toJson(attrs));
 	}
 
 	public void HitPayForEnergy()
 	{
-		Dictionary<string, string> ui = CreateAttrDic();
+		Dictionary<string, string> attrs = CreateAttrDic();
 		// Taps and completed purchases use different categories, "hit" here and "pay" in
 		// BuyEnergy, so one energy purchase can produce one event of each.
-		HEGspKit.DC101("hit", "hit_pay_for_energy", MiniJsonExtensions.toJson(ui));
+		HEGspKit.DC101("hit", "hit_pay_for_energy", MiniJsonExtensions.toJson(attrs));
 	}
 
 	public void BuyEnergy()
 	{
-		Dictionary<string, string> ui = CreateAttrDic();
-		HEGspKit.DC101("pay", "pay_for_energy", MiniJsonExtensions.toJson(ui));
+		Dictionary<string, string> attrs = CreateAttrDic();
+		HEGspKit.DC101("pay", "pay_for_energy", MiniJsonExtensions.toJson(attrs));
 	}
 
-	public void HitVedioRevive()
+	public void HitVideoRevive()
 	{
-		Dictionary<string, string> ui = CreateAttrDic();
-		HEGspKit.DC101("hit", "hit_vedio_revive", MiniJsonExtensions.toJson(ui));
+		Dictionary<string, string> attrs = CreateAttrDic();
+		HEGspKit.DC101("hit", "hit_vedio_revive", MiniJsonExtensions.toJson(attrs));
 	}
 
 	public void HitUnlimitRevive()
 	{
-		Dictionary<string, string> ui = CreateAttrDic();
+		Dictionary<string, string> attrs = CreateAttrDic();
 		// The event name says heart while the method says revive; reports keep the name as written
 		// here.
-		HEGspKit.DC101("hit", "hit_unlimit_heart", MiniJsonExtensions.toJson(ui));
+		HEGspKit.DC101("hit", "hit_unlimit_heart", MiniJsonExtensions.toJson(attrs));
 	}
 
 	public void BuyUnlimitRevive()
 	{
-		Dictionary<string, string> ui = CreateAttrDic();
-		HEGspKit.DC101("pay", "pay_unlimit_heart", MiniJsonExtensions.toJson(ui));
+		Dictionary<string, string> attrs = CreateAttrDic();
+		HEGspKit.DC101("pay", "pay_unlimit_heart", MiniJsonExtensions.toJson(attrs));
 	}
 
 	public void HitRateInSetting()
 	{
-		Dictionary<string, string> ui = CreateAttrDic();
-		HEGspKit.DC101("hit", "hit_rate_settingui", MiniJsonExtensions.toJson(ui));
+		Dictionary<string, string> attrs = CreateAttrDic();
+		HEGspKit.DC101("hit", "hit_rate_settingui", MiniJsonExtensions.toJson(attrs));
 	}
 
 	public void HitWeiboInStaff()
 	{
-		Dictionary<string, string> ui = CreateAttrDic();
-		HEGspKit.DC101("hit", "hit_weibo_staff", MiniJsonExtensions.toJson(ui));
+		Dictionary<string, string> attrs = CreateAttrDic();
+		HEGspKit.DC101("hit", "hit_weibo_staff", MiniJsonExtensions.toJson(attrs));
 	}
 
 	public void HitFacebookInStaff()
 	{
-		Dictionary<string, string> ui = CreateAttrDic();
-		HEGspKit.DC101("hit", "hit_facebook_staff", MiniJsonExtensions.toJson(ui));
+		Dictionary<string, string> attrs = CreateAttrDic();
+		HEGspKit.DC101("hit", "hit_facebook_staff", MiniJsonExtensions.toJson(attrs));
 	}
 
 	public void HitTwitterInStaff()
 	{
-		Dictionary<string, string> ui = CreateAttrDic();
-		HEGspKit.DC101("hit", "hit_twitter_staff", MiniJsonExtensions.toJson(ui));
+		Dictionary<string, string> attrs = CreateAttrDic();
+		HEGspKit.DC101("hit", "hit_twitter_staff", MiniJsonExtensions.toJson(attrs));
 	}
 
 	public void HitNoProblemInRate()
 	{
-		Dictionary<string, string> ui = CreateAttrDic();
-		HEGspKit.DC101("hit", "hit_noproblem_rate", MiniJsonExtensions.toJson(ui));
+		Dictionary<string, string> attrs = CreateAttrDic();
+		HEGspKit.DC101("hit", "hit_noproblem_rate", MiniJsonExtensions.toJson(attrs));
 	}
 
 	public void HitGiveAdviseInRate()
 	{
-		Dictionary<string, string> ui = CreateAttrDic();
-		HEGspKit.DC101("hit", "hit_give_advise_rate", MiniJsonExtensions.toJson(ui));
+		Dictionary<string, string> attrs = CreateAttrDic();
+		HEGspKit.DC101("hit", "hit_give_advise_rate", MiniJsonExtensions.toJson(attrs));
 	}
 
 	public void HitNotNowInRate()
 	{
-		Dictionary<string, string> ui = CreateAttrDic();
-		HEGspKit.DC101("hit", "hit_not_now_rate", MiniJsonExtensions.toJson(ui));
+		Dictionary<string, string> attrs = CreateAttrDic();
+		HEGspKit.DC101("hit", "hit_not_now_rate", MiniJsonExtensions.toJson(attrs));
 	}
 
 	public void HitShareInCongratulation()
 	{
-		Dictionary<string, string> ui = CreateAttrDic();
-		HEGspKit.DC101("share", "share_chapter_pass", MiniJsonExtensions.toJson(ui));
+		Dictionary<string, string> attrs = CreateAttrDic();
+		HEGspKit.DC101("share", "share_chapter_pass", MiniJsonExtensions.toJson(attrs));
 	}
 
-	public void HitVedioRecorder()
+	public void HitVideoRecorder()
 	{
-		Dictionary<string, string> ui = CreateAttrDic();
-		HEGspKit.DC101("hit", "hit_vedio_recorder", MiniJsonExtensions.toJson(ui));
+		Dictionary<string, string> attrs = CreateAttrDic();
+		HEGspKit.DC101("hit", "hit_vedio_recorder", MiniJsonExtensions.toJson(attrs));
 	}
 
 	void LogDic(Dictionary<string, string> dic)
@@ -259,15 +259,15 @@ public class DCManager : FensaTra.Singleton<DCManager> {
 
 	/// <summary>
 	/// Every event's attribute map starts here, so each payload always carries "version" from the
-	/// current data version. A caller that sets ui["version"] afterwards overwrites it rather than
+	/// current data version. A caller that sets attrs["version"] afterwards overwrites it rather than
 	/// adding a second key.
 	/// </summary>
 	Dictionary<string, string> CreateAttrDic(){
-		Dictionary<string, string> ui = new Dictionary<string, string>();     
+		Dictionary<string, string> attrs = new Dictionary<string, string>();     
 		// The indexer assignment replaces any existing key instead of throwing, which is why
 		// callers can write into the map without checking for duplicates.
-		ui["version"] = DorviNex.Const.CurrentDataVersion.ToString();
+		attrs["version"] = DorviNex.Const.CurrentDataVersion.ToString();
 
-		return ui;
+		return attrs;
 	}
 }

@@ -91,9 +91,9 @@ namespace DorviNex
         #endregion
 
         #region 其他方法
-        public void SetAnimationEndCallback(OnAnimationEndCallback call)
+        public void SetAnimationEndCallback(OnAnimationEndCallback callback)
         {
-            _animationEndCallback = call;
+            _animationEndCallback = callback;
         }
 
         public void ClearAllAnimationEndCallback()

@@ -201,7 +201,7 @@ namespace DorviNex
 		private void OnMovieBtn()
 		{
 			
-			FensaTra.Singleton<DCManager>.Instance.HitVedioRevive();
+			FensaTra.Singleton<DCManager>.Instance.HitVideoRevive();
 			AdManager.Instance.ShowAdVideo(new ShowOptions
 				{
 					resultCallback = HandleShowResult

@@ -53,7 +53,7 @@ namespace DorviNex
         /// </summary>
         public void UpdatePercent(int current, int max)
         {
-            UpdatePercent(((float) current)/ ((float) max));
+            UpdatePercent((float) current / max);
         }
 
         void Awake()

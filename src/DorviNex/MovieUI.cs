@@ -69,10 +69,7 @@ namespace DorviNex
         /// </summary>
         void InitializePageScroll()
         {
-            int passedLevel = Singleton<GameManager>.Instance.playerData.PassedLevelQty();
-            int allLevel = Singleton<GameManager>.Instance.levelList.Count;
             int curStar = Singleton<GameManager>.Instance.playerData.AllStar();
-            int totalChapterNum = Singleton<GameManager>.Instance.ChapterAmount();
 
             pageScroll.BindAllPagesInContent();
             int pageCount = pageScroll.PageCount();

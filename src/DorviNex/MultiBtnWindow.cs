@@ -7,7 +7,7 @@ using UnityEngine.UI;
 namespace DorviNex
 {
     /// <summary>
-    /// Dialog with several buttons reporting the clicked button's index through mutiBtnOnClick.
+    /// Dialog with several buttons reporting the clicked button's index through multiBtnOnClick.
     /// </summary>
     public class MultiBtnWindow : WindowBase
     {
@@ -16,11 +16,11 @@ namespace DorviNex
         public string animationInName;
         public string animationOutName;
 
-        public MutiBtnWindowCallBack mutiBtnOnClick;
+        public MultiBtnWindowCallBack multiBtnOnClick;
 
         private Animator _animator;
 
-        public delegate void MutiBtnWindowCallBack(int buttonIndex);
+        public delegate void MultiBtnWindowCallBack(int buttonIndex);
 
         void Awake()
         {
@@ -58,9 +58,9 @@ namespace DorviNex
                 // The index is looked up at click time, so it follows the button's position in
                 // buttonList.
                 int buttonIndex = buttonList.IndexOf(btn);
-                if (mutiBtnOnClick != null)
+                if (multiBtnOnClick != null)
                 {
-                    mutiBtnOnClick(buttonIndex);
+                    multiBtnOnClick(buttonIndex);
                 }
             });
         }

@@ -13,10 +13,10 @@ namespace DorviNex
     {
         public void GetAppConfig(Action<string, string, string, Texture2D> callback)
         {
-            this.m_Delegate = callback;
+            this._configCallback = callback;
             StartCoroutine(LoadRemoteConfig());
         }
-        private System.Action<string, string, string, Texture2D> m_Delegate;
+        private System.Action<string, string, string, Texture2D> _configCallback;
 
 
 
@@ -40,18 +40,18 @@ namespace DorviNex
             if (!string.IsNullOrEmpty(www.error))
             {
                 Debug.Log("LoadRemoteConfig--->download failed");
-                this.m_Delegate("failed",null, null,null);
+                this._configCallback("failed",null, null,null);
                 yield break;
             }
             if (www.text.Trim().Length <= 0)
             {
-                this.m_Delegate("failed", null, null, null);
+                this._configCallback("failed", null, null, null);
                 yield break;
             }
             Hashtable data = MiniJSON.jsonDecode(www.text) as Hashtable;
             if (data == null)
             {
-                this.m_Delegate("failed", null, null, null);
+                this._configCallback("failed", null, null, null);
                 yield break;
             }
             string linkUrl = data["LinkUrl"] as string;
@@ -60,10 +60,10 @@ namespace DorviNex
 
 
             System.Security.Cryptography.MD5 md5 = new System.Security.Cryptography.MD5CryptoServiceProvider();
-            byte[] result = md5.ComputeHash(System.Text.Encoding.UTF8.GetBytes(imageUrl));
+            byte[] hash = md5.ComputeHash(System.Text.Encoding.UTF8.GetBytes(imageUrl));
 
             string fileMD5 = string.Empty;
-            foreach (byte b in result)
+            foreach (byte b in hash)
             {
                 fileMD5 += Convert.ToString(b, 16);
             }
@@ -79,7 +79,7 @@ namespace DorviNex
                 byte[] fileData = File.ReadAllBytes(filePath);
                 Texture2D texture = new Texture2D(0, 0);
                 texture.LoadImage(fileData);
-                this.m_Delegate("success", bundleId, linkUrl, texture);
+                this._configCallback("success", bundleId, linkUrl, texture);
                 yield break;
             }
             StartCoroutine(LoadRemoteImage(imageUrl, bundleId, linkUrl, filePath));
@@ -93,13 +93,13 @@ namespace DorviNex
             if (!string.IsNullOrEmpty(www.error))
             {
                 Debug.Log("LoadRemoteImage--->download failed");
-                this.m_Delegate("failed", null, null, null);
+                this._configCallback("failed", null, null, null);
                 yield break;
             }
             Texture2D texture = www.texture;
             byte[] pngData = texture.EncodeToPNG();
             System.IO.File.WriteAllBytes(filePath, pngData);
-            this.m_Delegate("success", bundleId, linkUrl, texture);
+            this._configCallback("success", bundleId, linkUrl, texture);
         }
     }
 }

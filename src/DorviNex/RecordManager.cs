@@ -10,7 +10,7 @@ namespace DorviNex
 
         public delegate void ReadyForRecording(bool enable);
 
-        public ReadyForRecording readyForRecocding;
+        public ReadyForRecording readyForRecording;
 
         public bool IsRecordAvailable()
         {
@@ -25,9 +25,9 @@ namespace DorviNex
 
         private void OnEveryPlayReadyForRecording(bool enabled)
         {
-            if (readyForRecocding != null)
+            if (readyForRecording != null)
             {
-                readyForRecocding(enabled);
+                readyForRecording(enabled);
             }
         }
 

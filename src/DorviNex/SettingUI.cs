@@ -214,7 +214,7 @@ namespace DorviNex
         {
             var popWin = Singleton<UIManager>.Instance.PopWindow(UIWindow.Staff) as MultiBtnWindow;
             // Each button follows the game's page; Back closes the window.
-            popWin.mutiBtnOnClick = (int index) =>
+            popWin.multiBtnOnClick = (int index) =>
             {
                 switch (index)
                 {

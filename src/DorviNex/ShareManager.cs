@@ -129,7 +129,7 @@ namespace DorviNex
 	            this._socialStep = SocialSteps.Begin;
 	        }
 	        string shareText = Localizatron.Instance.Translate("system_share_text");
-	        HEPlatform.ShareWithScreenshot(shareText, "https://play.google.com/store/apps/details?id=com.beltedor.dorvinex");
+	        HEPlatform.ShareWithScreenshot(shareText, StorePageUrl);
 
 	    }
 
@@ -152,7 +152,7 @@ namespace DorviNex
                 imgTransform.offsetMax = new Vector2(0, 0);
                 imgTransform.localPosition = Vector3.one;
 
-                StartCoroutine(SocialShareImageControutine());
+                StartCoroutine(SocialShareImageCoroutine());
             },
             this.OnShareClose,
             info);
@@ -171,7 +171,7 @@ namespace DorviNex
             
 		}
 
-	    private IEnumerator SocialShareImageControutine()
+	    private IEnumerator SocialShareImageCoroutine()
 	    {
 			int i = 0;
 			while(i < 3)
@@ -207,7 +207,7 @@ namespace DorviNex
 	    {
 	        yield return new WaitForSeconds(1f);
 	        string shareText = Localizatron.Instance.Translate("system_share_text");
-	        HEPlatform.Share( shareText, imagePath, "https://play.google.com/store/apps/details?id=com.beltedor.dorvinex");
+	        HEPlatform.Share( shareText, imagePath, StorePageUrl);
 	    }
 	}
 }

@@ -293,16 +293,16 @@ namespace DorviNex
 
             _textIndex = 0;
             _currentTxtEnd.Clear();
-            string cach = HESingleton<Localizatron>.Instance.Translate("story_" + _movieId + "_txtend");
-            if (!string.IsNullOrEmpty(cach))
+            string txtEndValue = HESingleton<Localizatron>.Instance.Translate("story_" + _movieId + "_txtend");
+            if (!string.IsNullOrEmpty(txtEndValue))
             {
-                string[] arr = cach.Split(',');
-                int num;
-                foreach (string str in arr)
+                string[] parts = txtEndValue.Split(',');
+                int txtEnd;
+                foreach (string str in parts)
                 {
-                    if (int.TryParse(str,out num))
+                    if (int.TryParse(str,out txtEnd))
                     {
-                        _currentTxtEnd.Add(num);
+                        _currentTxtEnd.Add(txtEnd);
                     }
                 }
             }
@@ -432,14 +432,14 @@ namespace DorviNex
                 _storyObj = go;
                 _storyAnimator = go.GetComponent<Animator>();
 
-                var text = Instantiate(storyUITextObj);
+                var textObj = Instantiate(storyUITextObj);
                 
-                text.name = storyUITextObj.name;
-                text.transform.SetParent(transform, false);
-                _storyText = text.GetComponent<Text>();
+                textObj.name = storyUITextObj.name;
+                textObj.transform.SetParent(transform, false);
+                _storyText = textObj.GetComponent<Text>();
                 _storyText.gameObject.SetActive(true);
-                var lf = text.GetComponent<LocalizationFont>();
-                lf.ApplyTextFontByConfig(Singleton<UIManager>.Instance.currentFont);
+                var localizationFont = textObj.GetComponent<LocalizationFont>();
+                localizationFont.ApplyTextFontByConfig(Singleton<UIManager>.Instance.currentFont);
 
                 _arrowObj = Instantiate(storyUIArrowObj);
                _arrowObj.name = storyUIArrowObj.name;

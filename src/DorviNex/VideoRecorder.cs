@@ -22,7 +22,7 @@ namespace DorviNex
         {
             recStartBtn.onClick.AddListener(OnStartRec);
             recStopBtn.onClick.AddListener(OnStopRec);
-            Singleton<RecordManager>.Instance.readyForRecocding += OnReadyForRecording;
+            Singleton<RecordManager>.Instance.readyForRecording += OnReadyForRecording;
         }
 
         void OnReadyForRecording(bool enabled)
@@ -33,7 +33,7 @@ namespace DorviNex
 
         void OnStartRec()
         {
-            Singleton<DCManager>.Instance.HitVedioRecorder();
+            Singleton<DCManager>.Instance.HitVideoRecorder();
             Singleton<RecordManager>.Instance.StartRecord();
             Singleton<RecordManager>.Instance.StopRecord();
             // The level-recording flag is what VideoPlayback checks to show replay.

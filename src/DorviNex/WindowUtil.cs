@@ -54,7 +54,7 @@ namespace DorviNex
             // outlive the window.
             Timer textTimer = Timer.CreateTimer(1f, () => { window.textList[1].text = CommonFunc.TransSecondToString(playerData.energyTotalRecSec, false); }, true, string.Empty);
             window.onClose = () => { Object.Destroy(textTimer); };
-            window.mutiBtnOnClick = btnIndex =>
+            window.multiBtnOnClick = btnIndex =>
             {
                 switch (btnIndex)
                 {
@@ -197,17 +197,17 @@ namespace DorviNex
                     // hidden.
                     for (int i = 0; i < coatPicTrans.childCount; i++)
                     {
-                        Transform spec = coatPicTrans.GetChild(i);
-                        GameObject specObj = spec.gameObject;
-                        Image image = specObj.GetComponent<Image>();
+                        Transform child = coatPicTrans.GetChild(i);
+                        GameObject childObj = child.gameObject;
+                        Image image = childObj.GetComponent<Image>();
                         if (image.sprite == coatData.icon)
                         {
-                            specObj.SetActive(true);
+                            childObj.SetActive(true);
                             coatTxt.text = HESingleton<Localizatron>.Instance.Translate(coatData.shareDescKey);
                         }
                         else
                         {
-                            specObj.SetActive(false);
+                            childObj.SetActive(false);
                         }
                     }
                     break;
@@ -291,7 +291,7 @@ namespace DorviNex
         public static MultiBtnWindow PopRateWindow()
         {
             MultiBtnWindow popWin = Singleton<UIManager>.Instance.PopWindow(UIWindow.Rate) as MultiBtnWindow;
-            popWin.mutiBtnOnClick = ((index) =>
+            popWin.multiBtnOnClick = ((index) =>
             {
                 switch (index)
                 {

@@ -136,9 +136,9 @@ namespace UnityEngine
 			{
 				AnimationClip clip = animationClipsDic[animationName];
 				if ( offsetFrame > 0 )
-					clip.AddEvent(functionName, (float)offsetFrame / (float)clip.frameRate);
+					clip.AddEvent(functionName, (float)offsetFrame / clip.frameRate);
 				else if ( offsetFrame < 0 )
-					clip.AddEvent(functionName, clip.length + (float)offsetFrame / (float)clip.frameRate);
+					clip.AddEvent(functionName, clip.length + (float)offsetFrame / clip.frameRate);
 				else
 					clip.AddEvent(functionName, clip.length);
 				return this;
@@ -152,9 +152,9 @@ namespace UnityEngine
 			{
 				AnimationClip clip = animationClipsDic[animationName];
 				if ( offsetFrame > 0 )
-					clip.AddEvent(functionName, (float)offsetFrame / (float)clip.frameRate, functionParam);
+					clip.AddEvent(functionName, (float)offsetFrame / clip.frameRate, functionParam);
 				else if ( offsetFrame < 0 )
-					clip.AddEvent(functionName, clip.length + (float)offsetFrame / (float)clip.frameRate, functionParam);
+					clip.AddEvent(functionName, clip.length + (float)offsetFrame / clip.frameRate, functionParam);
 				else
 					clip.AddEvent(functionName, clip.length, functionParam);
 				return this;
@@ -164,9 +164,9 @@ namespace UnityEngine
 			{
 				AnimationClip clip = animationClipsDic[animationName];
 				if ( offsetFrame > 0 )
-					clip.AddEvent(functionName, (float)offsetFrame / (float)clip.frameRate, functionParam);
+					clip.AddEvent(functionName, (float)offsetFrame / clip.frameRate, functionParam);
 				else if ( offsetFrame < 0 )
-					clip.AddEvent(functionName, clip.length + (float)offsetFrame / (float)clip.frameRate, functionParam);
+					clip.AddEvent(functionName, clip.length + (float)offsetFrame / clip.frameRate, functionParam);
 				else
 					clip.AddEvent(functionName, clip.length, functionParam);
 				return this;
@@ -176,9 +176,9 @@ namespace UnityEngine
 			{
 				AnimationClip clip = animationClipsDic[animationName];
 				if ( offsetFrame > 0 )
-					clip.AddEvent(functionName, (float)offsetFrame / (float)clip.frameRate, functionParam);
+					clip.AddEvent(functionName, (float)offsetFrame / clip.frameRate, functionParam);
 				else if ( offsetFrame < 0 )
-					clip.AddEvent(functionName, clip.length + (float)offsetFrame / (float)clip.frameRate, functionParam);
+					clip.AddEvent(functionName, clip.length + (float)offsetFrame / clip.frameRate, functionParam);
 				else
 					clip.AddEvent(functionName, clip.length, functionParam);
 				return this;
@@ -188,9 +188,9 @@ namespace UnityEngine
 			{
 				AnimationClip clip = animationClipsDic[animationName];
 				if ( offsetFrame > 0 )
-					clip.AddEvent(functionName, (float)offsetFrame / (float)clip.frameRate, functionParam);
+					clip.AddEvent(functionName, (float)offsetFrame / clip.frameRate, functionParam);
 				else if ( offsetFrame < 0 )
-					clip.AddEvent(functionName, clip.length + (float)offsetFrame / (float)clip.frameRate, functionParam);
+					clip.AddEvent(functionName, clip.length + (float)offsetFrame / clip.frameRate, functionParam);
 				else
 					clip.AddEvent(functionName, clip.length, functionParam);
 				return this;
