@@ -21,8 +21,8 @@ public static class Program
 			}
 			Environment.SetEnvironmentVariable(setting, args[i + 1]);
 		}
-		string server = PromotionServer.Start();
-		if (!WWW.HostMap.ContainsKey(PromotionHost)) WWW.HostMap[PromotionHost] = server;
+		string address = PromotionServer.Start();
+		if (!WWW.HostMap.ContainsKey(PromotionHost)) WWW.HostMap[PromotionHost] = address;
 		SceneBuilder.Build();
 		Console.WriteLine("save folder " + Engine.SaveFolder + ", device language " + HEPlatform.CurrentDeviceLanguage()
 			+ ". Commands: click <path>, tap <path>, back, wait <seconds>, focus off|on, dialog <n>, show, quit.");

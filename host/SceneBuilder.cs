@@ -167,7 +167,7 @@ public static class SceneBuilder
 		_effects = new Dictionary<string, GameObject>();
 		// The project's fixed timestep: one physics step a frame, so that the trail (kept in
 		// FixedUpdate) marks a turn's corner before the runner moves on from it.
-		Time.fixedDeltaTime = 1f / 60;
+		Time.fixedDeltaTime = 1f / Commands.FramesPerSecond;
 		foreach (string level in Levels) Resources.Register(Const.LevelPrefabPathR + "/" + level, Level(level));
 		for (int i = 1; i <= 5; i++)
 		{
@@ -206,7 +206,7 @@ public static class SceneBuilder
 			Obj(t.Name, null, O, t);
 
 		GameObject sound = Obj("SoundManager", null, O, typeof(SoundManager));
-		Func<string, AudioSource> source = n => Set((AudioSource)Obj(n, sound.transform, O, typeof(AudioSource)).GetComponent(typeof(AudioSource)), "playOnAwake", false);
+		Func<string, AudioSource> source = n => Set(Obj(n, sound.transform, O, typeof(AudioSource)).GetComponent<AudioSource>(), "playOnAwake", false);
 		Set(sound.GetComponent<SoundManager>(), "musicAudioSource", source("Music"), "soundAudioSource", source("Sound"), "loopAudioSource", source("Loop"),
 			"musicList", Enum.GetValues(typeof(MusicType)).Cast<int>().OrderBy(i => i).Select(i => Clip(Enum.GetName(typeof(MusicType), i), 0)),
 			"soundList", Enumerable.Range(0, Enum.GetValues(typeof(SoundType)).Cast<int>().Where(i => i < 1000).Max() + 1)

@@ -147,7 +147,7 @@ public abstract class TestBase : IDisposable
 
 	protected static void Frames(int count)
 	{
-		for (int i = 0; i < count; i++) Engine.Step(1f / 60f);
+		for (int i = 0; i < count; i++) Engine.Step(1f / Commands.FramesPerSecond);
 	}
 
 	protected static List<string> Log(string prefix)

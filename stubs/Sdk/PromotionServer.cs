@@ -96,8 +96,8 @@ public static class PromotionServer
 		MemoryStream png = new MemoryStream();
 		png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, 0, 8);
 		byte[] header = new byte[13];
-		BigEndian(header, 0, (uint)width);
-		BigEndian(header, 4, (uint)height);
+		PutBigEndian(header, 0, (uint)width);
+		PutBigEndian(header, 4, (uint)height);
 		header[8] = 8; // bits per channel
 		header[9] = 6; // RGBA
 		Chunk(png, "IHDR", header);
@@ -109,7 +109,7 @@ public static class PromotionServer
 	static void Chunk(MemoryStream png, string type, byte[] data)
 	{
 		byte[] chunk = new byte[data.Length + 12];
-		BigEndian(chunk, 0, (uint)data.Length);
+		PutBigEndian(chunk, 0, (uint)data.Length);
 		Encoding.ASCII.GetBytes(type, 0, 4, chunk, 4);
 		data.CopyTo(chunk, 8);
 		uint crc = 0xFFFFFFFF;
@@ -118,11 +118,11 @@ public static class PromotionServer
 			crc ^= chunk[i];
 			for (int bit = 0; bit < 8; bit++) crc = (crc & 1) != 0 ? 0xEDB88320 ^ (crc >> 1) : crc >> 1;
 		}
-		BigEndian(chunk, data.Length + 8, ~crc);
+		PutBigEndian(chunk, data.Length + 8, ~crc);
 		png.Write(chunk, 0, chunk.Length);
 	}
 
-	static void BigEndian(byte[] buffer, int offset, uint value)
+	static void PutBigEndian(byte[] buffer, int offset, uint value)
 	{
 		buffer[offset] = (byte)(value >> 24);
 		buffer[offset + 1] = (byte)(value >> 16);

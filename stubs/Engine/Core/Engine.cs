@@ -120,7 +120,7 @@ namespace UnityEngine
 			Resources.Forget();
 			Input.EndFrame();
 			DG.Tweening.TweenRunner.Reset();
-			global::ServiceLog.Reset();
+			ServiceLog.Reset();
 		}
 
 		// ---- messages ----

@@ -46,7 +46,7 @@ namespace UnityEngine
 		public static void Quit() { Engine.Quit = true; }
 
 		// Nothing is opened; the ask is recorded for the host's show.
-		public static void OpenURL(string url) { global::ServiceLog.Add("url", url); }
+		public static void OpenURL(string url) { ServiceLog.Add("url", url); }
 	}
 
 	public enum SystemLanguage

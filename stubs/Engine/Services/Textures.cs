@@ -130,12 +130,12 @@ namespace UnityEngine
 			byte[] body = new byte[4 + data.Length];
 			for (int i = 0; i < 4; i++) body[i] = (byte)type[i];
 			Array.Copy(data, 0, body, 4, data.Length);
-			byte[] num = new byte[4];
-			PutBigEndian(num, 0, data.Length);
-			s.Write(num, 0, 4);
+			byte[] word = new byte[4];
+			PutBigEndian(word, 0, data.Length);
+			s.Write(word, 0, 4);
 			s.Write(body, 0, body.Length);
-			PutBigEndian(num, 0, (int)Crc32(body));
-			s.Write(num, 0, 4);
+			PutBigEndian(word, 0, (int)Crc32(body));
+			s.Write(word, 0, 4);
 		}
 
 		static uint Crc32(byte[] data)

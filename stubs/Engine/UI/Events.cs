@@ -39,11 +39,11 @@ namespace UnityEngine.Events
 			{
 				ev = new T();
 			}
-			else if (((UnityEventBase)ev).m_OwnerId != 0 && ((UnityEventBase)ev).m_OwnerId != id)
+			else if (ev.m_OwnerId != 0 && ev.m_OwnerId != id)
 			{
 				ev = (T)ev.Copy();
 			}
-			((UnityEventBase)ev).m_OwnerId = id;
+			ev.m_OwnerId = id;
 			return ev;
 		}
 

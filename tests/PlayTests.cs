@@ -1,4 +1,4 @@
-// One short test per job of the jobs list, through the start as a player drives it: the start's
+// What a player does, one short test each, through the start as a player drives it: the start's
 // scene (SceneBuilder.Build), the start's typed commands (Commands.Run) and what `show`, the saved
 // profile or the stand-ins' record say afterwards.
 using System.IO;
@@ -7,7 +7,7 @@ using DorviNex;
 using UnityEngine;
 using Xunit;
 
-public class JobTests : TestBase
+public class PlayTests : TestBase
 {
 	// Runs typed lines one after another and hands back all they printed.
 	static string Do(params string[] lines)
@@ -89,7 +89,7 @@ public class JobTests : TestBase
 	}
 
 	[Fact]
-	public void Job01_StartOpensHome()
+	public void StartOpensHome()
 	{
 		Start();
 		string show = Do("show");
@@ -101,7 +101,7 @@ public class JobTests : TestBase
 	}
 
 	[Fact]
-	public void Job02_HomePlayOpensTheMap()
+	public void HomePlayOpensTheMap()
 	{
 		Start("2");
 		string show = Do("click HomeUI/levelBtn", "wait 2", "show");
@@ -116,7 +116,7 @@ public class JobTests : TestBase
 	}
 
 	[Fact]
-	public void Job03_PickALevelSpendsEnergyAndWaitsForATap()
+	public void PickALevelSpendsEnergyAndWaitsForATap()
 	{
 		Start();
 		Do("click HomeUI/levelBtn", "wait 2", "click LV_1_1/btn");
@@ -128,7 +128,7 @@ public class JobTests : TestBase
 	}
 
 	[Fact]
-	public void Job04_StoryTypesAdvancesSkipsAndIsSeen()
+	public void StoryTypesAdvancesSkipsAndIsSeen()
 	{
 		Start(storiesSeen: 0);
 		string story = Do("click HomeUI/levelBtn", "wait 2", "click LV_1_1/btn", "wait 3", "show");
@@ -143,7 +143,7 @@ public class JobTests : TestBase
 	}
 
 	[Fact]
-	public void Job05_PlayRunsPicksARoseAndPassesACheckpoint()
+	public void PlayRunsPicksARoseAndPassesACheckpoint()
 	{
 		Start();
 		Enter("LV_1_1");
@@ -158,7 +158,7 @@ public class JobTests : TestBase
 	}
 
 	[Fact]
-	public void Job06_WinSavesStarsGivesEnergyAndOpensTheNextLevel()
+	public void WinSavesStarsGivesEnergyAndOpensTheNextLevel()
 	{
 		Start();
 		Enter("LV_1_1");
@@ -188,7 +188,7 @@ public class JobTests : TestBase
 	}
 
 	[Fact]
-	public void Job07_DieShowsGameOverWithHearts()
+	public void DieShowsGameOverWithHearts()
 	{
 		Start("1");
 		Enter("LV_1_2");
@@ -200,7 +200,7 @@ public class JobTests : TestBase
 	}
 
 	[Fact]
-	public void Job08_ReviveWithAHeartGoesOnFromTheCheckpoint()
+	public void ReviveWithAHeartGoesOnFromTheCheckpoint()
 	{
 		Start("1");
 		Enter("LV_1_2");
@@ -215,7 +215,7 @@ public class JobTests : TestBase
 	}
 
 	[Fact]
-	public void Job09_RestartFromGameOverSpendsEnergy()
+	public void RestartFromGameOverSpendsEnergy()
 	{
 		Start("1");
 		Enter("LV_1_2");
@@ -227,7 +227,7 @@ public class JobTests : TestBase
 	}
 
 	[Fact]
-	public void Job10_ReviveByWatchingAnAd()
+	public void ReviveByWatchingAnAd()
 	{
 		Start("1");
 		Enter("LV_1_2");
@@ -245,7 +245,7 @@ public class JobTests : TestBase
 	}
 
 	[Fact]
-	public void Job11_PurchasesAnsweredUnpaidGrantNothing()
+	public void PurchasesAnsweredUnpaidGrantNothing()
 	{
 		Start();
 		string show = Do("click HomeUI/settingBtn", "wait 2", "click removeAdsBtn", "wait 1", "click Payment/okBtn", "wait 1", "show");
@@ -258,7 +258,7 @@ public class JobTests : TestBase
 	}
 
 	[Fact]
-	public void Job12_PauseResumeQuitToMapAndFocusLoss()
+	public void PauseResumeQuitToMapAndFocusLoss()
 	{
 		Start();
 		Enter("LV_1_1");
@@ -278,7 +278,7 @@ public class JobTests : TestBase
 	}
 
 	[Fact]
-	public void Job13_BulletTimeSlowsTimeAndRestoresIt()
+	public void BulletTimeSlowsTimeAndRestoresIt()
 	{
 		PlayerPrefs.SetInt(Const.PrefsKey_CharacterId, 30001);
 		Start("3");
@@ -294,7 +294,7 @@ public class JobTests : TestBase
 	}
 
 	[Fact]
-	public void Job14_EnergyChargeWindowAdAndRecovery()
+	public void EnergyChargeWindowAdAndRecovery()
 	{
 		Start();
 		new PlayerData().energy = 0;
@@ -318,7 +318,7 @@ public class JobTests : TestBase
 	}
 
 	[Fact]
-	public void Job15_MapChaptersWindowsAndWalk()
+	public void MapChaptersWindowsAndWalk()
 	{
 		var saved = new PlayerData();
 		saved.UnlockChapter(2);
@@ -346,7 +346,7 @@ public class JobTests : TestBase
 	}
 
 	[Fact]
-	public void Job16_ClothesShopBuyShareFollowAndWear()
+	public void ClothesShopBuyShareFollowAndWear()
 	{
 		Start("1");
 		string shop = Do("click HomeUI/levelBtn", "wait 2", "click clothBtn", "wait 2", "click pageRightBtn", "wait 1", "show");
@@ -367,7 +367,7 @@ public class JobTests : TestBase
 	}
 
 	[Fact]
-	public void Job17_SettingsSoundMusicWindowsAndHome()
+	public void SettingsSoundMusicWindowsAndHome()
 	{
 		Start();
 		Do("click HomeUI/settingBtn", "wait 2");
@@ -389,7 +389,7 @@ public class JobTests : TestBase
 	}
 
 	[Fact]
-	public void Job18_StoryGalleryReplaysSeenStories()
+	public void StoryGalleryReplaysSeenStories()
 	{
 		Start(storiesSeen: 0);
 		Do("click HomeUI/settingBtn", "wait 2", "click SettingUI/movieBtn", "wait 2");
@@ -410,7 +410,7 @@ public class JobTests : TestBase
 	}
 
 	[Fact]
-	public void Job19_ShareInChineseWritesTheScreenshotAndCompletesOnFocus()
+	public void ShareInChineseWritesTheScreenshotAndCompletesOnFocus()
 	{
 		HEPlatform.DeviceLanguage = SystemLanguage.ChineseSimplified;
 		Start("1");
@@ -433,7 +433,7 @@ public class JobTests : TestBase
 	}
 
 	[Fact]
-	public void Job20_BackKeyOnEveryScreen()
+	public void BackKeyOnEveryScreen()
 	{
 		Start("1");
 		Do("click HomeUI/settingBtn", "wait 2", "click rateBtn", "wait 1");
@@ -450,7 +450,7 @@ public class JobTests : TestBase
 	}
 
 	[Fact]
-	public void Job21_AnalyticsEventsCarryTheirAttributes()
+	public void AnalyticsEventsCarryTheirAttributes()
 	{
 		Start();
 		Do("click HomeUI/shareBtn", "click HomeUI/settingBtn", "wait 2", "click rateBtn", "wait 1", "back", "wait 1", "click SettingUI/homeBtn", "wait 2");
@@ -464,7 +464,7 @@ public class JobTests : TestBase
 	}
 
 	[Fact]
-	public void Job22_DeviceLanguagePicksLocaleAndFont()
+	public void DeviceLanguagePicksLocaleAndFont()
 	{
 		HEPlatform.DeviceLanguage = SystemLanguage.ChineseSimplified;
 		Start();
@@ -482,7 +482,7 @@ public class JobTests : TestBase
 	}
 
 	[Fact]
-	public void Job23_CrossPromotionFromThePromotionServer()
+	public void CrossPromotionFromThePromotionServer()
 	{
 		WWW.HostMap["shpromotion.pelrarex.com"] = PromotionServer.Start();
 		try
@@ -521,7 +521,7 @@ public class JobTests : TestBase
 	}
 
 	[Fact]
-	public void Job24_VideoRecordingOfALevel()
+	public void VideoRecordingOfALevel()
 	{
 		Start();
 		Assert.Contains("click recStartBtn", Until("click recStartBtn", true));
@@ -540,7 +540,7 @@ public class JobTests : TestBase
 	}
 
 	[Fact]
-	public void Job25_LevelObjects()
+	public void LevelObjects()
 	{
 		Start();
 		Enter("LV_1_1");
@@ -575,7 +575,7 @@ public class JobTests : TestBase
 	}
 
 	[Fact]
-	public void Job26_ProgressSurvivesRestart()
+	public void ProgressSurvivesRestart()
 	{
 		Start("3,2");
 		Do("click HomeUI/settingBtn", "wait 2", "click soundBtn", "click musicBtn", "click SettingUI/homeBtn", "wait 2", "click HomeUI/levelBtn", "wait 3",
